@@ -9,7 +9,7 @@ using MovementEffects;
 /// </summary>
 public class Furnace : Machine
 {
-	public CraftTimerAssetList receipes;
+	public ReceipesAssetList receipes;
 	public Sprite[] spriteVariants;
     public string saveTag;
     public Sfx bakeSound;

@@ -27,7 +27,7 @@ public class WorkBenchCraftingManager : MonoBehaviour
 	/// Slots are reused in order and new ones are added for extra recipes. Leftover slots are
 	/// disabled rather than destroyed, so the pool never shrinks.
 	/// </summary>
-	public void Show(CraftingRecipeList list)
+	public void Show(ReceipesAssetList list)
 	{
 		int i = 0;
 		for (i = 0; i < list.receipes.Count; i++) {

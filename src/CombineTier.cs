@@ -1,0 +1,6 @@
+public enum CombineTier
+{
+    Tier1,
+    Tier2,
+    Tier3
+}

@@ -1,0 +1,7 @@
+public enum ItemProperty
+{
+    none,
+    CriticalChance,
+    HPRegen,
+    MPRegen
+}

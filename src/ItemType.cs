@@ -1,0 +1,19 @@
+public enum ItemType
+{
+    None,
+    Weapon,
+    Body,
+    Hat,
+    Shield,
+    Ring,
+    Axe,
+    PickAxe,
+    Food,
+    ComboBook,
+    Pet,
+    Egg,
+    Scroll,
+    TreasureChest,
+    Traps,
+    characterCard
+}

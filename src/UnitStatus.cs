@@ -1,0 +1,5 @@
+public enum UnitStatus
+{
+    none,
+    poison
+}

@@ -1,0 +1,107 @@
+// Stand-in for More Effective Coroutines (MovementEffects.Timing): IEnumerator<float> coroutines on the engine clock.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace MovementEffects
+{
+    public static class Timing
+    {
+        private class Routine
+        {
+            public IEnumerator<float> handle;
+            public string tag;
+            public float resumeAt;
+            public int steppedTick;
+            public bool dead;
+        }
+
+        private static readonly List<Routine> routines = new List<Routine>();
+        private static int tick;
+
+        static Timing()
+        {
+            Engine.Ticked += Update;
+            Engine.Resetting += () => routines.Clear();
+        }
+
+        // The first step runs at once; the handle is the coroutine itself.
+        public static IEnumerator<float> RunCoroutine(IEnumerator<float> coroutine, string tag = null)
+        {
+            if (coroutine == null)
+                return null;
+            Routine r = new Routine { handle = coroutine, tag = tag };
+            routines.Add(r);
+            Step(r);
+            return coroutine;
+        }
+
+        // The yielded value is the time to resume at: 0 or less means the next frame.
+        public static float WaitForSeconds(float waitTime)
+        {
+            return Time.time + waitTime;
+        }
+
+        public static int KillCoroutines(string tag)
+        {
+            return Kill(r => r.tag == tag);
+        }
+
+        public static int KillCoroutines(IEnumerator<float> handle)
+        {
+            return Kill(r => r.handle == handle);
+        }
+
+        // Ends the coroutine once the object is destroyed or inactive.
+        public static IEnumerator<float> CancelWith(this IEnumerator<float> coroutine, GameObject gameObject)
+        {
+            while (gameObject != null && gameObject.activeInHierarchy && coroutine.MoveNext())
+                yield return coroutine.Current;
+        }
+
+        private static int Kill(Predicate<Routine> match)
+        {
+            int n = 0;
+            foreach (Routine r in routines.FindAll(match))
+            {
+                r.dead = true;
+                n++;
+            }
+            routines.RemoveAll(match);
+            return n;
+        }
+
+        private static void Step(Routine r)
+        {
+            r.steppedTick = tick;
+            bool more;
+            try
+            {
+                more = r.handle.MoveNext();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+                more = false;
+            }
+            if (!more)
+            {
+                r.dead = true;
+                routines.Remove(r);
+            }
+            else
+                r.resumeAt = r.handle.Current;
+        }
+
+        // Routines stepped earlier in this frame wait for the next one.
+        private static void Update()
+        {
+            foreach (Routine r in routines.ToArray())
+            {
+                if (!r.dead && r.steppedTick != tick && Time.time + 0.0001f >= r.resumeAt)
+                    Step(r);
+            }
+            tick++;
+        }
+    }
+}

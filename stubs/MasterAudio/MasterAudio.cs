@@ -1,0 +1,7 @@
+// Stand-in for Master Audio (DarkTonic.MasterAudio): the game only imports the namespace.
+namespace DarkTonic.MasterAudio
+{
+    public class MasterAudio
+    {
+    }
+}

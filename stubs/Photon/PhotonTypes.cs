@@ -1,0 +1,143 @@
+// Stand-in for Photon PUN's classic types (players, rooms, options, enums, ExitGames Hashtable), written from the game's calls.
+using System;
+using System.Collections.Generic;
+using ExitGames.Client.Photon;
+
+namespace ExitGames.Client.Photon
+{
+    public class Hashtable : Dictionary<object, object>
+    {
+        public new object this[object key]
+        {
+            get { object v; return TryGetValue(key, out v) ? v : null; }
+            set { base[key] = value; }
+        }
+
+        // Photon merges: a null value removes the key.
+        internal void Merge(Hashtable props)
+        {
+            foreach (KeyValuePair<object, object> p in props)
+            {
+                if (p.Value == null)
+                    Remove(p.Key);
+                else
+                    base[p.Key] = p.Value;
+            }
+        }
+    }
+}
+
+[AttributeUsage(AttributeTargets.Method)]
+public class PunRPC : Attribute
+{
+}
+
+public enum PhotonTargets { All, Others, MasterClient, AllBuffered, OthersBuffered, AllViaServer, AllBufferedViaServer }
+
+public enum PhotonLogLevel { ErrorsOnly, Informational, Full }
+
+public enum MatchmakingMode { FillRoom, SerialMatching, RandomMatching }
+
+public enum DisconnectCause { ExceptionOnConnect, DisconnectByServerTimeout, DisconnectByClientTimeout, InternalReceiveException }
+
+public enum CustomAuthenticationType { Custom = 0, None = 255 }
+
+public class AuthenticationValues
+{
+    public CustomAuthenticationType AuthType = CustomAuthenticationType.None;
+    public string AuthGetParameters = "";
+    public string UserId;
+
+    public void AddAuthParameter(string key, string value)
+    {
+        string prefix = AuthGetParameters.Length == 0 ? "" : "&";
+        AuthGetParameters += prefix + Uri.EscapeDataString(key) + "=" + Uri.EscapeDataString(value ?? "");
+    }
+}
+
+public class PhotonPlayer
+{
+    public readonly int ID;
+    public readonly bool isLocal;
+    public string name = "";
+    public string userId;
+    public object TagObject;
+    public Hashtable customProperties = new Hashtable();
+
+    public PhotonPlayer(bool isLocal, int id)
+    {
+        this.isLocal = isLocal;
+        ID = id;
+    }
+
+    public string NickName { get { return name; } set { name = value; } }
+    public string UserId { get { return userId; } }
+    public bool IsLocal { get { return isLocal; } }
+    public bool isMasterClient { get { return PhotonNetwork.masterClient == this; } }
+
+    public void SetCustomProperties(Hashtable propertiesToSet)
+    {
+        customProperties.Merge(propertiesToSet);
+        if (PhotonNetwork.inRoom)
+            PhotonNetwork.SendCallback("OnPhotonPlayerPropertiesChanged", (object)new object[] { this, propertiesToSet });
+    }
+}
+
+public class RoomInfo
+{
+    public string name;
+    public Hashtable customProperties = new Hashtable();
+    public int maxPlayers;
+    public bool open = true;
+    public bool visible = true;
+    public int playerCount { get { return PhotonNetwork.room == this ? 1 : 0; } }
+}
+
+public class Room : RoomInfo
+{
+    public void SetCustomProperties(Hashtable propertiesToSet)
+    {
+        customProperties.Merge(propertiesToSet);
+    }
+}
+
+public class RoomOptions
+{
+    public byte MaxPlayers;
+    public bool IsVisible = true;
+    public bool IsOpen = true;
+    public Hashtable CustomRoomProperties;
+    public string[] CustomRoomPropertiesForLobby;
+    public bool PublishUserId;
+}
+
+public class TypedLobby
+{
+    public string Name;
+}
+
+public class FriendInfo
+{
+    public string Name;
+    public bool IsOnline;
+    public string Room;
+    public string UserId { get { return Name; } }
+    public bool IsInRoom { get { return IsOnline && !string.IsNullOrEmpty(Room); } }
+}
+
+public class PhotonMessageInfo
+{
+    public PhotonPlayer sender;
+    public PhotonView photonView;
+}
+
+// Nothing remote is ever serialized here; the type exists for OnPhotonSerializeView's signature.
+public class PhotonStream
+{
+    List<object> data = new List<object>();
+    int read;
+    public bool isWriting;
+    public bool isReading { get { return !isWriting; } }
+    public void SendNext(object obj) { data.Add(obj); }
+    public object ReceiveNext() { return data[read++]; }
+}

@@ -1,0 +1,81 @@
+// Stand-in for the Unity engine's social API (UnityEngine.Social, UnityEngine.SocialPlatforms): the active platform's local user, written from the game's calls.
+using System;
+using UnityEngine.SocialPlatforms;
+
+namespace UnityEngine.SocialPlatforms
+{
+    public interface IUserProfile
+    {
+        string userName { get; }
+        string id { get; }
+    }
+
+    public interface ILocalUser : IUserProfile
+    {
+        bool authenticated { get; }
+        void Authenticate(Action<bool> callback);
+    }
+
+    public interface ISocialPlatform
+    {
+        ILocalUser localUser { get; }
+        void ReportScore(long score, string board, Action<bool> callback);
+        void ReportProgress(string achievementID, double progress, Action<bool> callback);
+    }
+
+    // The default platform: a local user whose sign-in succeeds.
+    public class Local : ISocialPlatform, ILocalUser
+    {
+        public ILocalUser localUser { get { return this; } }
+        public string userName { get { return "Player"; } }
+        public string id { get { return "local"; } }
+        public bool authenticated { get; private set; }
+
+        public void Authenticate(Action<bool> callback)
+        {
+            authenticated = true;
+            if (callback != null) callback(true);
+        }
+
+        public void ReportScore(long score, string board, Action<bool> callback)
+        {
+            if (callback != null) callback(authenticated);
+        }
+
+        public void ReportProgress(string achievementID, double progress, Action<bool> callback)
+        {
+            if (callback != null) callback(authenticated);
+        }
+    }
+}
+
+namespace UnityEngine
+{
+    public static class Social
+    {
+        private static ISocialPlatform active;
+
+        static Social()
+        {
+            Engine.Resetting += () => active = null;
+        }
+
+        public static ISocialPlatform Active
+        {
+            get { return active ?? (active = new Local()); }
+            set { active = value; }
+        }
+
+        public static ILocalUser localUser { get { return Active.localUser; } }
+
+        public static void ReportScore(long score, string board, Action<bool> callback)
+        {
+            Active.ReportScore(score, board, callback);
+        }
+
+        public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
+        {
+            Active.ReportProgress(achievementID, progress, callback);
+        }
+    }
+}
