@@ -33,7 +33,8 @@ public class Npc : MonoBehaviour
         QuestAsset current = quest != null ? quest.TriggerQuest() : null;
         if (current == null)
         {
-            gc.hud.conversation.Show(dialogAnim, title, dialogs);
+            if (dialogs != null && dialogs.Length > 0)
+                gc.hud.conversation.Show(dialogAnim, title, dialogs);
         }
         else if (!current.started)
         {

@@ -15,7 +15,7 @@ public class PlayerController : Photon.MonoBehaviour
     /// The revive area (PlayerResurrect), shown while dead in a zone that allows resurrection.
     /// </summary>
     public GameObject resurrectZone;
-    public int deathCountDown = 10;
+    public int resurrectSeconds = 10;
 
     public int m_Left, m_Right;
     public bool m_AttackDown;
@@ -396,29 +396,29 @@ public class PlayerController : Photon.MonoBehaviour
         else if (zone != null)
             gc.LoadLastSave();
 
-        if (zone != null && zone.zoneAsset.canResurrect && resurrectZone != null)
+        // Where death does not send to town, the last one standing ends the game.
+        if (zone != null && !zone.zoneAsset.townOnDeath && GameOver())
+            return;
+        if (zone != null && zone.zoneAsset.canResurrect && !PhotonNetwork.offlineMode && resurrectZone != null)
             resurrectZone.SetActive(true);
-
-        // The countdown ends in GameController.BackToTown unless a teammate revives first.
-        if (zone == null || zone.zoneAsset.townOnDeath)
-            gc.hud.deathCountDown.StartCountDown(deathCountDown);
-        else
-            CheckGameOver();
+        // Ends in GameController.BackToTown unless a teammate revives first.
+        gc.hud.deathCountDown.StartCountDown(resurrectSeconds);
     }
 
-    void CheckGameOver()
+    bool GameOver()
     {
         PhotonPlayer[] players = PhotonNetwork.playerList;
         for (int i = 0; i < players.Length; i++)
         {
             object d = players[i].customProperties["dead"];
             if (!(d is int) || (int)d == 0)
-                return;
+                return false;
         }
         if (PhotonNetwork.offlineMode)
             RPCGameOver();
         else
             photonView.RPC("RPCGameOver", PhotonTargets.All);
+        return true;
     }
 
     [PunRPC]

@@ -12,12 +12,11 @@ namespace MovementEffects
             public IEnumerator<float> handle;
             public string tag;
             public float resumeAt;
-            public int steppedTick;
+            public int steppedFrame;
             public bool dead;
         }
 
         private static readonly List<Routine> routines = new List<Routine>();
-        private static int tick;
 
         static Timing()
         {
@@ -71,37 +70,45 @@ namespace MovementEffects
             return n;
         }
 
+        // A coroutine that throws ends; the exception goes on to the engine, which prints it.
         private static void Step(Routine r)
         {
-            r.steppedTick = tick;
-            bool more;
+            r.steppedFrame = Time.frameCount;
+            bool more = false;
             try
             {
                 more = r.handle.MoveNext();
             }
-            catch (Exception e)
+            finally
             {
-                Debug.LogException(e);
-                more = false;
+                if (!more)
+                {
+                    r.dead = true;
+                    routines.Remove(r);
+                }
+                else
+                    r.resumeAt = r.handle.Current;
             }
-            if (!more)
-            {
-                r.dead = true;
-                routines.Remove(r);
-            }
-            else
-                r.resumeAt = r.handle.Current;
         }
 
         // Routines stepped earlier in this frame wait for the next one.
         private static void Update()
         {
+            Exception error = null;
             foreach (Routine r in routines.ToArray())
             {
-                if (!r.dead && r.steppedTick != tick && Time.time + 0.0001f >= r.resumeAt)
-                    Step(r);
+                try
+                {
+                    if (!r.dead && r.steppedFrame != Time.frameCount && Time.time + 0.0001f >= r.resumeAt)
+                        Step(r);
+                }
+                catch (Exception e)
+                {
+                    error = error ?? e;
+                }
             }
-            tick++;
+            if (error != null)
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Throw(error);
         }
     }
 }

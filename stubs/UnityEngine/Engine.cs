@@ -313,6 +313,23 @@ namespace UnityEngine
                 f.SetValue(to, Remap(f.GetValue(from), map));
         }
 
+        /// <summary>What the engine's serializer gives a new component or asset: "" for strings, empty arrays and lists, new serializable objects.</summary>
+        internal static void SerializedDefaults(object o)
+        {
+            foreach (FieldInfo f in SerializedFields(o.GetType()))
+            {
+                Type t = f.FieldType;
+                if (f.GetValue(o) != null || typeof(Object).IsAssignableFrom(t) || typeof(Delegate).IsAssignableFrom(t))
+                    continue;
+                if (t == typeof(string))
+                    f.SetValue(o, "");
+                else if (t.IsArray)
+                    f.SetValue(o, Array.CreateInstance(t.GetElementType(), 0));
+                else if (t.IsClass)
+                    f.SetValue(o, Activator.CreateInstance(t, true));
+            }
+        }
+
         static List<FieldInfo> SerializedFields(Type type)
         {
             if (serialized.TryGetValue(type, out List<FieldInfo> list))

@@ -57,6 +57,7 @@ namespace UnityEngine
             if (type == typeof(RectTransform))
                 return transform is RectTransform ? transform : ((Transform)components[0]).SwapToRect();
             var c = (Component)Activator.CreateInstance(type, true);
+            Engine.SerializedDefaults(c);
             Attach(c);
             Engine.Refresh(this, false);
             return c;

@@ -86,6 +86,7 @@ namespace UnityEngine
                     foreach (FieldInfo f in Fields(so.GetType()))
                         if (f.FieldType == typeof(Sprite) && f.GetValue(so) == null)
                             f.SetValue(so, SpriteNamed(so.name));
+                    Engine.SerializedDefaults(so);
                 }
                 catch (Exception x) { Engine.Report(new FormatException("assets.json: " + so.name + ": " + x.Message, x)); }
             }
