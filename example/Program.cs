@@ -118,9 +118,9 @@ public static class Host
         var sb = new System.Text.StringBuilder();
         foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>())
         {
-            foreach (var t in go.GetComponents<TMPro.TextMeshProUGUI>()) if (t.enabled) sb.AppendLine(Path(go.transform) + ": \"" + t.text + "\"");
-            foreach (var t in go.GetComponents<TMPro.TextMeshPro>()) if (t.enabled) sb.AppendLine(Path(go.transform) + ": \"" + t.text + "\"");
-            foreach (var t in go.GetComponents<TextMesh>()) sb.AppendLine(Path(go.transform) + ": \"" + t.text + "\"");
+            foreach (var t in go.GetComponents<TMPro.TextMeshProUGUI>()) if (t.enabled && t.text != "") sb.AppendLine(Path(go.transform) + ": \"" + t.text + "\"");
+            foreach (var t in go.GetComponents<TMPro.TextMeshPro>()) if (t.enabled && t.text != "") sb.AppendLine(Path(go.transform) + ": \"" + t.text + "\"");
+            foreach (var t in go.GetComponents<TextMesh>()) if (t.text != "") sb.AppendLine(Path(go.transform) + ": \"" + t.text + "\"");
             foreach (var i in go.GetComponents<UnityEngine.UI.Image>()) if (i.enabled && i.sprite != null) sb.AppendLine(Path(go.transform) + ": [" + i.sprite.name + "]");
             foreach (var r in go.GetComponents<SpriteRenderer>()) if (r.enabled && r.sprite != null) sb.AppendLine(Path(go.transform) + ": <" + r.sprite.name + "> at " + go.transform.position);
         }

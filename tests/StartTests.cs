@@ -1,0 +1,23 @@
+using UnityEngine;
+using Xunit;
+
+public class StartTests : GameTest
+{
+    [Fact]
+    public void StartShowsMenuThenSingleplayerEntersTown()
+    {
+        Assert.Contains("Hud/Menu/MainPanel", Host.Screen());
+        Assert.StartsWith("C", Game.uid);
+
+        Run("call CharacterCreate CharacterCreateController.SetNickname Ann",
+            "call CharacterCreate CharacterCreateController.Create",
+            "call NetworkManager NetworkManager.Singleplayer",
+            "wait 1");
+
+        Assert.True(Game.Playing);
+        Assert.Equal(Game.town.entry.position, Game.player.transform.position);
+        Assert.Equal(Game.hud.characterCreate.RaceAssetAtIndex(0).baseHP, Game.player.Stats.MaxHP);
+        Assert.Contains("Hud/InGame/Status/HP", Host.Screen());
+        Assert.Empty(Engine.Errors);
+    }
+}
