@@ -13,7 +13,7 @@ public static class Program
         string line;
         while ((line = Console.ReadLine()) != null)
         {
-            if (!Host.Run(line))
+            if (!Host.Run(line) || Application.quitRequested)
                 break;
         }
     }

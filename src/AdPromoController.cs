@@ -55,12 +55,12 @@ public class AdPromoController : MonoBehaviour
     }
 
     /// <summary>
-    /// Reports clock tampering when the local time plus one day is later than the server timestamp.
+    /// Reports clock tampering when the local time is more than one day later than the server timestamp.
     /// Once that has been found it stays set for the session, and it is logged and saved only once.
     /// </summary>
     bool TimeHacker()
     {
-        if (logged || (DateTime.UtcNow.AddDays(1) > Helpers.ConvertFromUnixTimestamp(ServerCheck.TS)))
+        if (logged || (DateTime.UtcNow.AddDays(-1) > Helpers.ConvertFromUnixTimestamp(ServerCheck.TS)))
         {
             if (!logged)
             {

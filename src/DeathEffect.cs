@@ -4,6 +4,6 @@
 public enum DeathEffect
 {
     none = 0,
-    smoke = 10001,
-    explosion = 10002
+    smoke = 10011,
+    explosion = 10012
 }

@@ -37,7 +37,7 @@ public class InventoryManager : MonoBehaviour
 	private int  highlightedSlot = -1;
 	
 	private List<InventoryItem> inventory = new List<InventoryItem>();
-	private int	equippedWeaponSlot;
+	private int	equippedWeaponSlot = -1;
 	
 	public ItemAsset GEM;
 	public bool selling;
@@ -105,7 +105,7 @@ public class InventoryManager : MonoBehaviour
 	{
 		// Deletes the main save, the backup save and one save per equipment slot, then empties the
 		// in-memory slots as well.
-		ES2.Delete(SavePath);
+
 		ES2.Delete(SavePathBackup);
 		for(int i = 0; i < equipmentSlot.Length; i++)
 		{
@@ -1002,7 +1002,7 @@ public class InventoryManager : MonoBehaviour
 			}
 			
 			// A weapon slot overwritten by the swap is unequipped.
-			if(hoveringOverSlotIndex == equippedWeaponSlot)
+			else if(hoveringOverSlotIndex == equippedWeaponSlot)
 			{
                 if(itemId == 1846034 || itemId == 1846035 || itemId == 1846036)
                 {

@@ -107,7 +107,9 @@ public class Zone : Photon.MonoBehaviour
                 }
             }
         }
-        GenerateEnemyList();
+        // The arena spawns its own when its trigger starts it.
+        if (!zoneAsset.arena)
+            GenerateEnemyList();
     }
 
     /// <summary>

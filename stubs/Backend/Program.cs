@@ -13,6 +13,7 @@ static class Program
     static void Main(string[] args)
     {
         int port = args.Length > 0 ? int.Parse(args[0]) : 8080;
+        string needUpdate = args.Length > 1 ? args[1] : "0";  // 1: check.php asks for an update
         string root = "http://127.0.0.1:" + port + "/";
         HttpListener listener = new HttpListener();
         listener.Prefixes.Add(root);
@@ -27,7 +28,7 @@ static class Program
             string type = "text/plain";
             int status = 200;
             if (path.EndsWith("/check.php"))
-                body = Encoding.UTF8.GetBytes(DateTimeOffset.UtcNow.ToUnixTimeSeconds() + "," + Version + ",0," + BuildVersion + ",0,127.0.0.1");
+                body = Encoding.UTF8.GetBytes(DateTimeOffset.UtcNow.ToUnixTimeSeconds() + "," + Version + "," + needUpdate + "," + BuildVersion + ",0,127.0.0.1");
             else if (path.EndsWith("/promo.php"))
                 body = Encoding.UTF8.GetBytes("1,https://www.talvoria.example/promo," + root + "promo.png");
             else if (path.EndsWith("/promo.png"))

@@ -68,6 +68,7 @@ namespace GooglePlayGames.BasicApi.SavedGame
     }
 
     // Slot <name> is the file cloud/<name>; its played time and description sit in cloud/<name>.meta.
+    // A commit's updated played time and description replace the slot's, as the builder's names say.
     internal class FileSavedGameClient : ISavedGameClient
     {
         private class Metadata : ISavedGameMetadata
@@ -130,7 +131,8 @@ namespace GooglePlayGames.BasicApi.SavedGame
             File.WriteAllBytes(path, updatedBinaryData ?? new byte[0]);
             Metadata saved = Open(meta.Filename);
             saved.IsOpen = false;
-            saved.TotalTimePlayed += updateForMetadata.UpdatedPlayedTime ?? TimeSpan.Zero;
+            if (updateForMetadata.UpdatedPlayedTime != null)
+                saved.TotalTimePlayed = updateForMetadata.UpdatedPlayedTime.Value;
             if (updateForMetadata.UpdatedDescription != null)
                 saved.Description = updateForMetadata.UpdatedDescription;
             File.WriteAllLines(path + ".meta", new[] { saved.TotalTimePlayed.TotalSeconds.ToString(System.Globalization.CultureInfo.InvariantCulture), saved.Description });
