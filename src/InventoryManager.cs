@@ -105,7 +105,7 @@ public class InventoryManager : MonoBehaviour
 	{
 		// Deletes the main save, the backup save and one save per equipment slot, then empties the
 		// in-memory slots as well.
-
+		ES2.Delete(SavePath);
 		ES2.Delete(SavePathBackup);
 		for(int i = 0; i < equipmentSlot.Length; i++)
 		{

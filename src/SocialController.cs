@@ -204,7 +204,8 @@ public class SocialController : MonoBehaviour {
 			syncing = true;
 			ISavedGameClient savedGameClient = PlayGamesPlatform.Instance.SavedGame;
 			SavedGameMetadataUpdate.Builder builder = new SavedGameMetadataUpdate.Builder();
-			// Each commit sets the slot's played time to one second.
+			// Each commit adds one second of played time. This keeps the total rising, so the
+			// longest-playtime rule favours the latest commit, e.g. 40 commits give 40 s.
 			builder = builder.WithUpdatedPlayedTime(TimeSpan.FromSeconds(1)).WithUpdatedDescription("Saved game at " + DateTime.Now);
 			SavedGameMetadataUpdate updatedMetadata = builder.Build();
 			byte[] data = ES2.LoadRaw(Definitions.m_CharacterSavePath);

@@ -31,7 +31,7 @@ public class ServicesTests : GameTest, IDisposable
     {
         backend = Process.Start(new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "Backend.dll")}\" {port} {needUpdate}") { RedirectStandardOutput = true });
         backend.StandardOutput.ReadLine();
-        backend.BeginOutputReadLine();
+        backend.StandardOutput.ReadToEndAsync();
     }
 
     /// <summary>Starts the backend stand-in and launches the game again pointed at it.</summary>
@@ -274,7 +274,7 @@ public class ServicesTests : GameTest, IDisposable
 
         Game.goods.HasPurchased();
         PlayerPrefs.SetFloat("promosale", (float)Helpers.GetTimeStamp() - 3600);
-        PlayerPrefs.SetFloat("gg_holiday", (float)Helpers.GetTimeStamp() + 49 * 3600);
+        PlayerPrefs.SetFloat("gg_holiday", (float)Helpers.GetTimeStamp() + 50 * 3600);
         Relaunch();
         Assert.False(Game.hud.salePromo.gameObject.activeSelf);
 
@@ -328,8 +328,9 @@ public class ServicesTests : GameTest, IDisposable
     {
         int port = FreePort();
         LaunchWithBackend(port: port, start: false);
-        for (int i = 0; i < 100; i++, Thread.Sleep(10))
-            Engine.Frame();
+        var probe = new WWW("http://127.0.0.1:" + port);
+        Until(() => probe.error != null);
+        Engine.Frame();
         StartBackend(port);
         Engine.Run(110);
         Thread.Sleep(300);

@@ -1,0 +1,388 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using Com.LuisPedroFonseca.ProCamera2D;
+using TMPro;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class WorldTests : GameTest
+{
+    static InventoryManager Inv => Game.hud.inventory;
+    static string Msg => Find<TextMeshProUGUI>("MessageText").text;
+    static string Line => Find<TextMeshProUGUI>("Line").text;
+    static float X => Game.player.transform.position.x;
+    static T A<T>(string name) where T : Object => Resources.Load<T>(name);
+    static int Count<T>() where T : Component => Object.FindObjectsOfType<T>().Length;
+    static bool Has(string item, int qty) => Inv.HaveItems(A<ItemAsset>(item).id, qty);
+
+    static void Play() => Run("call CharacterCreate CharacterCreateController.SetNickname Ann",
+        "call CharacterCreate CharacterCreateController.Create", "call NetworkManager NetworkManager.Singleplayer", "wait 1");
+
+    static void Walk(string key, float s) => Run($"call {key} DirectionalKeyPad.CanMove true",
+        "wait " + s.ToString(CultureInfo.InvariantCulture), $"call {key} DirectionalKeyPad.CanMove false");
+
+    static void Swing() => Run("wait 0.6", "call AttackButton ActionButton.Down", "wait 0.1", "call AttackButton ActionButton.Up");
+
+    static void Give(string item, int n) => Run($"call Inventory InventoryManager.AddToInventory {item} {n}");
+
+    static void Hold(int slot) => Run($"call Inventory InventoryManager.DownSlot {slot} true", "wait 0.5");
+
+    /// <summary>Opens the forest portal on the panel, walks to it and hits it: the player stands at 102.</summary>
+    static void Forest()
+    {
+        Run("call Teleport UI_Teleport.Activate 0");
+        Walk("KeyRight", 2);
+        Swing();
+    }
+
+    [Fact]
+    public void PanelOpensOnePortalThatTakesThePlayerIntoAZoneAndOut()
+    {
+        Play();
+        Run("call Teleport UI_Teleport.Show", "call Teleport UI_Teleport.Activate 1");  // the arena costs 10 coins
+        Assert.Contains("0. Forest\n1. Arena - 10 Pixel\n2. Survival", Find<TextMeshProUGUI>("ZoneList").text);
+        Assert.Equal("Unable to activate zone, check the requirements.", Msg);
+        Assert.Equal(-1, Game.town.GetActiveTeleporter());
+
+        Forest();
+        Assert.Equal(0, Game.map.myCurrentZone);
+        Assert.Equal(Game.map.ZoneEntryPoint(0), Game.player.transform.position);
+        Assert.Equal((4, 2), (Count<Resource>(), Count<Unit>()));
+        var cam = Object.FindObjectOfType<ProCamera2DNumericBoundaries>();
+        Assert.Equal((100f, 139.5f), (cam.LeftBoundary, cam.RightBoundary));
+        Assert.True(Game.town.Teleporter(0).Enabled);
+
+        Walk("KeyLeft", 0.4f);
+        Swing();                                     // the exit portal
+        Assert.Equal(-1, Game.map.myCurrentZone);
+        Assert.Equal(Game.town.entry.position, Game.player.transform.position);
+        Assert.Equal((0, 0), (Count<Resource>(), Count<Unit>()));
+        Assert.Equal((0f, 39.5f), (cam.LeftBoundary, cam.RightBoundary));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void ArenaPortalClosesAfterUseArenaSpawnsUntilTheBossAndResetStopsBoth()
+    {
+        Play();
+        Give("Coin", 20);
+        Run("call Teleport UI_Teleport.Activate 1");
+        Walk("KeyRight", 2.7f);
+        Swing();
+        Assert.Equal(1, Game.map.myCurrentZone);
+        Assert.False(Game.town.Teleporter(1).Enabled);
+        Assert.Equal(2, Count<Unit>());              // one per enemy point, once
+        Run("wait 10");
+        Assert.InRange(Count<Unit>(), 4, 7);         // then one every 2 to 5 s
+
+        Walk("KeyLeft", 0.4f);
+        Swing();                                     // back in town: the map reset resets the arena
+        Run("wait 190");
+        Assert.Equal(0, Count<Unit>());
+        Assert.DoesNotContain("Imminent", Host.Screen());
+
+        Run("call Teleport UI_Teleport.Activate 1");
+        Walk("KeyRight", 2.7f);
+        Swing();
+        Game.player.transform.position += new Vector3(0, 20, 0);   // out of the units' sight
+        Run("wait 178");
+        Assert.DoesNotContain("Imminent", Host.Screen());
+        Run("wait 3");
+        Assert.Equal("Imminent BOSS!!!", Msg);
+        Run("wait 5");
+        Assert.Contains(Object.FindObjectsOfType<Unit>(), u => u.unitAsset.name == "KingSlime");
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void NpcOwnedZoneHoldsBackWhileItsQuestIsOpenOrTheBagHoldsTooMuch()
+    {
+        Play();
+        Run("call Teleport UI_Teleport.Activate 2");
+        Walk("KeyRight", 3.5f);
+        Swing();
+        Assert.Equal(-1, Game.map.myCurrentZone);
+
+        A<QuestAsset>("WoodQuest").CompleteQuest();  // 3 apples
+        Give("Wood", 6);
+        Swing();
+        Assert.Equal("You carry too much to go there.", Line);
+        Assert.Equal(-1, Game.map.myCurrentZone);
+
+        Run("call Conversation UI_Conversation.Next", "call Inventory InventoryManager.RemoveItems 10 6");
+        Swing();
+        Assert.Equal(2, Game.map.myCurrentZone);
+        Assert.Contains("Clock/DayText: \"Day 1\"", Host.Screen());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void HeldSwingOfTheRightToolFellsAResourceThatDropsItsLoot()
+    {
+        Play();
+        Give("Axe", 1);
+        Give("Pickaxe", 1);
+        Forest();
+        Walk("KeyRight", 1.5f);
+        Resource node = Object.FindObjectsOfType<Resource>().OrderBy(r => r.Position.x).First();
+        int tool = node.itemAsset.toolType == ItemType.Axe ? 0 : 1;
+        Hold(1 - tool);
+        Swing();                                     // the other tool does nothing
+        Hold(tool);
+        node.itemAsset.minLevelReq = 2;
+        Swing();
+        Assert.Equal("Need a better tool.", Msg);
+        Assert.Equal(node.itemAsset.maxhp, node.currentHp);
+
+        node.itemAsset.minLevelReq = 1;
+        Run("wait 0.6", "call AttackButton ActionButton.Down", "wait 0.2");
+        Assert.Equal(node.itemAsset.maxhp - 1, node.currentHp);
+        Run("wait 2", "call AttackButton ActionButton.Up");
+        Assert.False(node.gameObject.activeSelf);
+        Assert.Contains(Inv.GetItemAtSlot(2), node.itemAsset.drops.items);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void MeleeHitsForWeaponDamagePlusBonusAndTheDeadUnitDropsLoot()
+    {
+        Play();
+        Give("IronSword", 1);
+        Forest();
+        Hold(0);
+        Game.map.CurrentZone.AddEnemy(3, 1, A<UnitAsset>("Goblin"));
+        Unit goblin = Object.FindObjectsOfType<Unit>().OrderBy(u => u.Position.x).First();
+        Run("call AttackButton ActionButton.Down", "wait 0.1");
+        Assert.Contains("DmgText(Clone)/Text: \"9\"", Host.Screen());   // 8 + 2 attack - 1 defense
+        Assert.True(goblin.alive);
+        Run("wait 2", "call AttackButton ActionButton.Up");
+        Assert.False(goblin.alive);
+        Assert.NotNull(Inv.GetItemAtSlot(1));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void BowSpendsAnArrowOnEachShotAndSaysWhenOut()
+    {
+        Play();
+        Give("Bow", 1);
+        Forest();
+        Hold(0);
+        Swing();
+        Assert.Equal("Out of Arrow", Msg);
+        Assert.Equal(0, Count<Ammo>());
+        Give("Arrow", 2);
+        Swing();
+        Assert.True(Has("Arrow", 1) && !Has("Arrow", 2));
+        Assert.Equal(1, Count<Ammo>());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void MagicStaffSpendsManaOnABoltThatHitsForItsMagicAttack()
+    {
+        Play();
+        Give("MagicStaff", 1);
+        Forest();
+        Hold(0);
+        Game.map.CurrentZone.AddEnemy(5, 1, A<UnitAsset>("Slime"));
+        int mp = Game.player.Stats.currentMP;
+        Run("call AttackButton ActionButton.Down", "wait 0.1", "call AttackButton ActionButton.Up");
+        Assert.Equal(mp - 5, Game.player.Stats.currentMP);
+        Run("wait 0.5");
+        Assert.Contains("DmgText(Clone)/Text: \"10\"", Host.Screen());  // 6 + 4 magic attack
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void WalkingOverADropLootsIt()
+    {
+        Play();
+        Game.dropManager.DropItem(new Vector3(5, 1, 0), 0, 0, A<ItemAsset>("Stone"), 3);
+        Run("wait 1");
+        Walk("KeyRight", 0.7f);
+        Assert.True(Has("Stone", 3));
+        Assert.Equal(0, Count<ItemDrop>());
+    }
+
+    [Fact]
+    public void GunTrapIsPlacedAheadShootsEnemiesInRangeAndLoadsAmmoBoxesUnder90()
+    {
+        Play();
+        Give("AmmoBox", 3);
+        Give("GunTrap", 2);
+        Hold(1);
+        Swing();                                     // no traps in town
+        Assert.Equal(0, Count<GunTrap>());
+        Hold(0);
+        Forest();
+        Hold(1);
+        Swing();
+        GunTrap trap = Object.FindObjectOfType<GunTrap>();
+        Assert.Equal(X + 0.5f, trap.Position.x);
+        TextMeshPro shown = trap.GetComponentInChildren<TextMeshPro>();
+        Assert.Equal("30", shown.text);
+
+        Game.map.CurrentZone.AddEnemy(6, 1, A<UnitAsset>("Slime"));
+        Run("wait 1.5");
+        Assert.InRange(int.Parse(shown.text), 27, 29);
+        Hold(0);
+        Swing();
+        Assert.InRange(int.Parse(shown.text), 37, 39);
+        Assert.True(Has("AmmoBox", 2) && !Has("AmmoBox", 3));
+        trap.LoadSaveAmmo(90);
+        Swing();
+        Assert.Equal("90", shown.text);
+        Assert.True(Has("AmmoBox", 2));
+
+        Run("call KeyLeft DirectionalKeyPad.CanMove true", "call KeyLeft DirectionalKeyPad.CanMove false");
+        Hold(1);
+        Swing();
+        Assert.Contains(Object.FindObjectsOfType<GunTrap>(), t => t.Position.x == X - 0.5f);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void HealPickupHealsTheLivingLocalPlayerOnIt()
+    {
+        Play();
+        Forest();
+        Walk("KeyRight", 0.5f);                      // onto the pickup at 104
+        Game.player.TakeDamage(30);
+        Host.Find("HealPickup").SetActive(true);
+        Run("wait 0.2");
+        Assert.Equal(90, Game.player.Stats.currentHP);
+        Assert.Contains("DmgText(Clone)/Text: \"+20\"", Host.Screen());
+
+        Game.player.Suicide();
+        Host.Find("HealPickup").SetActive(false);
+        Host.Find("HealPickup").SetActive(true);
+        Run("wait 0.2");
+        Assert.Equal(0, Game.player.Stats.currentHP);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void DeathInTheArenaCountsDownThenReturnsToTown()
+    {
+        Play();
+        Give("Coin", 10);
+        Run("call Teleport UI_Teleport.Activate 1");
+        Walk("KeyRight", 2.7f);
+        Swing();
+        Run("call GameController GameController.Suicide", "call YesNoPrompt UI_YesNoPrompt.No");
+        Assert.False(Game.player.dead);
+        Run("call GameController GameController.Suicide", "call YesNoPrompt UI_YesNoPrompt.Yes");
+        Assert.True(Game.player.dead);
+        Assert.Contains("<color=red>10</color> seconds", Host.Screen());
+        Run("wait 10.5");
+        Assert.False(Game.player.dead);
+        Assert.Equal(-1, Game.map.myCurrentZone);
+        Assert.Equal(Game.town.entry.position, Game.player.transform.position);
+        Assert.False(Game.hud.gameover.gameObject.activeSelf);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void KeypadMovesOnlyAfterCanMoveAndJumpSpinsTheSprite()
+    {
+        Play();
+        Run("call KeyRight DirectionalKeyPad.Down", "wait 0.5");
+        Assert.Equal(2f, X);
+        Walk("KeyRight", 1);
+        Assert.False(Game.player.Left);
+        float x = X;
+        Assert.True(x > 5);
+        Walk("KeyLeft", 0.5f);
+        Assert.True(Game.player.Left && X < x);
+        Run("call JumpButton ActionButton.Down", "wait 0.2");
+        Assert.NotEqual(0f, Host.Find("Body").transform.localEulerAngles.z);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void NpcTalksToAnEmptyHandAndCompletesItsQuestForTheWood()
+    {
+        Play();
+        Walk("KeyRight", 8.1f);
+        Swing();
+        Assert.Equal("Welcome to town, traveller!", Line);
+        Run("call Conversation UI_Conversation.Next", "call Conversation UI_Conversation.Next");
+        Give("Wood", 4);
+        Swing();                                     // one short: the quest again
+        Assert.Equal("Welcome to town, traveller!", Line);
+        Run("call Conversation UI_Conversation.Next", "call Conversation UI_Conversation.Next");
+        Give("Wood", 1);
+        while (Inv.AddToInventory(A<ItemAsset>("Axe"), 1, true)) { }
+        Swing();
+        Assert.Equal("Inventory full.", Msg);
+        Assert.True(Has("Wood", 5));
+
+        Run("call Inventory InventoryManager.RemoveItems 30 1");
+        Swing();
+        Assert.Equal("Thank you! Take these apples.", Line);
+        Assert.True(Has("Apple", 3) && !Has("Wood", 1));
+        Assert.True(ES2.Exists(Definitions.m_CharacterSavePath + "&tag=quest_1"));
+        Run("call Conversation UI_Conversation.Next");
+        Swing();
+        Assert.Equal("Nice day, isn't it?", Line);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void WallBreaksAfterFivePickaxeHitsCompletesItsQuestAndStaysGone()
+    {
+        Play();
+        Give("Pickaxe", 1);
+        Give("Axe", 1);
+        Hold(1);
+        Walk("KeyRight", 8.85f);
+        Swing();
+        Assert.Equal("Need a better tool.", Msg);
+        Hold(0);
+        for (int i = 0; i < 5; i++)
+            Swing();
+        Run("wait 1");
+        Assert.False(Host.Find("Wall").activeSelf);
+        Assert.True(Has("CombineBook", 1));
+        Relaunch();
+        Assert.False(Host.Find("Wall").activeSelf);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TutorialIntroductionShowsOnce()
+    {
+        Play();
+        Run("call TutorialController TutorialController.Introduction");
+        Assert.Equal("Welcome to town, traveller!", Line);
+        Run("call Conversation UI_Conversation.Next", "call Conversation UI_Conversation.Next");
+        Relaunch();
+        Run("call TutorialController TutorialController.Introduction");
+        Assert.False(Host.Find("Conversation").activeSelf);
+    }
+
+    [Fact]
+    public void DaysCountOnTheClockTintTheSkyAndSwitchTownMusic()
+    {
+        Play();
+        SpriteRenderer sky = Find<SpriteRenderer>("Sky");
+        InMusicGroup night = Find<InMusicGroup>(DateTime.Now.Month == 12 ? "XmasMusic" : "NightMusic");
+        Run("wait 121");
+        Assert.Equal(0.63f, sky.color.b, 3);         // sunset
+        Run("wait 24");
+        Assert.Equal(0.96f, sky.color.b, 3);         // dusk
+        Assert.False(InAudio.Music.IsPlaying(night) && night.name == "NightMusic");
+        Run("wait 24");
+        Assert.Equal(0.25f, sky.color.b, 3);         // night
+        Assert.True(InAudio.Music.IsPlaying(night));
+        Run("wait 72");
+        Assert.Equal("Day 2", Find<TextMeshProUGUI>("DayText").text);
+        Assert.Equal(1f, sky.color.b, 3);
+        Run("call GameController GameController.Reset");
+        Assert.Equal(1, Game.time.day);
+        Assert.Empty(Engine.Errors);
+    }
+}
