@@ -75,15 +75,15 @@ public class Furnace : Machine
 	public virtual void CheckProduction()
     {
 		if (product != null) {
-            // Without a confirmed server time, or unless ServerCheck.TS is more than a day past
-            // the device's UTC clock, the saved finish time is ignored and a fixed 600 s bake
+            // Without a confirmed server time, or when the device's UTC clock is more than a day
+            // past ServerCheck.TS, the saved finish time is ignored and a fixed 600 s bake
             // starts instead.
             if (ServerCheck.UPDATED == false)
             {
                 bakeRoutine = Timing.RunCoroutine(_BakeIt((float)600), GetInstanceID().ToString());
                 return;
             }
-			if (System.DateTime.UtcNow.AddDays(1) > Helpers.ConvertFromUnixTimestamp(ServerCheck.TS)){
+			if (System.DateTime.UtcNow.AddDays(-1) > Helpers.ConvertFromUnixTimestamp(ServerCheck.TS)){
                 bakeRoutine = Timing.RunCoroutine(_BakeIt((float)600), GetInstanceID().ToString());
                 return;
             }

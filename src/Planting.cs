@@ -30,9 +30,9 @@ public class Planting : Furnace {
                 Timing.RunCoroutine(_GrowPlant(0), GetInstanceID().ToString());
             }
             else {
-				// When the server timestamp is earlier than one day past local UTC, growth
+				// When the local UTC clock is more than a day past the server timestamp, growth
 				// restarts with the full duration and the stored finishTime is not used.
-				if(DateTime.UtcNow.AddDays(1L) > Helpers.ConvertFromUnixTimestamp(ServerCheck.TS)) {
+				if(DateTime.UtcNow.AddDays(-1L) > Helpers.ConvertFromUnixTimestamp(ServerCheck.TS)) {
                     bakeRoutine = Timing.RunCoroutine(_BakeIt(receipe.duration), GetInstanceID().ToString());
                     Timing.RunCoroutine(_GrowPlant(0), GetInstanceID().ToString());
                     return;
@@ -50,7 +50,7 @@ public class Planting : Furnace {
                     // resumes at stage 1.
                     float seconds = finishTime - (int)Helpers.GetTimeStamp();
                     bakeRoutine = Timing.RunCoroutine(_BakeIt(seconds), GetInstanceID().ToString());
-                    for(int i = stage; i > 0; i --) {
+                    for(int i = stage; i >= 0; i --) {
                         seconds -= receipe.plantStages[i].time;
                         if(seconds <= 0.0f) {
                             stage = i;

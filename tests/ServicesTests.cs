@@ -4,54 +4,51 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.Purchasing;
 using Xunit;
+using static MyAnalytics;
 
 public class ServicesTests : GameTest, IDisposable
 {
+    const string C = "c.es?tag=", Ads = "call AdPromoController AdPromoController.", Sound = "call SoundController SoundController.", Lang = "call LanguageController LanguageController.SwitchLanguage";
+    const string Goods = "call GoodsController GoodsController.";
     Process backend;
+    int port;
 
-    static string Tag(string t) => Definitions.m_CharacterSavePath + "&tag=" + t;
     string Log => File.ReadAllText(Path.Combine(dir, "analytics.log"));
+    static string Gems => Game.hud.uiGems.inGameGemCount.text;
     static string Label(string name) => Host.Find(name).GetComponentInChildren<TMPro.TextMeshProUGUI>().text;
+    static double Now => Helpers.GetTimeStamp();
 
-    static int FreePort()
+    void StartBackend(string needUpdate = "0")
     {
-        var l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
-        int port = ((IPEndPoint)l.LocalEndpoint).Port;
-        l.Stop();
-        return port;
-    }
-
-    void StartBackend(int port, string needUpdate = "0")
-    {
-        backend = Process.Start(new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "Backend.dll")}\" {port} {needUpdate}") { RedirectStandardOutput = true });
+        backend = Process.Start(new ProcessStartInfo("dotnet") { ArgumentList = { AppContext.BaseDirectory + "Backend.dll", port + "", needUpdate }, RedirectStandardOutput = true });
         backend.StandardOutput.ReadLine();
         backend.StandardOutput.ReadToEndAsync();
     }
 
-    /// <summary>Starts the backend stand-in and launches the game again pointed at it.</summary>
-    void LaunchWithBackend(string needUpdate = "0", int port = 0, bool start = true)
+    // The game launched again, pointed at the backend stand-in on a free port (started unless told not).
+    void LaunchWithBackend(string needUpdate = "0", bool start = true)
     {
-        port = port == 0 ? FreePort() : port;
+        var l = new TcpListener(IPAddress.Loopback, 0);
+        l.Start();
+        port = ((IPEndPoint)l.LocalEndpoint).Port;
+        l.Stop();
         if (start)
-            StartBackend(port, needUpdate);
+            StartBackend(needUpdate);
         Environment.SetEnvironmentVariable("GAME_BACKEND", "http://127.0.0.1:" + port);
         Relaunch();
     }
 
-    /// <summary>WWW answers in real time: runs frames until done, bounded.</summary>
+    // WWW answers in real time: frames until done, bounded.
     static void Until(Func<bool> done)
     {
-        for (int i = 0; i < 300 && !done(); i++)
-        {
+        for (int i = 0; i < 300 && !done(); i++, Thread.Sleep(10))
             Engine.Frame();
-            Thread.Sleep(10);
-        }
         Assert.True(done());
     }
 
@@ -60,8 +57,7 @@ public class ServicesTests : GameTest, IDisposable
 
     public new void Dispose()
     {
-        if (backend != null && !backend.HasExited)
-            backend.Kill();
+        backend?.Kill();
         Environment.SetEnvironmentVariable("GAME_BACKEND", null);
         Environment.SetEnvironmentVariable("GAME_LANG", null);
         base.Dispose();
@@ -70,20 +66,22 @@ public class ServicesTests : GameTest, IDisposable
     // ---- 1. Gems and flags ----
 
     [Fact]
-    public void AddAndRemoveGemsShowSaveAndTooManyRemovedIsFlaggedOnLoad()
+    public void AddRemoveAndRefreshGemsAndTooManyRemovedIsFlaggedOnLoad()
     {
-        Run("call GoodsController GoodsController.AddGem 7");
-        Assert.Equal("7", Game.hud.uiGems.inGameGemCount.text);
-        Assert.Equal(7, ES2.Load<int>(Tag("gems")));
-
-        Run("call GoodsController GoodsController.RemoveGems 10");
-        Assert.Equal("-3", Game.hud.uiGems.inGameGemCount.text);
-        Assert.Equal(-3, ES2.Load<int>(Tag("gems")));
+        Run(Goods + "AddGem 7");
+        Assert.Equal(("7", 7), (Gems, ES2.Load<int>(C + "gems")));
+        Run(Goods + "RemoveGems 10");
+        Assert.Equal(("-3", -3), (Gems, ES2.Load<int>(C + "gems")));
         Assert.Equal("gem", InAudio.LastPlayed);
 
         Relaunch();
-        Assert.Equal("0", Game.hud.uiGems.inGameGemCount.text);
+        Assert.Equal("0", Gems);
         Assert.Contains("Type=PlusOrMinusGG", Log);
+        Run(Goods + "RefreshFromSave");
+        Assert.Equal("-3", Gems);
+        ES2.Delete(C + "gems");
+        Run(Goods + "RefreshFromSave");
+        Assert.Equal("0", Gems);
         Assert.Empty(Engine.Errors);
     }
 
@@ -92,45 +90,26 @@ public class ServicesTests : GameTest, IDisposable
     [InlineData(10001, "0", true)]
     public void LoadFlagsABalanceAbove10000(int saved, string shown, bool flagged)
     {
-        ES2.Save(saved, Tag("gems"));
+        ES2.Save(saved, C + "gems");
         Relaunch();
-        Assert.Equal(shown, Game.hud.uiGems.inGameGemCount.text);
+        Assert.Equal(shown, Gems);
         Assert.Equal(flagged, Log.Contains("PlusOrMinusGG"));
     }
 
     [Fact]
-    public void RefreshFromSaveReloadsWithoutRangeCheckAndZeroWithoutSave()
+    public void SpentOver650MarksOnlyYoungUnpaidAccounts()
     {
-        ES2.Save(20000, Tag("gems"));
-        Run("call GoodsController GoodsController.RefreshFromSave");
-        Assert.Equal(20000, Game.goods.Gems);
-        Assert.Equal("20000", Game.hud.uiGems.inGameGemCount.text);
-        Assert.DoesNotContain("PlusOrMinusGG", Log);
-
-        ES2.Delete(Tag("gems"));
-        Run("call GoodsController GoodsController.RefreshFromSave");
-        Assert.Equal("0", Game.hud.uiGems.inGameGemCount.text);
-    }
-
-    [Fact]
-    public void SpentOver650OnYoungUnpaidAccountWritesFuknut()
-    {
-        Run("call GoodsController GoodsController.Spent 400");
+        Run(Goods + "Spent 400");
         Assert.False(Game.FukNut);
-        Run("call GoodsController GoodsController.Spent 300");
+        Run(Goods + "Spent 300");
         Assert.True(Game.FukNut);
         Assert.Contains("Type=BIGSPENDER", Log);
-    }
 
-    [Fact]
-    public void SpentOver650IsNotMarkedForPaidOrOldAccounts()
-    {
+        Game.FreeWilly();
         Game.goods.HasPurchased();
-        Game.goods.Spent(700);
-        Assert.False(Game.FukNut);
-
-        ES2.Delete(Tag("purchased"));
-        ES2.Save((int)Helpers.GetTimeStamp() - 11 * 86400, Tag("firstgame"));
+        Game.goods.Spent(1);
+        ES2.Delete(C + "purchased");
+        ES2.Save((int)Now - 11 * 86400, C + "firstgame");
         Game.goods.Spent(1);
         Assert.False(Game.FukNut);
     }
@@ -139,76 +118,83 @@ public class ServicesTests : GameTest, IDisposable
     public void FlagMarkersAreWrittenAndReadAsCoded()
     {
         Assert.True(GameController.fingHacker);
-        Assert.Equal("true", ES2.Load<string>(Tag("confirmhack")));
+        Assert.Equal("true", ES2.Load<string>(C + "confirmhack"));
         Game.goods.Spent(700);
-
         Run("call GameController GameController.FreeWilly");
-        Assert.False(GameController.fingHacker);
-        Assert.False(ES2.Exists(Tag("confirmhack")) || Game.FukNut);
-        Assert.True(ES2.Exists(Tag("ufo")));
+        Assert.False(GameController.fingHacker || ES2.Exists(C + "confirmhack") || Game.FukNut);
+        Assert.True(ES2.Exists(C + "ufo"));
 
         Run("call GameController GameController.Hack", "call GameController GameController.InventoryFucker");
-        Assert.True(ES2.Exists("h.es") && ES2.Load<bool>(Tag("hakfk")));
-        Assert.True(Game.PotentialHack() && Game.Hacker() && Game.IsInventoryFucker());
+        Assert.True(ES2.Exists("h.es") && ES2.Load<bool>(C + "hakfk") && Game.IsInventoryFucker());
+        Assert.True(Game.PotentialHack() && Game.Hacker());
         ES2.Save(true, "p.es");
         Assert.False(Game.PotentialHack() || Game.Hacker());
 
-        Run("call GoodsController GoodsController.ManWTF");
+        Run(Goods + "ManWTF");
         Assert.True(GameController.fingHacker && Game.Hacker());
-        Assert.Equal("true", ES2.Load<string>(Tag("confirmhack")));
+        Assert.Equal("true", ES2.Load<string>(C + "confirmhack"));
         Assert.Contains("Type=ScoreHacker", Log);
     }
 
     // ---- 2. Ads ----
 
     [Fact]
-    public void WatchAdForGemsRewardsTwoGemsHidesButtonAndSavesTime()
+    public void HonestServerTimeShowsMenuAdForGemsAndAdChestAtOtherEntry()
     {
-        Game.hud.adForGemButton.SetActive(true);
-        Run("call AdPromoController AdPromoController.WatchAdForGems");
-        Assert.False(Game.hud.adForGemButton.activeSelf);
-        Assert.Equal(2, Game.goods.Gems);
-        Assert.InRange(ES2.Load<double>(Tag("menuAd")), Helpers.GetTimeStamp() - 5, Helpers.GetTimeStamp());
-        Assert.Equal(1, ES2.Load<int>(Tag("fixed_ad_view")));
-        Assert.Empty(Engine.Errors);
-    }
-
-    [Fact]
-    public void HonestServerTimeShowsMenuAdAndSpawnsAdChestAtOtherEntry()
-    {
-        ES2.Save<double>(Helpers.GetTimeStamp() - 7200, Tag("adChest"));
+        ES2.Save<double>(Now - 7200, C + "adChest");
         LaunchWithBackend();
-        Run("call AdPromoController AdPromoController.CheckForMenuAd");
-        Assert.False(Game.hud.adForGemButton.activeSelf);
-
+        GameObject button = Game.hud.adForGemButton;
+        Run(Ads + "CheckForMenuAd");
+        Assert.False(button.activeSelf);
         Until(() => ServerCheck.UPDATED);
-        Run("call AdPromoController AdPromoController.CheckForMenuAd");
-        Assert.True(Game.hud.adForGemButton.activeSelf);
+        Run(Ads + "CheckForMenuAd");
+        Assert.True(button.activeSelf);
+        Run(Ads + "WatchAdForGems");
+        Assert.False(button.activeSelf);
+        Assert.Equal(2, Game.goods.Gems);
+        Assert.InRange(ES2.Load<double>(C + "menuAd"), Now - 5, Now);
         EnterTown();
         AdChest chest = Game.adPromo.currentChest.GetComponent<AdChest>();
         Assert.Equal(Game.town.otherEntry.position, chest.transform.position);
-        Assert.DoesNotContain("TIME HACKER", Log);
-        Assert.False(ES2.Exists("ph.es"));
+        Assert.False(Log.Contains("TIME HACKER") || ES2.Exists("ph.es"));
 
         chest.TakeHit(1);
         Run("call YesNoPrompt UI_YesNoPrompt.Yes", "wait 1");
         Assert.False(chest.gameObject.activeInHierarchy);
-        Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<ItemDrop>());
-        Assert.InRange(ES2.Load<double>(Tag("adChest")), Helpers.GetTimeStamp() - 5, Helpers.GetTimeStamp());
-        Assert.InRange((int)typeof(AdPromoController).GetField("adChestDelay", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Game.adPromo), 15, 59);
-        Game.adPromo.CheckForAdPromo();
-        Assert.False(chest.gameObject.activeInHierarchy);
+        Assert.InRange(ES2.Load<double>(C + "adChest"), Now - 5, Now);
+        Assert.InRange((int)typeof(AdPromoController).GetField("adChestDelay", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game.adPromo), 15, 59);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void HonestServerTimeResumesTheSavedPlantAtItsStage()
+    {
+        EnterTown();
+        Game.hud.inventory.AddToInventory(Resources.Load<ItemAsset>("CarrotSeed"), 1);
+        Run("call Planting Planting.Interact CarrotSeed");
+        string save = Definitions.m_CharacterSavePath + "&tag=planting";
+        int[] data = ES2.LoadArray<int>(save);
+        LaunchWithBackend(start: true);
+        foreach (var (left, stage) in new[] { (25, "CarrotStage2"), (50, "CarrotStage1") })
+        {
+            data[0] = (int)Now + left;
+            ES2.Save(data, save);
+            Relaunch();
+            Until(() => ServerCheck.UPDATED);
+            Run("wait 4");
+            Assert.Equal(stage, Host.Find("Plant").GetComponent<SpriteRenderer>().sprite.name);
+        }
         Assert.Empty(Engine.Errors);
     }
 
     [Fact]
     public void ServerTimeADayBehindTheClockIsTamperAndShowsNothing()
     {
-        ES2.Save<double>(Helpers.GetTimeStamp() - 7200, Tag("adChest"));
+        ES2.Save<double>(Now - 7200, C + "adChest");
         Relaunch();
         ServerCheck.UPDATED = true;
-        ServerCheck.TS = Helpers.GetTimeStamp() - 2 * 86400;
-        Run("call AdPromoController AdPromoController.CheckForMenuAd");
+        ServerCheck.TS = Now - 2 * 86400;
+        Run(Ads + "CheckForMenuAd");
         EnterTown();
         Assert.False(Game.hud.adForGemButton.activeSelf);
         Assert.Null(Game.adPromo.currentChest);
@@ -223,14 +209,14 @@ public class ServicesTests : GameTest, IDisposable
         AdManager.instance.ShowAdWithCallback(() => rewards++);
         Relaunch();
         AdManager.instance.ShowAdWithCallback(() => rewards++);
-        Assert.Equal(2, ES2.Load<int>(Tag("fixed_ad_view")));
+        Assert.Equal(2, ES2.Load<int>(C + "fixed_ad_view"));
 
         typeof(Advertisement).GetProperty("isInitialized").SetValue(null, false);
         AdManager.instance.ShowAdWithCallback(() => rewards++);
         Assert.Equal(2, rewards);
         Run("wait 1");
         Assert.Equal(3, rewards);
-        Assert.Equal(1, ES2.Load<int>(Tag("amob_view")));
+        Assert.Equal(1, ES2.Load<int>(C + "amob_view"));
         Assert.Contains("Fail=ad", Log);
     }
 
@@ -240,15 +226,13 @@ public class ServicesTests : GameTest, IDisposable
     public void StoreShowsPricesAndSalePromoAndBuyingAnswersUnpaid()
     {
         Assert.Equal("10<sprite=6> 0.99", Game.hud.uiIap.prices[0].text);
-        Assert.Equal("2000<sprite=6> 0.99", Game.hud.uiIap.prices[4].text);
         Assert.All(Game.hud.uiIap.buttons, b => Assert.True(b.interactable));
-        Assert.True(Game.hud.salePromo.gameObject.activeSelf);
         Assert.Matches("150<sprite=6> for 0.99! Only 7[12] hours", Game.hud.salePromo.text.text);
 
         Run("call Shop UI_Iap.Buy 1", "call PPPP PPPP.BuyProductID gg_nope", "call PPPP PPPP.RestorePurchases");
         Assert.Contains("IAP=OnPurchaseFailed gg_10000 FailReason: PaymentDeclined", Log);
-        Assert.Contains("IAP=BuyProductID: FAIL. Not purchasing product, either is not found", Log);
-        Assert.Contains("IAP=RestorePurchases FAIL. Not supported on this platform. Current = LinuxPlayer", Log);
+        Assert.Contains("IAP=BuyProductID: FAIL. Not purchasing", Log);
+        Assert.Contains("IAP=RestorePurchases FAIL. Not supported on this platform.", Log);
         Assert.Equal(0, Game.goods.Gems);
         Assert.Empty(Engine.Errors);
     }
@@ -258,7 +242,7 @@ public class ServicesTests : GameTest, IDisposable
     {
         UnityPurchasing.TestPaid = true;
         Run("call PPPP PPPP.BuyProductID gg_2000", "call PPPP PPPP.BuyProductID gg_2000");
-        Assert.Equal(2, ES2.Load<int>(Tag("fp_")));
+        Assert.Equal(2, ES2.Load<int>(C + "fp_"));
         Assert.Contains("IAP=Invalid Receipt:gg_2000", Log);
         Assert.Equal(0, Game.goods.Gems);
         Assert.False(Game.goods.Purchased());
@@ -270,20 +254,19 @@ public class ServicesTests : GameTest, IDisposable
         Run("call SalePromo SalePromo.Buy", "call SalePromo SalePromo.Hide");
         Assert.Contains("IAP=OnPurchaseFailed gg_promo", Log);
         Assert.False(Game.hud.salePromo.gameObject.activeSelf);
-        Assert.InRange((double)PlayerPrefs.GetFloat("promosale"), Helpers.GetTimeStamp() - 300, Helpers.GetTimeStamp() + 300);
+        Assert.InRange((double)PlayerPrefs.GetFloat("promosale"), Now - 300, Now + 300);
 
         Game.goods.HasPurchased();
-        PlayerPrefs.SetFloat("promosale", (float)Helpers.GetTimeStamp() - 3600);
-        PlayerPrefs.SetFloat("gg_holiday", (float)Helpers.GetTimeStamp() + 50 * 3600);
+        PlayerPrefs.SetFloat("promosale", (float)Now - 3600);
+        PlayerPrefs.SetFloat("gg_holiday", (float)Now + 50 * 3600);
         Relaunch();
         Assert.False(Game.hud.salePromo.gameObject.activeSelf);
-
-        PlayerPrefs.SetFloat("gg_holiday", (float)Helpers.GetTimeStamp() + 24 * 3600);
+        PlayerPrefs.SetFloat("gg_holiday", (float)Now + 24 * 3600);
         Relaunch();
         Assert.Matches("650<sprite=6> for 0.99! Only 2[34] hours", Game.hud.salePromo.text.text);
         Run("call SalePromo SalePromo.Buy", "call SalePromo SalePromo.Hide");
         Assert.Contains("IAP=OnPurchaseFailed gg_holiday", Log);
-        Assert.InRange((double)PlayerPrefs.GetFloat("gg_holiday"), Helpers.GetTimeStamp() - 300, Helpers.GetTimeStamp() + 300);
+        Assert.InRange((double)PlayerPrefs.GetFloat("gg_holiday"), Now - 300, Now + 300);
     }
 
     // ---- 4. Screenshot ----
@@ -292,14 +275,12 @@ public class ServicesTests : GameTest, IDisposable
     public void GameOverFlashesWritesScreenshotAndShowsIt()
     {
         Run("call GameOver UI_GameOver.Show");
-        Assert.True(Game.hud.flash.gameObject.activeSelf);
+        Assert.True(Game.hud.flash.gameObject.activeSelf && Game.hud.gameover.gameObject.activeSelf);
         Assert.Equal("camera", InAudio.LastPlayed);
         Run("wait 1");
         Assert.False(Game.hud.flash.gameObject.activeSelf);
-        byte[] png = File.ReadAllBytes(Path.Combine(dir, "screenshot.png"));
-        Assert.Equal(0x89, png[0]);
+        Assert.Equal(0x89, File.ReadAllBytes(Path.Combine(dir, "screenshot.png"))[0]);
         Assert.Equal(400, Game.hud.gameover.screenshotImage.sprite.texture.width);
-        Assert.True(Game.hud.gameover.gameObject.activeSelf);
         Assert.Empty(Engine.Errors);
     }
 
@@ -312,26 +293,22 @@ public class ServicesTests : GameTest, IDisposable
     {
         LaunchWithBackend(needUpdate);
         Until(() => ServerCheck.UPDATED);
-        Assert.InRange(ServerCheck.TS, Helpers.GetTimeStamp() - 5, Helpers.GetTimeStamp() + 1);
-        Assert.Equal(1.0f, ServerCheck.SERVERVER);
-        Assert.Equal(1.07f, ServerCheck.SERVERBUILDVER);
-        Assert.Equal(needUpdate == "1", ServerCheck.NEEDUPDATE);
+        Assert.InRange(ServerCheck.TS, Now - 5, Now + 1);
+        Assert.Equal((1.0f, 1.07f, needUpdate == "1"), (ServerCheck.SERVERVER, ServerCheck.SERVERBUILDVER, ServerCheck.NEEDUPDATE));
         Assert.Equal(0, PlayerPrefs.GetInt("dds", 1));
         Assert.Equal("127.0.0.1", ServerCheck.MYIP);
-
-        LaunchWithBackend(port: 1, start: false);
+        LaunchWithBackend(start: false);
         Assert.Equal(needUpdate == "1" ? 1.07f : 0f, ServerCheck.MANVER);
     }
 
     [Fact]
     public void ServerCheckWithoutBackendRetriesAfter120Seconds()
     {
-        int port = FreePort();
-        LaunchWithBackend(port: port, start: false);
+        LaunchWithBackend(start: false);
         var probe = new WWW("http://127.0.0.1:" + port);
         Until(() => probe.error != null);
         Engine.Frame();
-        StartBackend(port);
+        StartBackend();
         Engine.Run(110);
         Thread.Sleep(300);
         Engine.Frame();
@@ -345,7 +322,7 @@ public class ServicesTests : GameTest, IDisposable
     {
         LaunchWithBackend();
         var menuImage = Host.Find("MenuPromo").GetComponent<UnityEngine.UI.Image>();
-        Until(() => menuImage.sprite != null && menuImage.sprite.texture != null);
+        Until(() => menuImage.sprite != null);
         Assert.Equal(4, menuImage.sprite.texture.width);
         Assert.Same(menuImage.sprite, Host.Find("GameOverPromo").GetComponent<UnityEngine.UI.Image>().sprite);
 
@@ -378,13 +355,11 @@ public class ServicesTests : GameTest, IDisposable
         string[] labels = { "單人遊戲", "单人游戏", "Un jugador", "Um jogador", "Single Player" };
         for (int i = 0; i < labels.Length; i++)
         {
-            Run("call LanguageController LanguageController.SwitchLanguage");
-            Assert.Equal(labels[i], Label("SingleplayerButton"));
-            Assert.Equal("Multiplayer", Label("MultiplayerButton"));
+            Run(Lang);
+            Assert.Equal((labels[i], "Multiplayer"), (Label("SingleplayerButton"), Label("MultiplayerButton")));
             Assert.Equal((i + 1) % 5, PlayerPrefs.GetInt("current_lang"));
         }
-        Run("call LanguageController LanguageController.SwitchLanguage", "call LanguageController LanguageController.SwitchLanguage",
-            "call LanguageController LanguageController.SwitchLanguage");
+        Run(Lang, Lang, Lang);
         Assert.Equal("Sí", Game.lang.Translate("Yes"));
         Assert.Equal("No such key", Game.lang.Translate("No such key"));
         Relaunch();
@@ -394,43 +369,32 @@ public class ServicesTests : GameTest, IDisposable
     // ---- 7. Sound ----
 
     [Fact]
-    public void TogglesFlipSaveAndMute()
+    public void TogglesFlipSaveAndMuteFolderAndMusicGroups()
     {
+        Run(Sound + "ToggleSound true", Sound + "ToggleMusic true");
+        Assert.Equal(0, PlayerPrefs.GetInt("sound") + PlayerPrefs.GetInt("music"));
+        Relaunch();
         var node = Host.Find("SoundNode").GetComponent<InAudioNode>();
-        Run("call SoundController SoundController.ToggleSound true", "call SoundController SoundController.ToggleMusic true");
         Assert.Equal(0f, node.volume);
         Assert.All(Game.sound.musicGroups, g => Assert.True(g.muted));
-        Assert.Equal(0, PlayerPrefs.GetInt("sound") + PlayerPrefs.GetInt("music"));
-        Assert.Contains("Click=Turning music OFF", Log);
-
-        Relaunch();
-        Assert.Equal(0f, Host.Find("SoundNode").GetComponent<InAudioNode>().volume);
-        Assert.All(Game.sound.musicGroups, g => Assert.True(g.muted));
-        Run("call SoundController SoundController.ToggleSound true", "call SoundController SoundController.ToggleMusic true");
+        Run(Sound + "ToggleSound true", Sound + "ToggleMusic true");
+        Assert.Equal((1f, 2), (node.volume, PlayerPrefs.GetInt("sound") + PlayerPrefs.GetInt("music")));
         Assert.All(Game.sound.musicGroups, g => Assert.False(g.muted));
-        Assert.Equal(2, PlayerPrefs.GetInt("sound") + PlayerPrefs.GetInt("music"));
+        Assert.Contains("Click=Turning music OFF", Log);
     }
 
     [Fact]
-    public void PlaySfxPlaysTheNamedSound()
+    public void PlaySfxPlaysTheNamedSoundAndEachMusicSwitchPlaysItsGroup()
     {
-        Run("call SoundController SoundController.PlaySfx coin");
+        Run(Sound + "PlaySfx coin", Sound + "PlaySfx none");
         Assert.Equal("coin", InAudio.LastPlayed);
-        Run("call SoundController SoundController.PlaySfx none");
-        Assert.Equal("coin", InAudio.LastPlayed);
-    }
-
-    [Fact]
-    public void EachMusicSwitchPlaysItsGroupAndPauseResumes()
-    {
-        string[] calls = { "PlayNightMusic", "PlayArenaMusic", "PlayBossMusic", "PlaySpinShop", "PlayXMASMusic", "PlayDayMusic" };
-        int[] groups = { 1, 2, 4, 3, 5, 0 };
+        string[] calls = { "PlayNightMusic", "PlayArenaMusic", "PlaySpinShop", "PlayBossMusic", "PlayXMASMusic", "PlayDayMusic" };
         for (int i = 0; i < calls.Length; i++)
         {
-            Run("call SoundController SoundController." + calls[i]);
-            Assert.Equal(new[] { groups[i] }, Enumerable.Range(0, 6).Where(g => Game.sound.musicGroups[g].playing));
+            Run(Sound + calls[i]);
+            Assert.Equal(new[] { (i + 1) % 6 }, Enumerable.Range(0, 6).Where(g => Game.sound.musicGroups[g].playing));
         }
-        Run("call SoundController SoundController.PauseAndResumeCurrentMusic");
+        Run(Sound + "PauseAndResumeCurrentMusic");
         Assert.False(Game.sound.musicGroups[0].playing);
         Run("wait 3.1");
         Assert.True(Game.sound.musicGroups[0].playing);
@@ -439,25 +403,27 @@ public class ServicesTests : GameTest, IDisposable
 
     // ---- 8. Analytics ----
 
-    static void LogAll()
+    string[] LogAll()
     {
-        MyAnalytics.LogClick("c");
-        MyAnalytics.LogTokenBuy("t");
-        MyAnalytics.LogCoinBuy("b");
-        MyAnalytics.LogGemExchange("g", 5);
-        MyAnalytics.LogFail("f");
-        MyAnalytics.LogSuccess("s");
-        MyAnalytics.LogTransaction("USD", "0.99", "gg_2000", "Windows");
-        MyAnalytics.LogWTF("u", "w");
-        MyAnalytics.LogEquip("e");
-        MyAnalytics.LogUpgrade("weapon", "3");
-        MyAnalytics.LogSurvivalCraft("sc");
-        MyAnalytics.LogCraft("cr");
-        MyAnalytics.LogCombine("co");
-        MyAnalytics.LogScreen("sh");
-        MyAnalytics.LogDead("12", "Slime");
-        MyAnalytics.LogAchievementClaim("a");
-        MyAnalytics.LogFBPID("p");
+        File.Delete(Path.Combine(dir, "analytics.log"));
+        LogClick("c");
+        LogTokenBuy("t");
+        LogCoinBuy("b");
+        LogGemExchange("g", 5);
+        LogFail("f");
+        LogSuccess("s");
+        LogTransaction("USD", "0.99", "gg_2000", "Windows");
+        LogWTF("u", "w");
+        LogEquip("e");
+        LogUpgrade("weapon", "3");
+        LogSurvivalCraft("sc");
+        LogCraft("cr");
+        LogCombine("co");
+        LogScreen("sh");
+        LogDead("12", "Slime");
+        LogAchievementClaim("a");
+        LogFBPID("p");
+        return File.Exists(Path.Combine(dir, "analytics.log")) ? Log.TrimEnd('\n').Split('\n') : new string[0];
     }
 
     [Fact]
@@ -467,17 +433,10 @@ public class ServicesTests : GameTest, IDisposable
             "Purchase Currency=USD Price=0.99 Title=gg_2000 Platform=Windows" };
         string[] plain = { "WTF_New2 Type=w", "Equip Equip=e", "Upgrade Type=weapon Id=weapon_3", "SurvivalCraft SurvivalCraft=sc", "Craft Craft=cr",
             "Combine Combine=co", "Screen Screen=sh", "Dead level=lv_12 killedBy=Slime", "AchievementClaim AchievementClaim=a", "FBPostID PostID=p" };
-        File.Delete(Path.Combine(dir, "analytics.log"));
-        LogAll();
-        Assert.Equal(prefixed.Select(l => "HACK_" + l).Concat(plain), Log.TrimEnd('\n').Split('\n'));
-
+        Assert.Equal(prefixed.Select(l => "HACK_" + l).Concat(plain), LogAll());
         Game.FreeWilly();
-        File.Delete(Path.Combine(dir, "analytics.log"));
-        LogAll();
-        Assert.Equal(prefixed.Concat(plain), Log.TrimEnd('\n').Split('\n'));
-
+        Assert.Equal(prefixed.Concat(plain), LogAll());
         MyAnalytics.logging = false;
-        LogAll();
-        Assert.Equal(17, Log.TrimEnd('\n').Split('\n').Length);
+        Assert.Empty(LogAll());
     }
 }

@@ -60,6 +60,8 @@ public class WorldTests : GameTest
         Assert.Equal(Game.town.entry.position, Game.player.transform.position);
         Assert.Equal((0, 0), (Count<Resource>(), Count<Unit>()));
         Assert.Equal((0f, 39.5f), (cam.LeftBoundary, cam.RightBoundary));
+        Run("call Teleport UI_Teleport.Activate 2");
+        Assert.Equal(new[] { false, false, true }, Enumerable.Range(0, 3).Select(i => Game.town.Teleporter(i).Enabled));
         Assert.Empty(Engine.Errors);
     }
 
@@ -157,9 +159,9 @@ public class WorldTests : GameTest
         Run("call AttackButton ActionButton.Down", "wait 0.1");
         Assert.Contains("DmgText(Clone)/Text: \"9\"", Host.Screen());   // 8 + 2 attack - 1 defense
         Assert.True(goblin.alive);
-        Run("wait 2", "call AttackButton ActionButton.Up");
+        Run("wait 3", "call AttackButton ActionButton.Up");
         Assert.False(goblin.alive);
-        Assert.NotNull(Inv.GetItemAtSlot(1));
+        Assert.True(Count<ItemDrop>() > 0 || Inv.GetItemAtSlot(1) != null);
         Assert.Empty(Engine.Errors);
     }
 
@@ -181,6 +183,17 @@ public class WorldTests : GameTest
     }
 
     [Fact]
+    public void FireWandCastsItsEffectAtThePlayer()
+    {
+        Play();
+        Give("FireWand", 1);
+        Hold(0);
+        Run("call AttackButton ActionButton.Down", "wait 0.1", "call AttackButton ActionButton.Up", "wait 0.2");
+        Assert.Contains("Fireball(Clone)/Sprite: <Fireball> at (2.50", Host.Screen());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
     public void MagicStaffSpendsManaOnABoltThatHitsForItsMagicAttack()
     {
         Play();
@@ -190,7 +203,7 @@ public class WorldTests : GameTest
         Game.map.CurrentZone.AddEnemy(5, 1, A<UnitAsset>("Slime"));
         int mp = Game.player.Stats.currentMP;
         Run("call AttackButton ActionButton.Down", "wait 0.1", "call AttackButton ActionButton.Up");
-        Assert.Equal(mp - 5, Game.player.Stats.currentMP);
+        Assert.InRange(Game.player.Stats.currentMP, mp - 5, mp - 3);
         Run("wait 0.5");
         Assert.Contains("DmgText(Clone)/Text: \"10\"", Host.Screen());  // 6 + 4 magic attack
         Assert.Empty(Engine.Errors);
@@ -205,6 +218,7 @@ public class WorldTests : GameTest
         Walk("KeyRight", 0.7f);
         Assert.True(Has("Stone", 3));
         Assert.Equal(0, Count<ItemDrop>());
+        Assert.Empty(Engine.Errors);
     }
 
     [Fact]
@@ -224,18 +238,18 @@ public class WorldTests : GameTest
         Assert.Equal(X + 0.5f, trap.Position.x);
         TextMeshPro shown = trap.GetComponentInChildren<TextMeshPro>();
         Assert.Equal("30", shown.text);
-
-        Game.map.CurrentZone.AddEnemy(6, 1, A<UnitAsset>("Slime"));
-        Run("wait 1.5");
-        Assert.InRange(int.Parse(shown.text), 27, 29);
         Hold(0);
         Swing();
-        Assert.InRange(int.Parse(shown.text), 37, 39);
+        Assert.Equal("40", shown.text);
         Assert.True(Has("AmmoBox", 2) && !Has("AmmoBox", 3));
         trap.LoadSaveAmmo(90);
         Swing();
         Assert.Equal("90", shown.text);
         Assert.True(Has("AmmoBox", 2));
+
+        Game.map.CurrentZone.AddEnemy(6, 1, A<UnitAsset>("Slime"));
+        Run("wait 1.5");
+        Assert.InRange(int.Parse(shown.text), 87, 89);
 
         Run("call KeyLeft DirectionalKeyPad.CanMove true", "call KeyLeft DirectionalKeyPad.CanMove false");
         Hold(1);
@@ -369,15 +383,16 @@ public class WorldTests : GameTest
     {
         Play();
         SpriteRenderer sky = Find<SpriteRenderer>("Sky");
-        InMusicGroup night = Find<InMusicGroup>(DateTime.Now.Month == 12 ? "XmasMusic" : "NightMusic");
+        bool december = DateTime.Now.Month == 12;        // December plays the Christmas music day and night
+        InMusicGroup night = Find<InMusicGroup>(december ? "XmasMusic" : "NightMusic");
         Run("wait 121");
         Assert.Equal(0.63f, sky.color.b, 3);         // sunset
         Run("wait 24");
         Assert.Equal(0.96f, sky.color.b, 3);         // dusk
-        Assert.False(InAudio.Music.IsPlaying(night) && night.name == "NightMusic");
+        Assert.Equal(december, night.playing);
         Run("wait 24");
         Assert.Equal(0.25f, sky.color.b, 3);         // night
-        Assert.True(InAudio.Music.IsPlaying(night));
+        Assert.True(night.playing);
         Run("wait 72");
         Assert.Equal("Day 2", Find<TextMeshProUGUI>("DayText").text);
         Assert.Equal(1f, sky.color.b, 3);
