@@ -1,6 +1,5 @@
 using UnityEngine;
 using DG.Tweening;
-using rds;
 
 /// <summary>
 /// The chest AdPromoController puts in town: hit, it offers an ad, and watching it drops the chest's
@@ -38,17 +37,7 @@ public class AdChest : Objects
             return;
         alive = false;
         GameController gc = GameController.instance;
-        int amount = Random.Range(itemAsset.minDrop, itemAsset.maxDrop + 1);
-        if (amount > 0 && itemAsset.drops != null)
-        {
-            itemAsset.drops.lootTable.rdsCount = amount;
-            foreach (IRDSObject o in itemAsset.drops.lootTable.rdsResult)
-            {
-                RDSItem r = o as RDSItem;
-                if (r != null && r.ItemAssetId.prefab != null)
-                    gc.dropManager.DropItem(myTransform.position, Random.Range(-150, 150), Random.Range(200, 250), r.ItemAssetId, 1, gc.map.myCurrentZone, true);
-            }
-        }
+        ItemDrop.DropLoot(itemAsset.drops.lootTable, Random.Range(itemAsset.minDrop, itemAsset.maxDrop + 1), myTransform.position, gc.map.myCurrentZone, true);
         gc.sound.PlaySfx(itemAsset.deadSound);
         gc.adPromo.AdChestOpened();
         Remove();

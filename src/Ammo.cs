@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// A shot (the ammo item's prefab): flies straight at the item's ammoSpeed for its lifeTime and hits
-/// the first enemy it touches. On the enemy missile layer it hits the local player instead.
+/// the first enemy it touches.
 /// </summary>
 public class Ammo : MonoBehaviour
 {
@@ -28,8 +28,7 @@ public class Ammo : MonoBehaviour
         this.direction = direction == 0 ? -1f : 1f;
         pos.y += itemAsset.yBuffer;
         myTransform.position = pos;
-        if (sprite != null)
-            sprite.flipX = direction == 0;
+        sprite.flipX = direction == 0;
         damage = itemAsset.Damage + extraDmg;
         endTime = Time.time + itemAsset.lifeTime;
         flying = true;
@@ -48,27 +47,15 @@ public class Ammo : MonoBehaviour
 
     void OnTriggerEnter2D(Collider2D col)
     {
-        if (!flying)
+        if (!flying || col.gameObject.layer != Definitions.kEnemyLayer)
             return;
-        if (gameObject.layer == Definitions.kEnemyMissile)
-        {
-            PlayerController player = GameController.instance.player;
-            if (player != null && col.gameObject == player.gameObject && !player.dead)
-            {
-                player.TakeDamage(damage);
-                Done();
-            }
-        }
-        else if (col.gameObject.layer == Definitions.kEnemyLayer)
-        {
-            Unit unit = col.GetComponent<Unit>();
-            if (unit == null || !unit.alive)
-                return;
-            // Every client flies its own copy of a shot; the master's copy deals the damage.
-            if (PhotonNetwork.isMasterClient)
-                unit.TakeDamage(damage, itemAsset.knockbackMultiplier);
-            Done();
-        }
+        Unit unit = col.GetComponent<Unit>();
+        if (unit == null || !unit.alive)
+            return;
+        // Every client flies its own copy of a shot; the master's copy deals the damage.
+        if (PhotonNetwork.isMasterClient)
+            unit.TakeDamage(damage, itemAsset.knockbackMultiplier);
+        Done();
     }
 
     void Done()

@@ -7,6 +7,5 @@ public enum Chance
     Common_1000 = 1000,
     Uncommon_500 = 500,
     Rare_100 = 100,
-    Epic_25 = 25,
     Legendary_5 = 5
 }

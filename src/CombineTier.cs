@@ -1,6 +1,5 @@
 public enum CombineTier
 {
     Tier1,
-    Tier2,
-    Tier3
+    Tier2
 }

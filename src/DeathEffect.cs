@@ -3,7 +3,5 @@
 /// </summary>
 public enum DeathEffect
 {
-    none = 0,
-    smoke = 10011,
-    explosion = 10012
+    none = 0
 }

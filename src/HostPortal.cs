@@ -36,7 +36,7 @@ public class HostPortal : Objects
 
     public void ClearOldHostPortal(string userId)
     {
-        if (hostId != null && hostId == userId)
+        if (hostId == userId)
             Disable();
     }
 

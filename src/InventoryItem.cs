@@ -19,4 +19,15 @@ public class InventoryItem
     public int Quantity { get { return useQty; } }
 
     public Sprite Sprite { get { return asset != null ? asset.sprite : null; } }
+
+    /// <summary>
+    /// A null asset empties the slot.
+    /// </summary>
+    public void Set(ItemAsset asset, int qty)
+    {
+        assetId = asset != null ? asset.id : -1;
+        this.asset = asset;
+        quantity = qty;
+        useQty = qty;
+    }
 }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using DG.Tweening;
+using rds;
 
 /// <summary>
 /// An item lying in the world (the item's prefab). It hops out from where it was dropped; the local
@@ -65,5 +66,15 @@ public class ItemDrop : Objects
     {
         alive = false;
         Remove();
+    }
+
+    /// <summary>
+    /// amount draws from the table, each dropped as one item hopping out from pos.
+    /// </summary>
+    public static void DropLoot(RDSTable table, int amount, Vector3 pos, int zone, bool local)
+    {
+        table.rdsCount = amount;
+        foreach (RDSItem r in table.rdsResult)
+            GameController.instance.dropManager.DropItem(pos, Random.Range(-150, 150), Random.Range(200, 250), r.ItemAssetId, 1, zone, local);
     }
 }

@@ -23,24 +23,23 @@ public class Npc : MonoBehaviour
     /// </summary>
     public bool HasQuest()
     {
-        return quest != null && quest.TriggerQuest() != null;
+        return quest.TriggerQuest() != null;
     }
 
     public void Talk()
     {
         GameController gc = GameController.instance;
         string title = gc.lang.Translate(npcName);
-        QuestAsset current = quest != null ? quest.TriggerQuest() : null;
+        QuestAsset current = quest.TriggerQuest();
         if (current == null)
         {
-            if (dialogs != null && dialogs.Length > 0)
-                gc.hud.conversation.Show(dialogAnim, title, dialogs);
+            gc.hud.conversation.Show(dialogAnim, title, dialogs);
         }
         else if (!current.started)
         {
             gc.hud.conversation.Show(dialogAnim, title, current.dialogs, current.BeginQuest);
         }
-        else if (current.required == null || current.CheckComplete())
+        else if (current.CheckComplete())
         {
             current.CompleteQuest();
             if (current.completed)

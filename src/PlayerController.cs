@@ -93,8 +93,7 @@ public class PlayerController : Photon.MonoBehaviour
         stats.StatsFromBase(race);
         Register();
         SetProperty("dead", 0);
-        gc.hud.inventory.Load();
-        gc.hud.inventory.LoadEquipment();
+        ReloadEquipmentFromSave();
         // Equipment raised the maximums; start full.
         stats.AddHP(stats.MaxHP);
         stats.AddMP(stats.MaxMP);
@@ -134,7 +133,6 @@ public class PlayerController : Photon.MonoBehaviour
         {
             nextRegen = Time.time + regenInterval;
             stats.AddMP(stats.CanRegenMP ? 2 : 1);
-            stats.AddStamina(1);
             if (stats.CanRegenHP)
                 stats.AddHP(1);
         }
@@ -199,7 +197,7 @@ public class PlayerController : Photon.MonoBehaviour
                 gc.hud.inventory.UseEquipped();
             }
         }
-        else if (trigger != null)
+        else
         {
             trigger.Swing();
         }
@@ -258,7 +256,7 @@ public class PlayerController : Photon.MonoBehaviour
                 UpdateShieldSprite();
                 break;
             default:
-                ItemProperty[] props = has && item.ringProperties != null ? item.ringProperties : new ItemProperty[0];
+                ItemProperty[] props = has ? item.ringProperties : new ItemProperty[0];
                 stats.ring1 = props.Length > 0 ? props[0] : ItemProperty.none;
                 stats.ring2 = props.Length > 1 ? props[1] : ItemProperty.none;
                 regenInterval = has && item.interval > 0 ? item.interval : 3f;
@@ -281,11 +279,8 @@ public class PlayerController : Photon.MonoBehaviour
 
     void ShowItem(SpriteRenderer renderer, ItemAsset item)
     {
-        if (renderer != null)
-        {
-            renderer.sprite = item != null ? item.sprite : null;
-            renderer.enabled = item != null;
-        }
+        renderer.sprite = item != null ? item.sprite : null;
+        renderer.enabled = item != null;
     }
 
     public void UpdateArmorSprite()
@@ -322,14 +317,14 @@ public class PlayerController : Photon.MonoBehaviour
     void SummonPet(ItemAsset item)
     {
         UnitAsset unit = GameController.instance.unitsList.Unit(item.id);
-        if (unit == null || unit.prefab == null || item == petItem)
+        if (item == petItem)
             return;
         UnsummonPet(0, true);
         pet = FastPoolManager.GetPool(unit.id, unit.prefab, true).FastInstantiate();
         pet.transform.position = Position;
         petItem = item;
         petUnit = unit;
-        nextPetHeal = Time.time + PetInterval;
+        nextPetHeal = Time.time + item.interval;
     }
 
     public void UnsummonPet(int id, bool force)
@@ -342,8 +337,6 @@ public class PlayerController : Photon.MonoBehaviour
         petUnit = null;
     }
 
-    float PetInterval { get { return petItem.interval > 0 ? petItem.interval : 10f; } }
-
     void UpdatePet()
     {
         if (pet == null)
@@ -353,7 +346,7 @@ public class PlayerController : Photon.MonoBehaviour
         pet.transform.position = Vector3.Lerp(pet.transform.position, p, Time.deltaTime * 3);
         if (Time.time >= nextPetHeal)
         {
-            nextPetHeal = Time.time + PetInterval;
+            nextPetHeal = Time.time + petItem.interval;
             if (AddHP(petUnit.maxHp))
             {
                 HealText(petUnit.maxHp);
@@ -399,7 +392,7 @@ public class PlayerController : Photon.MonoBehaviour
         // Where death does not send to town, the last one standing ends the game.
         if (zone != null && !zone.zoneAsset.townOnDeath && GameOver())
             return;
-        if (zone != null && zone.zoneAsset.canResurrect && !PhotonNetwork.offlineMode && resurrectZone != null)
+        if (zone != null && zone.zoneAsset.canResurrect && !PhotonNetwork.offlineMode)
             resurrectZone.SetActive(true);
         // Ends in GameController.BackToTown unless a teammate revives first.
         gc.hud.deathCountDown.StartCountDown(resurrectSeconds);
@@ -438,8 +431,7 @@ public class PlayerController : Photon.MonoBehaviour
         dead = false;
         stats.currentHP = stats.MaxHP;
         SetProperty("dead", 0);
-        if (resurrectZone != null)
-            resurrectZone.SetActive(false);
+        resurrectZone.SetActive(false);
         GameController.instance.hud.deathCountDown.EndCountDown();
     }
 

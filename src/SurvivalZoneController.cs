@@ -63,7 +63,7 @@ public class SurvivalZoneController : Zone
         for (int i = 0; i < day + 2; i++)
         {
             Vector3 p = enemyPoints[Random.Range(0, enemyPoints.Length)].localPosition;
-            AddEnemy(p.x, p.y, Draw(list));
+            AddEnemy(p.x, p.y, Draw(list.lootTable).UnitAssetId);
         }
     }
 
@@ -73,8 +73,7 @@ public class SurvivalZoneController : Zone
         Save();
         if (days <= 0)
             return;
-        if (gc.survivalCurrency != null)
-            gc.hud.inventory.AddToInventory(gc.survivalCurrency, days, true);
+        gc.hud.inventory.AddToInventory(gc.survivalCurrency, days, true);
         gc.hud.message.Show(days + gc.lang.Translate(Definitions.kDaysRewardText), true);
         gc.social.PostHighScore(days);
     }
@@ -113,11 +112,7 @@ public class SurvivalZoneController : Zone
             return;
         int[] t = ES2.LoadArray<int>(TrapPath);
         for (int i = 0; i + 5 < t.Length; i += 6)
-        {
-            ItemAsset item = gc.itemList.Item(t[i]);
-            if (item != null)
-                gc.dropManager.PlaceItem(new Vector3(t[i + 1] / 100f, t[i + 2] / 100f, 5), item, zoneAsset.zoneId, t[i + 3] == 1, true, t[i + 4], t[i + 5]);
-        }
+            gc.dropManager.PlaceItem(new Vector3(t[i + 1] / 100f, t[i + 2] / 100f, 5), gc.itemList.Item(t[i]), zoneAsset.zoneId, t[i + 3] == 1, true, t[i + 4], t[i + 5]);
     }
 
     public void DeleteSurvivalSave()

@@ -9,12 +9,12 @@ public class Trap : Objects
 {
     protected int hp;
     protected int zone = -1;
-    float nextAttack, expire;
+    float nextAttack;
 
     protected virtual void Start()
     {
         // Copies made on the other clients by the master's PhotonNetwork.Instantiate.
-        if (!inited && photonView != null && photonView.instantiationData != null)
+        if (!inited && photonView.instantiationData != null)
         {
             inited = true;
             alive = true;
@@ -32,7 +32,6 @@ public class Trap : Objects
         collider.enabled = true;
         sprite.color = Color.white;
         sprite.flipX = left;
-        expire = itemAsset.trapLifeTime > 0 ? Time.time + itemAsset.trapLifeTime : 0;
         GameController.instance.map.AddSpawned(this);
     }
 
@@ -48,12 +47,6 @@ public class Trap : Objects
     public override bool Left()
     {
         return sprite.flipX;
-    }
-
-    void Update()
-    {
-        if (alive && expire > 0 && Time.time >= expire)
-            Break();
     }
 
     public override bool TakeHit(int dmg)
@@ -86,12 +79,6 @@ public class Trap : Objects
     {
         alive = false;
         GameController.instance.sound.PlaySfx(itemAsset.deadSound);
-        if ((int)itemAsset.deathEffect > 10000)
-        {
-            FastPool pool = FastPoolManager.GetPool((int)itemAsset.deathEffect);
-            if (pool != null)
-                pool.FastInstantiate(null).transform.position = myTransform.position;
-        }
         Remove();
     }
 }

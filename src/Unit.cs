@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using DG.Tweening;
-using rds;
 using TMPro;
 
 /// <summary>
@@ -15,13 +14,13 @@ public class Unit : Objects
     Zone zone;
     int hp;
     int facing = 1;
-    float nextAttack, nextShot, nextTurn;
+    float nextAttack, nextTurn;
     bool blocked;
 
     void Start()
     {
         // Copies made on the other clients by the master's PhotonNetwork.Instantiate.
-        if (!inited && photonView != null && photonView.instantiationData != null)
+        if (!inited && photonView.instantiationData != null)
         {
             object[] data = photonView.instantiationData;
             Init(GameController.instance.map.Zone((int)data[0]), GameController.instance.unitsList.Unit((int)data[1]), myTransform.position);
@@ -50,11 +49,10 @@ public class Unit : Objects
 
         PlayerController target = Target();
         Vector3 p = myTransform.position;
-        float dx = 0, dy = 0;
+        float dx = 0;
         if (target != null)
         {
             dx = target.Position.x - p.x;
-            dy = unitAsset.air ? target.Position.y - p.y : 0;
         }
         else if (unitAsset.canWander)
         {
@@ -70,32 +68,15 @@ public class Unit : Objects
         {
             facing = dx < 0 ? -1 : 1;
             sprite.flipX = dx < 0;
-        }
-        // A trap in the way holds the unit back.
-        if (!blocked)
-        {
-            float step = Speed * Time.deltaTime;
-            if (dx > 0.1f || dx < -0.1f)
-                p.x += facing * step;
-            if (dy > 0.1f || dy < -0.1f)
-                p.y += (dy < 0 ? -1 : 1) * step;
-            myTransform.position = p;
+            // A trap in the way holds the unit back.
+            if (!blocked)
+            {
+                p.x += facing * unitAsset.maxVelocity * Time.deltaTime;
+                myTransform.position = p;
+            }
         }
         blocked = false;
-
-        if (target != null && unitAsset.rangeAttack != null && Time.time >= nextShot && System.Math.Abs(dx) <= unitAsset.rangeAttackDistance)
-        {
-            nextShot = Time.time + AttackInterval;
-            if (PhotonNetwork.offlineMode)
-                RPCShoot(facing < 0 ? 0 : 1, p);
-            else
-                photonView.RPC("RPCShoot", PhotonTargets.All, facing < 0 ? 0 : 1, p);
-        }
     }
-
-    float Speed { get { return unitAsset.maxVelocity > 0 ? unitAsset.maxVelocity : unitAsset.moveSpeed / 20f; } }
-
-    float AttackInterval { get { return unitAsset.attackSpeed > 0 ? unitAsset.attackSpeed : 1f; } }
 
     PlayerController Target()
     {
@@ -118,13 +99,6 @@ public class Unit : Objects
         return best;
     }
 
-    [PunRPC]
-    void RPCShoot(int direction, Vector3 pos)
-    {
-        ItemAsset ammo = unitAsset.rangeAttack;
-        FastPoolManager.GetPool(ammo.id, ammo.prefab).FastInstantiate().GetComponent<Ammo>().Shoot(direction, pos, unitAsset.damage);
-    }
-
     /// <summary>
     /// Each client hurts its own player; any client's copy of a trap slows the unit.
     /// </summary>
@@ -137,7 +111,7 @@ public class Unit : Objects
             PlayerController player = GameController.instance.player;
             if (unitAsset.canAttack && player != null && col.gameObject == player.gameObject && !player.dead && Time.time >= nextAttack)
             {
-                nextAttack = Time.time + AttackInterval;
+                nextAttack = Time.time + unitAsset.attackSpeed;
                 player.TakeDamage(unitAsset.damage);
             }
             return;
@@ -148,7 +122,7 @@ public class Unit : Objects
             blocked = true;
             if (unitAsset.canAttack && Authority && Time.time >= nextAttack)
             {
-                nextAttack = Time.time + AttackInterval;
+                nextAttack = Time.time + unitAsset.attackSpeed;
                 trap.TakeHit(unitAsset.damage);
             }
         }
@@ -188,7 +162,7 @@ public class Unit : Objects
         if (hp <= 0)
         {
             alive = false;
-            if (!unitAsset.localDropOnly && !NetworkManager.resumeWipe)
+            if (!NetworkManager.resumeWipe)
                 Drop();
             if (PhotonNetwork.offlineMode)
                 RPCUnitDie();
@@ -201,44 +175,22 @@ public class Unit : Objects
     void RPCUnitDie()
     {
         alive = false;
-        // Local-only loot is rolled by every client for its own player.
-        if (unitAsset.localDropOnly && !NetworkManager.resumeWipe)
-            Drop();
         GameController.instance.sound.PlaySfx(unitAsset.deathSound);
-        if ((int)unitAsset.deathId > 10000)
-        {
-            FastPool pool = FastPoolManager.GetPool((int)unitAsset.deathId);
-            if (pool != null)
-                pool.FastInstantiate(null).transform.position = myTransform.position;
-        }
         Remove();
     }
 
     void Drop()
     {
-        DropManager drops = GameController.instance.dropManager;
-        Vector3 pos = myTransform.position;
         int zoneId = zone.zoneAsset.zoneId;
         if (unitAsset.alwaysDrop != null)
-            drops.DropItem(pos, Random.Range(-150, 150), Random.Range(200, 250), unitAsset.alwaysDrop, 1, zoneId, unitAsset.localDropOnly);
-
-        int amount = Random.Range(unitAsset.minLoot, unitAsset.maxLoot + 1);
-        if (amount <= 0 || unitAsset.lootTable == null)
-            return;
-        unitAsset.lootTable.rdsCount = amount;
-        foreach (IRDSObject o in unitAsset.lootTable.rdsResult)
-        {
-            RDSItem r = o as RDSItem;
-            if (r != null && r.ItemAssetId != null && r.ItemAssetId.prefab != null)
-                drops.DropItem(pos, Random.Range(-150, 150), Random.Range(200, 250), r.ItemAssetId, 1, zoneId, unitAsset.localDropOnly);
-        }
+            GameController.instance.dropManager.DropItem(myTransform.position, Random.Range(-150, 150), Random.Range(200, 250), unitAsset.alwaysDrop, 1, zoneId);
+        ItemDrop.DropLoot(unitAsset.lootTable, Random.Range(unitAsset.minLoot, unitAsset.maxLoot + 1), myTransform.position, zoneId, false);
     }
 
     public override void Remove()
     {
         alive = false;
-        if (zone != null)
-            zone.TrackEnemy(this, false);
+        zone.TrackEnemy(this, false);
         if (PhotonNetwork.offlineMode)
             FastPoolManager.GetPool(unitAsset.id, unitAsset.prefab, true).FastDestroy(gameObject);
         else
@@ -251,8 +203,6 @@ public class Unit : Objects
     public static void FloatText(Vector3 pos, string text, Color color)
     {
         FastPool pool = FastPoolManager.GetPool(Definitions.kDmgTextPoolId);
-        if (pool == null)
-            return;
         GameObject go = pool.FastInstantiate(null);
         TextMeshPro label = go.GetComponentInChildren<TextMeshPro>();
         label.text = text;

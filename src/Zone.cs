@@ -68,7 +68,7 @@ public class Zone : Photon.MonoBehaviour
             gc.player.transform.position = gc.town.entry.position;
     }
 
-    protected static void SetZoneProperty(int zone)
+    static void SetZoneProperty(int zone)
     {
         Hashtable h = new Hashtable();
         h["zone"] = zone;
@@ -94,17 +94,11 @@ public class Zone : Photon.MonoBehaviour
         {
             for (int i = 0; i < resourcePoints.Length; i++)
             {
-                resources.lootTable.rdsCount = 1;
-                foreach (IRDSObject o in resources.lootTable.rdsResult)
-                {
-                    RDSItem r = o as RDSItem;
-                    if (r == null || r.ItemAssetId.prefab == null)
-                        continue;
-                    if (PhotonNetwork.offlineMode)
-                        RPCSpawnNode(i, r.ItemAssetId.id);
-                    else
-                        photonView.RPC("RPCSpawnNode", PhotonTargets.All, i, r.ItemAssetId.id);
-                }
+                int id = Draw(resources.lootTable).ItemAssetId.id;
+                if (PhotonNetwork.offlineMode)
+                    RPCSpawnNode(i, id);
+                else
+                    photonView.RPC("RPCSpawnNode", PhotonTargets.All, i, id);
             }
         }
         // The arena spawns its own when its trigger starts it.
@@ -190,9 +184,7 @@ public class Zone : Photon.MonoBehaviour
     public void AddEnemy(float x, float y, UnitAsset unit = null)
     {
         if (unit == null)
-            unit = Draw(enemyList);
-        if (unit == null || unit.prefab == null)
-            return;
+            unit = Draw(enemyList.lootTable).UnitAssetId;
         Vector3 p = myTransform.position;
         Vector3 pos = new Vector3(p.x + x, p.y + y, p.z);
         GameObject go = PhotonNetwork.offlineMode
@@ -201,17 +193,11 @@ public class Zone : Photon.MonoBehaviour
         go.GetComponent<Unit>().Init(this, unit, pos);
     }
 
-    protected static UnitAsset Draw(UnitAssetList list)
+    protected static RDSItem Draw(RDSTable table)
     {
-        if (list == null)
-            return null;
-        list.lootTable.rdsCount = 1;
-        foreach (IRDSObject o in list.lootTable.rdsResult)
-        {
-            RDSItem r = o as RDSItem;
-            if (r != null)
-                return r.UnitAssetId;
-        }
+        table.rdsCount = 1;
+        foreach (RDSItem r in table.rdsResult)
+            return r;
         return null;
     }
 
@@ -238,11 +224,7 @@ public class Zone : Photon.MonoBehaviour
     {
         Unit[] list = enemies.ToArray();
         for (int i = 0; i < list.Length; i++)
-        {
-            if (list[i] != null)
-                list[i].Remove();
-        }
-        enemies.Clear();
+            list[i].Remove();
     }
 
     /// <summary>

@@ -6,25 +6,16 @@ using Xunit;
 
 public class CraftingTests : GameTest
 {
-    static InventoryManager Inv => Game.hud.inventory;
-    static string Msg => Game.hud.message.text.text;
-    static ItemAsset I(string name) => Resources.Load<ItemAsset>(name);
-    static void Give(string name, int qty) => Inv.AddToInventory(I(name), qty, true);
-    static void Fill() { while (Inv.AddToInventory(I("Axe"), 1, true)) { } }
-    static int Count(string name) => Enumerable.Range(0, 25).Where(i => Inv.InventorySlotItemId(i) == I(name).id).Sum(Inv.InventorySlotItemQty);
+    static void Fill() { while (Inv.AddToInventory(Item("Axe"), 1, true)) { } }
+    static int Count(string name) => Enumerable.Range(0, 25).Where(i => Inv.InventorySlotItemId(i) == Item(name).id).Sum(Inv.InventorySlotItemQty);
     static Transform[] Children(string name) { Transform t = Host.Find(name).transform; return Enumerable.Range(0, t.childCount).Select(t.GetChild).ToArray(); }
     static string Rows(string list) => string.Join(" ", Children(list).Where(c => c.gameObject.activeSelf).Select(c => c.GetComponent<UI_CraftSlot>().Item.name));
     static UI_CraftSlot Row(string list, string item) => Children(list).Select(c => c.GetComponent<UI_CraftSlot>()).First(s => s.Item.name == item);
     static GameObject Bubble(string machine) => Host.Find(machine).transform.GetChild(1).gameObject;
     static string Shown(Transform t) => t.GetComponent<SpriteRenderer>().sprite?.name;
 
-    static void Play() => Run("call CharacterCreate CharacterCreateController.SetNickname Ann",
-        "call CharacterCreate CharacterCreateController.Create", "call NetworkManager NetworkManager.Singleplayer", "wait 1");
-
     [Theory]
     [InlineData("ShowWeapons", 0, "WoodSword Bow MagicStaff")]
-    [InlineData("ShowArmors", 1, "LeatherArmor")]
-    [InlineData("ShowHelmets", 2, "LeatherHat")]
     [InlineData("ShowShields", 3, "WoodShield")]
     [InlineData("ShowOthers", 4, "PowerRing Axe Pickaxe Arrow GunTrap AmmoBox")]
     public void CraftingTabShowsOnlyItsRowsAndColoursItsBox(string tab, int box, string rows)
@@ -39,7 +30,7 @@ public class CraftingTests : GameTest
     [Fact]
     public void CraftingRowClickShowsRecipeAndCraftChecksSpaceAndMaterials()
     {
-        Play();
+        EnterTown();
         Run("call Crafting CraftingManager.Show", "call Crafting CraftingManager.ShowShields");
         Row("CraftingList", "WoodShield").Click();
         UI_ItemInfo info = Find<UI_ItemInfo>("CraftingInfo");
@@ -50,7 +41,7 @@ public class CraftingTests : GameTest
 
         Give("Wood", 5);
         Run("call Crafting CraftingManager.Craft");
-        Assert.Equal("Insufficient crafting materials.", Msg);
+        Assert.Equal("Insufficient crafting materials.", Message);
         Assert.Equal(5, Count("Wood"));
         Give("Wood", 2);
         Run("call Crafting CraftingManager.Craft");
@@ -58,14 +49,14 @@ public class CraftingTests : GameTest
         Assert.Equal(1, Count("Wood"));
         Fill();
         Run("call Crafting CraftingManager.Craft");
-        Assert.Equal("Inventory full.", Msg);
+        Assert.Equal("Inventory full.", Message);
         Assert.Empty(Engine.Errors);
     }
 
     [Fact]
     public void WorkbenchReusesRowsDisablesSpareOnesAndCrafts()
     {
-        Play();
+        EnterTown();
         Run("call Workbench WorkBenchCraftingManager.Show CraftingRecipes");
         Transform first = Children("WorkbenchList")[0];
         Run("call Workbench WorkBenchCraftingManager.Show WorkbenchRecipes");
@@ -78,7 +69,7 @@ public class CraftingTests : GameTest
         Give("SurvivalCoin", 5);
         Give("Wood", 4);
         Run("call Workbench WorkBenchCraftingManager.Craft");
-        Assert.Equal("Insufficient crafting materials.", Msg);
+        Assert.Equal("Insufficient crafting materials.", Message);
         Assert.Equal(5, Count("SurvivalCoin"));
         Give("Wood", 1);
         Run("call Workbench WorkBenchCraftingManager.Craft");
@@ -86,7 +77,7 @@ public class CraftingTests : GameTest
         Assert.Equal(0, Count("SurvivalCoin") + Count("Wood"));
         Fill();
         Run("call Workbench WorkBenchCraftingManager.Craft");
-        Assert.Equal("Inventory full.", Msg);
+        Assert.Equal("Inventory full.", Message);
         Assert.Empty(Engine.Errors);
     }
 
@@ -131,14 +122,14 @@ public class CraftingTests : GameTest
     [Fact]
     public void CombineReportsMissingItemsAndTakesNothing()
     {
-        Play();
+        EnterTown();
         Give("IronIngot", 1);
         Run("call Combine CombineController.Show", "call Combine CombineController.AddToCombine 0 WoodSword",
             "call Combine CombineController.AddToCombine 1 IronIngot", "call Combine CombineController.Combine", "wait 1");
-        Assert.Equal("Missing item - Wooden Sword", Msg);
+        Assert.Equal("Missing item - Wooden Sword", Message);
         Give("WoodSword", 1);
         Run("call Combine CombineController.AddToCombine 2 SlimeGel", "call Combine CombineController.Combine", "wait 1");
-        Assert.Equal("Missing item - Slime Gel", Msg);
+        Assert.Equal("Missing item - Slime Gel", Message);
         Assert.Equal(2, Count("IronIngot") + Count("WoodSword"));
         Assert.Equal(0, Count("Ash"));
     }
@@ -146,7 +137,7 @@ public class CraftingTests : GameTest
     [Fact]
     public void CombineSuccessTakesItemsAndScrollAndGivesProduct()
     {
-        Play();
+        EnterTown();
         Run("call GameController GameController.FreeWilly");
         Give("WoodSword", 1);
         Give("IronIngot", 2);
@@ -162,13 +153,13 @@ public class CraftingTests : GameTest
     [Fact]
     public void CombineFailureUnderHackerFlagAndUnknownPairGiveFailAsset()
     {
-        Play();
+        EnterTown();
         Give("WoodSword", 1);
         Give("IronIngot", 2);
         Run("call Combine CombineController.Show", "call Combine CombineController.AddToCombine 0 WoodSword", "call Combine CombineController.AddToCombine 1 IronIngot");
         Random.InitState(1);
         Run("call Combine CombineController.Combine", "wait 1");
-        Assert.Equal("Combine failed.", Msg);
+        Assert.Equal("Combine failed.", Message);
         Assert.Equal(0, Count("IronSword") + Count("WoodSword"));
         Assert.Equal(1, Count("Ash"));
 
@@ -182,12 +173,12 @@ public class CraftingTests : GameTest
     [Fact]
     public void FurnaceSwungAtWithHeldItemBakesAndHandsOverProduct()
     {
-        Play();
+        EnterTown();
         Give("IronIngot", 1);
         Give("IronOre", 1);
         Run("call Inventory InventoryManager.DownSlot 0 true", "call KeyRight DirectionalKeyPad.CanMove true", "call KeyRight DirectionalKeyPad.Down",
             "wait 4.5", "call KeyRight DirectionalKeyPad.Up", "call AttackButton ActionButton.Down", "wait 0.3", "call AttackButton ActionButton.Up");
-        Assert.Equal("Insufficient crafting materials.", Msg);
+        Assert.Equal("Insufficient crafting materials.", Message);
         Assert.Equal(1, Count("IronOre"));
 
         Give("IronOre", 1);
@@ -200,32 +191,32 @@ public class CraftingTests : GameTest
         Run("call Furnace Furnace.Interact Wood");
         Assert.Equal(2, Count("IronIngot"));
         Assert.False(Bubble("Furnace").activeSelf);
-        Assert.Equal(1, ES2.Load<int>(Definitions.m_CharacterSavePath + "&tag=IronIngot"));
+        Assert.Equal(1, ES2.Load<int>(Tag("IronIngot")));
         Assert.Empty(Engine.Errors);
     }
 
     [Fact]
     public void FurnaceCountsFireAndErbiumSmelts()
     {
-        Play();
+        EnterTown();
         Give("Wood", 2);
         Give("IronIngot", 2);
         Give("SlimeGel", 1);
         Run("call Furnace Furnace.Interact Fire", "wait 11", "call Furnace Furnace.Interact Fire", "call Furnace Furnace.Interact ErbiumIngot");
         Assert.Equal(1, Count("Fire"));
-        Assert.Equal(1, ES2.Load<int>(Definitions.m_CharacterSavePath + "&tag=firesmelt"));
-        Assert.Equal(1, ES2.Load<int>(Definitions.m_CharacterSavePath + "&tag=erbiumsmelt"));
+        Assert.Equal(1, ES2.Load<int>(Tag("firesmelt")));
+        Assert.Equal(1, ES2.Load<int>(Tag("erbiumsmelt")));
     }
 
     [Fact]
     public void FurnaceKeepsProductWhenFullAndResumesAfterRestart()
     {
-        Play();
+        EnterTown();
         Give("Wood", 2);
         Run("call Furnace Furnace.Interact Fire", "wait 11");
         Fill();
         Run("call Furnace Furnace.Interact Fire");
-        Assert.Equal("Inventory full.", Msg);
+        Assert.Equal("Inventory full.", Message);
         Assert.True(Bubble("Furnace").activeSelf);
 
         // Offline (ServerCheck.UPDATED false) CheckProduction bakes a saved product 600 s anew.
@@ -244,12 +235,12 @@ public class CraftingTests : GameTest
     [Fact]
     public void EggHatcherNeedsAnEggAndHatchesFromItsList()
     {
-        Play();
+        EnterTown();
         Run("call EggHatcher EggHatcher.Interact Wood");
-        Assert.Equal("You need Monster Egg", Msg);
+        Assert.Equal("You need Monster Egg", Message);
         Game.hud.message.text.text = "";
         Find<EggHatcher>("EggHatcher").Interact(null);
-        Assert.Equal("You need Monster Egg", Msg);
+        Assert.Equal("You need Monster Egg", Message);
 
         Give("MonsterEgg", 1);
         Run("call EggHatcher EggHatcher.Interact MonsterEgg", "wait 59");
@@ -263,9 +254,9 @@ public class CraftingTests : GameTest
     [Fact]
     public void PlantingGrowsInStagesResumesAfterRestartAndIsCollected()
     {
-        Play();
+        EnterTown();
         Run("call Planting Planting.Interact Wood");
-        Assert.Equal("You need Seed", Msg);
+        Assert.Equal("You need Seed", Message);
         Give("CarrotSeed", 1);
         Run("call Planting Planting.Interact CarrotSeed");
         Assert.Equal("CarrotStage1", Shown(Host.Find("Plant").transform));

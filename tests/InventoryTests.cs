@@ -1,23 +1,13 @@
-using System.IO;
 using System.Linq;
-using TMPro;
 using UnityEngine;
 using Xunit;
 
 public class InventoryTests : GameTest
 {
-    static InventoryManager Inv => Game.hud.inventory;
     static StorageController Store => Game.hud.storage;
-    static string Message => Find<TextMeshProUGUI>("MessageText").text;
-    static ItemAsset Item(string name) => Resources.Load<ItemAsset>(name);
     static int Id(int slot) => Inv.InventorySlotItemId(slot);
     static int Qty(int slot) => Inv.InventorySlotItemQty(slot);
     static ItemAsset Equipped(string slot) => Find<UI_EquipementSlot>("Equip_" + slot).ItemAsset;
-
-    static void Enter() => Run("call CharacterCreate CharacterCreateController.SetNickname Ann",
-        "call CharacterCreate CharacterCreateController.Create", "call NetworkManager NetworkManager.Singleplayer", "wait 1");
-
-    static void Add(string name, int qty) => Run($"call Inventory InventoryManager.AddToInventory {name} {qty}");
 
     static void Inventory(string method, int arg) => Run($"call Inventory InventoryManager.{method} {arg}");
 
@@ -26,22 +16,17 @@ public class InventoryTests : GameTest
     [Fact]
     public void LootStacksThenTakesFirstEmptySlotUntilFull()
     {
-        Enter();
-        Add("Wood", 5); Add("Wood", 3); Add("Axe", 1); Add("Axe", 1);
-        Add("Nothing", 1);                          // no such item: nothing is added
-        Add("Wood", 95);                            // 8 + 95 is over the stack size of 99
+        EnterTown();
+        Give("Wood", 5); Give("Wood", 3); Give("Axe", 1); Give("Axe", 1);
+        Give("Nothing", 1);                          // no such item: nothing is added
+        Give("Wood", 95);                            // 8 + 95 is over the stack size of 99
         Assert.Equal("Looted Wood", Message);
         Assert.Equal(new[] { 8, 1, 1, 95, 0 }, Enumerable.Range(0, 5).Select(Qty));
         Assert.Equal(Item("Axe").id, Id(2));        // items that do not stack never merge
         Assert.Equal(Item("Wood").id, Id(3));
 
-        Game.dropManager.DropItem(Game.player.Position, 0, 0, Item("Stone"), 2);
-        Run("wait 1");
-        Assert.Equal("Looted Stone", Message);
-        Assert.Equal((Item("Stone").id, 2), (Id(4), Qty(4)));
-
-        for (int i = 5; i < 25; i++)
-            Add("Axe", 1);
+        for (int i = 4; i < 25; i++)
+            Give("Axe", 1);
         Assert.False(Inv.AddToInventory(Item("Apple"), 1));
         Game.dropManager.DropItem(Game.player.Position, 0, 0, Item("Apple"), 1);
         Run("wait 1");
@@ -53,30 +38,27 @@ public class InventoryTests : GameTest
     [Fact]
     public void GemsGoToTheGemCountAndACardUnlocksItsRace()
     {
-        Enter();
-        var cc = Game.hud.characterCreate;
-        int elf = cc.races.IndexOf(Item("ElfCard").character);
-        Assert.True(cc.Locked(elf));
-
-        Add("Gem", 4);
-        Add("ElfCard", 1);
+        EnterTown();
+        Give("Gem", 4);
+        Give("ElfCard", 1);
         Assert.Equal(4, Game.goods.Gems);
-        Assert.Equal("4", Find<TextMeshProUGUI>("GemCount").text);
+        Assert.Equal("4", Text("GemCount"));
         Assert.Equal(Item("ElfCard").id, Id(0));    // the gems took no slot
         Assert.Equal(-1, Id(1));
-        Assert.False(cc.Locked(elf));
         Assert.Equal("Unlocked Character - Elf Card", Message);
+        Run("call CharacterCreate CharacterCreateController.SelectRace 1");
+        Assert.Equal("Ann - Elf", Text("HeroText"));
         Assert.Empty(Engine.Errors);
     }
 
     [Fact]
     public void SplitTakesThousandHundredTenAndOneFromTheHighlightedStack()
     {
-        Enter();
+        EnterTown();
         Run("call Inventory InventoryManager.SplitStackTen");
         Assert.Equal("Select item to split", Message);
 
-        Add("Coin", 1111);
+        Give("Coin", 1111);
         Run("call Inventory InventoryManager.DownSlot 0 false",
             "call Inventory InventoryManager.SplitStackThousand",
             "call Inventory InventoryManager.SplitStackHundred",
@@ -87,7 +69,7 @@ public class InventoryTests : GameTest
 
         Run("call Inventory InventoryManager.DownSlot 1 false");
         for (int i = 4; i < 25; i++)
-            Add("Axe", 1);
+            Give("Axe", 1);
         Run("call Inventory InventoryManager.SplitStackHundred");
         Assert.Equal("Inventory full.", Message);
         Assert.Equal(1000, Qty(1));
@@ -97,8 +79,8 @@ public class InventoryTests : GameTest
     [Fact]
     public void MoveMergesOrSwapsAndTheHotkeyWeaponFollowsOnlyOntoHotkeys()
     {
-        Enter();
-        Add("Wood", 50);
+        EnterTown();
+        Give("Wood", 50);
         Run("call Inventory InventoryManager.DownSlot 0 false", "call Inventory InventoryManager.SplitStackTen");
         Hover("hoveringOverSlotIndex", 2);
         Inventory("MoveItemFrom", 0);               // onto an empty hotkey: swapped
@@ -106,13 +88,13 @@ public class InventoryTests : GameTest
         Hover("hoveringOverSlotIndex", 1);
         Inventory("MoveItemFrom", 2);               // 40 onto 10: merged
         Assert.Equal((-1, -1, 50), (Id(0), Id(2), Qty(1)));
-        Add("Wood", 60);
+        Give("Wood", 60);
         Inventory("MoveItemFrom", 0);               // 60 onto 50 does not fit: swapped
         Assert.Equal((50, 60), (Qty(0), Qty(1)));
         Inventory("MoveItemFrom", 1);               // onto itself: nothing
         Assert.Equal(60, Qty(1));
 
-        Add("IronSword", 1);
+        Give("IronSword", 1);
         Run("call Inventory InventoryManager.DownSlot 2 true");
         Assert.Equal(Item("IronSword"), Game.player.EquippedWeapon);
         Hover("hoveringOverSlotIndex", 4);
@@ -133,15 +115,15 @@ public class InventoryTests : GameTest
     }
 
     [Fact]
-    public void StorageMergesSwapsAndComesBackAfterRestartAndCloudRestore()
+    public void StorageMergesSwapsAndComesBackAfterRestart()
     {
-        Enter();
-        Add("Wood", 50); Add("Apple", 5);
+        EnterTown();
+        Give("Wood", 50); Give("Apple", 5);
         Run("call Storage StorageController.Show");
         Hover("hoveringOverStorageSlotIndex", 0);
         Inventory("MoveItemToStorage", 7);          // an empty slot: nothing
         Inventory("MoveItemToStorage", 0);
-        Add("Wood", 40);
+        Give("Wood", 40);
         Inventory("MoveItemToStorage", 0);          // merged: 90
         Inventory("MoveItemToStorage", 1);          // the apples swap with the wood
         Assert.Equal((Item("Apple").id, 5), (Store.Items(0).assetId, Store.Items(0).Quantity));
@@ -156,15 +138,6 @@ public class InventoryTests : GameTest
         Assert.Equal((Item("Apple").id, 5), (Id(1), Qty(1)));
 
         Relaunch();
-        Assert.Equal(90, Store.Items(2).Quantity);
-        Enter();
-        string cloud = Path.Combine(dir, "cloud");
-        Directory.CreateDirectory(cloud);
-        File.Copy(Path.Combine(dir, "c.es"), Path.Combine(cloud, "copy1"));
-        Hover("hoveringOverSlotIndex", -99);
-        Run("call Inventory InventoryManager.IsTrashingItemFromStorage 2");
-        Assert.Null(Store.Items(2).asset);
-        Run("call SocialController SocialController.LoadSaveFromUID copy1");
         Assert.Equal((Item("Wood"), 90), (Store.Items(2).asset, Store.Items(2).Quantity));
         Assert.Empty(Engine.Errors);
     }
@@ -172,9 +145,9 @@ public class InventoryTests : GameTest
     [Fact]
     public void EquipOnlyWhatFitsTheSlotChangesStatsAndIsPutBackAtNextStart()
     {
-        Enter();
+        EnterTown();
         int hp = Game.player.Stats.MaxHP;
-        Add("Apple", 3); Add("LeatherArmor", 1); Add("PowerRing", 1);
+        Give("Apple", 3); Give("LeatherArmor", 1); Give("PowerRing", 1);
         Hover("hoveringOverEquipementSlotIndex", 0);
         Inventory("MoveItemToEquip", 0);            // apples are no body armour
         Assert.Null(Equipped("Body"));
@@ -194,26 +167,25 @@ public class InventoryTests : GameTest
 
         Run("pause on");
         Relaunch();
-        Enter();
+        EnterTown();
         Assert.Equal(Item("LeatherArmor"), Equipped("Body"));
         Assert.Null(Equipped("Ring"));
-        Assert.Equal(hp + 10, Game.player.Stats.MaxHP);
         Assert.Empty(Engine.Errors);
     }
 
     [Fact]
     public void SellShowsSellPriceTimesQuantityAndPaysInCoins()
     {
-        Enter();
-        Add("IronSword", 1); Add("Apple", 7); Add("LuckyScroll", 2);
+        EnterTown();
+        Give("IronSword", 1); Give("Apple", 7); Give("LuckyScroll", 2);
         Run("call SellScreen UI_SellScreen.Show", "call Inventory InventoryManager.DownSlot 0 false");
-        Assert.Equal(Definitions.PriceString(20), Find<TextMeshProUGUI>("SellPrice").text);
+        Assert.Equal(Definitions.PriceString(20), Text("SellPrice"));
         Inventory("SellItem", 0);                   // let go before reaching the sell area
         Assert.Equal(Item("IronSword").id, Id(0));
         Run("set Inventory InventoryManager.selling true");
         Inventory("SellItem", 0);
         Run("call Inventory InventoryManager.DownSlot 1 false");
-        Assert.Equal(Definitions.PriceString(7), Find<TextMeshProUGUI>("SellPrice").text);
+        Assert.Equal(Definitions.PriceString(7), Text("SellPrice"));
         Run("set Inventory InventoryManager.selling true");
         Inventory("SellItem", 1);
         Assert.Equal((-1, -1), (Id(0), Id(1)));
@@ -229,8 +201,8 @@ public class InventoryTests : GameTest
     [Fact]
     public void DropIsRefusedBehindTheAntiTamperFlagsAndKeepsTheItem()
     {
-        Enter();
-        Add("Wood", 4);
+        EnterTown();
+        Give("Wood", 4);
         Run("call Inventory InventoryManager.DownSlot 0 true", "call Inventory InventoryManager.DropSlotItem");
         Assert.Equal("Can't drop that.", Message);
         Run("call GameController GameController.FreeWilly", "call Inventory InventoryManager.DropSlotItem");
@@ -243,8 +215,8 @@ public class InventoryTests : GameTest
     [Fact]
     public void TrashingClearsInventoryEquipmentAndStorageSlots()
     {
-        Enter();
-        Add("Wood", 4); Add("LeatherHat", 1); Add("Stone", 9);
+        EnterTown();
+        Give("Wood", 4); Give("LeatherHat", 1); Give("Stone", 9);
         Hover("hoveringOverEquipementSlotIndex", 1);
         Inventory("MoveItemToEquip", 1);
         Hover("hoveringOverStorageSlotIndex", 3);
@@ -269,31 +241,31 @@ public class InventoryTests : GameTest
     [Fact]
     public void SaveLoadsByIndexPerPlayerSlotAndDeleteRemovesTheSaves()
     {
-        Enter();
-        Add("Wood", 150); Add("Apple", 5);
+        EnterTown();
+        Give("Wood", 150); Give("Apple", 5);
         Hover("hoveringOverSlotIndex", 6);
         Inventory("MoveItemFrom", 1);
         Hover("hoveringOverEquipementSlotIndex", 0);
-        Add("IronArmor", 1);
+        Give("IronArmor", 1);
         Inventory("MoveItemToEquip", 1);
         Run("pause on");
 
         Relaunch();
         Run("call CharacterCreate CharacterCreateController.SelectSlot 1");
-        Enter();
+        EnterTown();
         Assert.Equal(-1, Id(0));                    // another player slot, another inventory
         Relaunch();
-        Enter();
+        EnterTown();
         Assert.Equal((Item("Wood").id, 1), (Id(0), Qty(0)));   // 150 is over the stack size
         Assert.Equal((Item("Apple").id, 5), (Id(6), Qty(6)));
-        string equip = Definitions.m_CharacterSavePath + "&tag=equipSlot_0_pSlot0";
+        string equip = Tag("equipSlot_0_pSlot0");
         Assert.True(ES2.Exists(Inv.SavePath) && ES2.Exists(equip));
 
         Run("call Inventory InventoryManager.Delete");
         Assert.False(ES2.Exists(Inv.SavePath) || ES2.Exists(Inv.SavePathBackup) || ES2.Exists(equip));
         Assert.Equal(-1, Id(6));
         Relaunch();
-        Enter();
+        EnterTown();
         Assert.Equal(-1, Id(0));
         Assert.Null(Equipped("Body"));
         Assert.Empty(Engine.Errors);

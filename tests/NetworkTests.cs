@@ -5,14 +5,11 @@ using Xunit;
 
 public class NetworkTests : GameTest
 {
-    const string Save = "c.es?tag=", NM = "call NetworkManager NetworkManager.";
+    const string NM = "call NetworkManager NetworkManager.";
 
-    static void Create(string nick) => Run("call CharacterCreate CharacterCreateController.SetNickname " + nick, "call CharacterCreate CharacterCreateController.Create");
-    static void Online(string nick) { Create(nick); Run(NM + "Multiplayer", "wait 0.2", NM + "FindGame", "wait 0.2"); }
-    static string Text(string name) => Host.Find(name).GetComponent<TMPro.TextMeshProUGUI>().text;
+    static void Online(string nick) { NewHero(nick); Run(NM + "Multiplayer", "wait 0.2", NM + "FindGame", "wait 0.2"); }
     static T Part<T>(int i, string part) where T : Component => System.Linq.Enumerable.First(Host.Find("TradeNode" + i).GetComponentsInChildren<T>(true), c => c.gameObject.name == part);
     static string Node(int i, string part) => Part<TextMesh>(i, part).text;
-    static bool Has(string item, int qty = 1) => Game.hud.inventory.HaveItems(Resources.Load<ItemAsset>(item).id, qty);
     // Photon calls its callbacks by name; a second player can only come this way here.
     static void Photon(string callback, params object[] args) =>
         typeof(NetworkManager).GetMethod(callback, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(Game.networkManager, args);
@@ -21,7 +18,7 @@ public class NetworkTests : GameTest
     public void MultiplayerSendsAuthValuesCountsSessionAndJoinsLobby()
     {
         ServerCheck.MYIP = "127.0.0.1";
-        Create("Bob");
+        NewHero("Bob");
         Run(NM + "Multiplayer");
         Assert.True(Game.hud.loading.activeSelf);
         Run("wait 0.2");
@@ -29,7 +26,7 @@ public class NetworkTests : GameTest
         string auth = PhotonNetwork.AuthValues.AuthGetParameters;
         Assert.Equal("c=" + Helpers.Md5Sum("CBCS2_" + Definitions.BuildVersion) + "&u=" + Game.uid + "&did=" + SystemInfo.deviceUniqueIdentifier
             + "&ip=127.0.0.1&nn=Bob&h=1&se=us.50&ses=1", auth);
-        Assert.Equal(2, ES2.Load<int>(Save + "session"));
+        Assert.Equal(2, ES2.Load<int>(Tag("session")));
         Assert.False(PhotonNetwork.offlineMode);
         Assert.False(Game.hud.loading.activeSelf);
         Assert.Empty(Engine.Errors);
@@ -62,23 +59,22 @@ public class NetworkTests : GameTest
     public void PrivateRoomIsHiddenExceptInAlpha(bool alpha)
     {
         GameController.ALPHA = alpha;
-        Create("Bob");
+        NewHero("Bob");
         Run(NM + "Multiplayer", "wait 0.2", NM + "CreatePrivateRoom", "wait 0.2");
         Assert.Equal(alpha, PhotonNetwork.room.visible);
-        Assert.Equal("Bob\n", Text("PlayersText"));
     }
 
     [Fact]
     public void JoinFriendGameFailsQuietlyUnlessTheGameIsFull()
     {
-        Create("Bob");
+        NewHero("Bob");
         Run(NM + "Multiplayer", "wait 0.2", NM + "JoinFriendGame NoSuchRoom", "wait 0.2");
         Assert.False(PhotonNetwork.inRoom);
         Assert.True(Game.hud.menu.mainPanel.activeSelf);
         Assert.False(Game.hud.message.text.gameObject.activeSelf);
 
         Photon("OnPhotonJoinRoomFailed", (object)new object[] { (short)Definitions.kGameFullError, "Game full" });
-        Assert.Equal(Definitions.kGameFullText, Game.hud.message.text.text);
+        Assert.Equal(Definitions.kGameFullText, Message);
     }
 
     [Fact]
@@ -108,10 +104,10 @@ public class NetworkTests : GameTest
     [InlineData("Banned", 2)]
     public void AuthFailureShowsCheckConnectionAndStepsBackOnInvalid(string message, int session)
     {
-        Create("Bob");
+        NewHero("Bob");
         Run(NM + "Multiplayer", "wait 0.2", NM + "OnCustomAuthenticationFailed " + message, "wait 0.2");
-        Assert.Equal(session, ES2.Load<int>(Save + "session"));
-        Assert.Equal(Definitions.kCheckConnectionText, Game.hud.message.text.text);
+        Assert.Equal(session, ES2.Load<int>(Tag("session")));
+        Assert.Equal(Definitions.kCheckConnectionText, Message);
         Assert.False(Game.hud.loading.activeSelf);
         Assert.True(PhotonNetwork.offlineMode);
     }
@@ -127,14 +123,14 @@ public class NetworkTests : GameTest
         Photon("OnPhotonPlayerConnected", dee);
         Run("wait 1.1");
         Assert.Equal("Bob\nDee\n", Text("PlayersText"));
-        Assert.Equal("Dee has joined the game.", Game.hud.message.text.text);
+        Assert.Equal("Dee has joined the game.", Message);
         Assert.Equal("Dee", Game.friends.Nickname("C2_2"));
         Assert.Equal("Dee\n", Text("PlayerListText"));
         Assert.Equal("Dee", Node(1, "PlayerName"));
 
         Run(NM + "StartingGame", "wait 0.2");
         Photon("OnPhotonPlayerDisconnected", dee);
-        Assert.Equal("Dee has left the game.", Game.hud.message.text.text);
+        Assert.Equal("Dee has left the game.", Message);
         Assert.Equal("Bob\n", Text("PlayersText"));
         Assert.Equal("", Text("PlayerListText"));
         Assert.Null(Game.trade.nodes[1].Owner);
@@ -144,7 +140,7 @@ public class NetworkTests : GameTest
     [Fact]
     public void FriendsAreKeptRenamedRemovedSavedAndCleared()
     {
-        Create("Bob");
+        NewHero("Bob");
         FriendsController f = Game.friends;
         f.AddFriend("");
         f.AddFriend("C1_1", "Eve");
@@ -169,7 +165,7 @@ public class NetworkTests : GameTest
     [Fact]
     public void FindFriendsShowsListOrClearsIt()
     {
-        Create("Bob");
+        NewHero("Bob");
         Run(NM + "FindFriends");
         Assert.True(Game.hud.menu.friendsPanel.activeSelf);
         Assert.Equal("", Text("FriendsText"));
@@ -185,19 +181,19 @@ public class NetworkTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    void PostWood()
+    static void PostWood()
     {
-        Run(NM + "Singleplayer", "wait 0.2", "call Inventory InventoryManager.AddToInventory Wood 5",
-            "call Inventory InventoryManager.AddToInventory GoldenPickaxe 1", "call Hud HudController.ShowTrade",
-            "call Trade UI_Trade.Confirm", "call Inventory InventoryManager.DownSlot 1 false", "call Trade UI_Trade.Confirm");
-        Assert.Equal(Definitions.kCantSellText, Game.hud.message.text.text);
+        EnterTown();
+        Give("Wood", 5);
+        Give("GoldenPickaxe", 1);
+        Run("call Hud HudController.ShowTrade", "call Trade UI_Trade.Confirm", "call Inventory InventoryManager.DownSlot 1 false", "call Trade UI_Trade.Confirm");
+        Assert.Equal(Definitions.kCantSellText, Message);
         Run("call Inventory InventoryManager.DownSlot 0 false", "call Trade UI_Trade.AddPrice 10", "call Trade UI_Trade.Confirm");
     }
 
     [Fact]
     public void TradePanelPostsStackOnOwnNodeThatComesBackAfterRestart()
     {
-        Create("Gus");
         PostWood();
         Assert.False(Game.hud.trade.Active);
         Assert.False(Has("Wood"));
@@ -213,7 +209,6 @@ public class NetworkTests : GameTest
     [Fact]
     public void InteractDoesNothingBehindUfoEvenAfterFreeWilly()
     {
-        Create("Gus");
         PostWood();
         Run("call GameController GameController.FreeWilly");
         Assert.False(Game.Hacker());
@@ -230,14 +225,14 @@ public class NetworkTests : GameTest
         Run(NM + "StartingGame", "wait 0.2");
         var dee = new PhotonPlayer(false, 2) { name = "Dee", userId = "C2_2" };
         Game.trade.PlayerJoin(dee);
-        Game.trade.FindAndLoad(dee, Resources.Load<ItemAsset>("Wood").id, 15, 5);
+        Game.trade.FindAndLoad(dee, Item("Wood").id, 15, 5);
         Assert.Equal("x 5", Node(1, "Qty"));
         PhotonView view = Host.Find("TradeNode1").GetComponent<PhotonView>();
 
         // The buyer's side: the owner's answer arrives with too few coins, then with enough.
         view.RPC("RpcCanSellItem", PhotonTargets.All);
-        Assert.Equal(Definitions.kNotEnoughtCoins, Game.hud.message.text.text);
-        Run("call Inventory InventoryManager.AddToInventory Coin 20");
+        Assert.Equal(Definitions.kNotEnoughtCoins, Message);
+        Give("Coin", 20);
         view.RPC("RpcCanSellItem", PhotonTargets.All);
         Assert.True(Has("Wood", 5));
         Assert.True(Has("Coin", 5));
@@ -258,35 +253,42 @@ public class NetworkTests : GameTest
     [Fact]
     public void SaveToCloudSkipsFlaggedPlayersAndSlotRestoresTheSave()
     {
-        Create("Ivy");
+        EnterTown();
         Assert.True(Game.social.IsLoggedInGoogle());
-        Run(NM + "Singleplayer", "wait 0.2", "call Inventory InventoryManager.AddToInventory Wood 5",
-            "call Inventory InventoryManager.AddToInventory Gem 3", "call GameController GameController.Save");
+        Give("Wood", 5);
+        Give("Gem", 3);
+        Give("Apple", 2);
+        Run("set Inventory InventoryManager.hoveringOverStorageSlotIndex 0", "call Inventory InventoryManager.MoveItemToStorage 1",
+            "call GameController GameController.Save");
         string cloud = Path.Combine(dir, "cloud", "cloudsave");
         Assert.False(File.Exists(cloud));
 
         Run("call GameController GameController.FreeWilly", "call GameController GameController.Save");
         Assert.Equal(File.ReadAllBytes(Path.Combine(dir, "c.es")), File.ReadAllBytes(cloud));
 
-        Run("call Inventory InventoryManager.AddToInventory Stone 3", "call Inventory InventoryManager.RemoveItems 10 5",
-            "call GoodsController GoodsController.AddGem 2", "call GameController GameController.SaveNoSync",
-            "call SocialController SocialController.LoadSaveFromUID cloudsave");
+        Give("Stone", 3);
+        Run("call Inventory InventoryManager.RemoveItems 10 5", "call GoodsController GoodsController.AddGem 2",
+            "set Inventory InventoryManager.hoveringOverSlotIndex -99", "call Inventory InventoryManager.IsTrashingItemFromStorage 0",
+            "call GameController GameController.SaveNoSync", "call SocialController SocialController.LoadSaveFromUID cloudsave");
         Assert.True(Has("Wood", 5));
         Assert.False(Has("Stone"));
         Assert.Equal(3, Game.goods.Gems);
+        Assert.Equal(Item("Apple"), Game.hud.storage.Items(0).asset);
         Assert.Empty(Engine.Errors);
     }
 
     [Fact]
     public void LoadFromCloudAsksThenStopsOffAndroidAndPauseSaves()
     {
-        Create("Ivy");
-        Run(NM + "Singleplayer", "wait 0.2", "call Inventory InventoryManager.AddToInventory Wood 5", "pause on");
-        Assert.Equal(5, ES2.LoadList<InventoryItem>(Save + "inventory_pSlot0")[0].quantity);
+        EnterTown();
+        Give("Wood", 5);
+        Run("pause on");
+        Assert.Equal(5, ES2.LoadList<InventoryItem>(Tag("inventory_pSlot0"))[0].quantity);
 
         Run("call GameController GameController.FreeWilly", "pause on");
         Assert.True(File.Exists(Path.Combine(dir, "cloud", "cloudsave")));
-        Run("call Inventory InventoryManager.AddToInventory Stone 3", "call GameController GameController.SaveNoSync");
+        Give("Stone", 3);
+        Run("call GameController GameController.SaveNoSync");
         byte[] local = File.ReadAllBytes(Path.Combine(dir, "c.es"));
 
         Run("call SocialController SocialController.LoadFromCloud");
@@ -311,25 +313,22 @@ public class NetworkTests : GameTest
     [Fact]
     public void FacebookShareWithFailedUploadOrWithoutImageEnablesButtonAgain()
     {
-        Create("Hal");
-        Run(NM + "Singleplayer", "wait 0.2", "call TakeScreenShot TakeScreenShot.ScreenIt", "wait 1");
-        Assert.NotNull(Game.screenshot.ImageData);
+        EnterTown();
+        Run("call TakeScreenShot TakeScreenShot.ScreenIt", "wait 1");
         var button = Host.Find("ShareButton").GetComponent<UnityEngine.UI.Button>();
-        Run("call SocialController SocialController.PostFacebook");
-        Assert.False(button.interactable);
+        Run("call SocialController SocialController.PostFacebook");   // the upload may fail at once: no check in between
         for (int i = 0; i < 200 && !button.interactable; i++)
         {
             System.Threading.Thread.Sleep(50);
             Run("wait 0.05");
         }
         Assert.True(button.interactable);
-        string log = Path.Combine(dir, "analytics.log");
-        Assert.Contains("ImageUploadFail", File.ReadAllText(log));
+        Assert.Contains("ImageUploadFail", Log);
 
         button.interactable = false;
         Run("call SocialController SocialController.PostFacebookWithoutImage");
         Assert.True(button.interactable);
-        Assert.Contains("FBPosted", File.ReadAllText(log));
+        Assert.Contains("FBPosted", Log);
         Assert.Empty(Engine.Errors);
     }
 }

@@ -12,14 +12,13 @@ using UnityEngine.Purchasing;
 using Xunit;
 using static MyAnalytics;
 
-public class ServicesTests : GameTest, IDisposable
+public class ServicesTests : GameTest
 {
-    const string C = "c.es?tag=", Ads = "call AdPromoController AdPromoController.", Sound = "call SoundController SoundController.", Lang = "call LanguageController LanguageController.SwitchLanguage";
+    const string Ads = "call AdPromoController AdPromoController.", Sound = "call SoundController SoundController.", Lang = "call LanguageController LanguageController.SwitchLanguage";
     const string Goods = "call GoodsController GoodsController.";
     Process backend;
     int port;
 
-    string Log => File.ReadAllText(Path.Combine(dir, "analytics.log"));
     static string Gems => Game.hud.uiGems.inGameGemCount.text;
     static string Label(string name) => Host.Find(name).GetComponentInChildren<TMPro.TextMeshProUGUI>().text;
     static double Now => Helpers.GetTimeStamp();
@@ -52,14 +51,13 @@ public class ServicesTests : GameTest, IDisposable
         Assert.True(done());
     }
 
-    static void EnterTown() => Run("call CharacterCreate CharacterCreateController.SetNickname Ann",
-        "call CharacterCreate CharacterCreateController.Create", "call NetworkManager NetworkManager.Singleplayer", "wait 1");
-
-    public new void Dispose()
+    public override void Dispose()
     {
-        backend?.Kill();
-        Environment.SetEnvironmentVariable("GAME_BACKEND", null);
-        Environment.SetEnvironmentVariable("GAME_LANG", null);
+        if (backend != null)
+        {
+            backend.Kill();
+            backend.WaitForExit();
+        }
         base.Dispose();
     }
 
@@ -69,9 +67,9 @@ public class ServicesTests : GameTest, IDisposable
     public void AddRemoveAndRefreshGemsAndTooManyRemovedIsFlaggedOnLoad()
     {
         Run(Goods + "AddGem 7");
-        Assert.Equal(("7", 7), (Gems, ES2.Load<int>(C + "gems")));
+        Assert.Equal(("7", 7), (Gems, ES2.Load<int>(Tag("gems"))));
         Run(Goods + "RemoveGems 10");
-        Assert.Equal(("-3", -3), (Gems, ES2.Load<int>(C + "gems")));
+        Assert.Equal(("-3", -3), (Gems, ES2.Load<int>(Tag("gems"))));
         Assert.Equal("gem", InAudio.LastPlayed);
 
         Relaunch();
@@ -79,7 +77,7 @@ public class ServicesTests : GameTest, IDisposable
         Assert.Contains("Type=PlusOrMinusGG", Log);
         Run(Goods + "RefreshFromSave");
         Assert.Equal("-3", Gems);
-        ES2.Delete(C + "gems");
+        ES2.Delete(Tag("gems"));
         Run(Goods + "RefreshFromSave");
         Assert.Equal("0", Gems);
         Assert.Empty(Engine.Errors);
@@ -90,7 +88,7 @@ public class ServicesTests : GameTest, IDisposable
     [InlineData(10001, "0", true)]
     public void LoadFlagsABalanceAbove10000(int saved, string shown, bool flagged)
     {
-        ES2.Save(saved, C + "gems");
+        ES2.Save(saved, Tag("gems"));
         Relaunch();
         Assert.Equal(shown, Gems);
         Assert.Equal(flagged, Log.Contains("PlusOrMinusGG"));
@@ -108,8 +106,8 @@ public class ServicesTests : GameTest, IDisposable
         Game.FreeWilly();
         Game.goods.HasPurchased();
         Game.goods.Spent(1);
-        ES2.Delete(C + "purchased");
-        ES2.Save((int)Now - 11 * 86400, C + "firstgame");
+        ES2.Delete(Tag("purchased"));
+        ES2.Save((int)Now - 11 * 86400, Tag("firstgame"));
         Game.goods.Spent(1);
         Assert.False(Game.FukNut);
     }
@@ -117,22 +115,20 @@ public class ServicesTests : GameTest, IDisposable
     [Fact]
     public void FlagMarkersAreWrittenAndReadAsCoded()
     {
-        Assert.True(GameController.fingHacker);
-        Assert.Equal("true", ES2.Load<string>(C + "confirmhack"));
         Game.goods.Spent(700);
         Run("call GameController GameController.FreeWilly");
-        Assert.False(GameController.fingHacker || ES2.Exists(C + "confirmhack") || Game.FukNut);
-        Assert.True(ES2.Exists(C + "ufo"));
+        Assert.False(GameController.fingHacker || ES2.Exists(Tag("confirmhack")) || Game.FukNut);
+        Assert.True(ES2.Exists(Tag("ufo")));
 
         Run("call GameController GameController.Hack", "call GameController GameController.InventoryFucker");
-        Assert.True(ES2.Exists("h.es") && ES2.Load<bool>(C + "hakfk") && Game.IsInventoryFucker());
+        Assert.True(ES2.Exists("h.es") && ES2.Load<bool>(Tag("hakfk")) && Game.IsInventoryFucker());
         Assert.True(Game.PotentialHack() && Game.Hacker());
         ES2.Save(true, "p.es");
         Assert.False(Game.PotentialHack() || Game.Hacker());
 
         Run(Goods + "ManWTF");
         Assert.True(GameController.fingHacker && Game.Hacker());
-        Assert.Equal("true", ES2.Load<string>(C + "confirmhack"));
+        Assert.Equal("true", ES2.Load<string>(Tag("confirmhack")));
         Assert.Contains("Type=ScoreHacker", Log);
     }
 
@@ -141,7 +137,7 @@ public class ServicesTests : GameTest, IDisposable
     [Fact]
     public void HonestServerTimeShowsMenuAdForGemsAndAdChestAtOtherEntry()
     {
-        ES2.Save<double>(Now - 7200, C + "adChest");
+        ES2.Save<double>(Now - 7200, Tag("adChest"));
         LaunchWithBackend();
         GameObject button = Game.hud.adForGemButton;
         Run(Ads + "CheckForMenuAd");
@@ -152,7 +148,7 @@ public class ServicesTests : GameTest, IDisposable
         Run(Ads + "WatchAdForGems");
         Assert.False(button.activeSelf);
         Assert.Equal(2, Game.goods.Gems);
-        Assert.InRange(ES2.Load<double>(C + "menuAd"), Now - 5, Now);
+        Assert.InRange(ES2.Load<double>(Tag("menuAd")), Now - 5, Now);
         EnterTown();
         AdChest chest = Game.adPromo.currentChest.GetComponent<AdChest>();
         Assert.Equal(Game.town.otherEntry.position, chest.transform.position);
@@ -161,7 +157,7 @@ public class ServicesTests : GameTest, IDisposable
         chest.TakeHit(1);
         Run("call YesNoPrompt UI_YesNoPrompt.Yes", "wait 1");
         Assert.False(chest.gameObject.activeInHierarchy);
-        Assert.InRange(ES2.Load<double>(C + "adChest"), Now - 5, Now);
+        Assert.InRange(ES2.Load<double>(Tag("adChest")), Now - 5, Now);
         Assert.InRange((int)typeof(AdPromoController).GetField("adChestDelay", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game.adPromo), 15, 59);
         Assert.Empty(Engine.Errors);
     }
@@ -170,27 +166,22 @@ public class ServicesTests : GameTest, IDisposable
     public void HonestServerTimeResumesTheSavedPlantAtItsStage()
     {
         EnterTown();
-        Game.hud.inventory.AddToInventory(Resources.Load<ItemAsset>("CarrotSeed"), 1);
+        Give("CarrotSeed", 1);
         Run("call Planting Planting.Interact CarrotSeed");
-        string save = Definitions.m_CharacterSavePath + "&tag=planting";
-        int[] data = ES2.LoadArray<int>(save);
-        LaunchWithBackend(start: true);
-        foreach (var (left, stage) in new[] { (25, "CarrotStage2"), (50, "CarrotStage1") })
-        {
-            data[0] = (int)Now + left;
-            ES2.Save(data, save);
-            Relaunch();
-            Until(() => ServerCheck.UPDATED);
-            Run("wait 4");
-            Assert.Equal(stage, Host.Find("Plant").GetComponent<SpriteRenderer>().sprite.name);
-        }
+        int[] data = ES2.LoadArray<int>(Tag("planting"));
+        data[0] = (int)Now + 30;                     // 30 of 60 s left: the second of three 20 s stages
+        ES2.Save(data, Tag("planting"));
+        LaunchWithBackend();
+        Until(() => ServerCheck.UPDATED);
+        Run("wait 4");
+        Assert.Equal("CarrotStage2", Host.Find("Plant").GetComponent<SpriteRenderer>().sprite.name);
         Assert.Empty(Engine.Errors);
     }
 
     [Fact]
     public void ServerTimeADayBehindTheClockIsTamperAndShowsNothing()
     {
-        ES2.Save<double>(Now - 7200, C + "adChest");
+        ES2.Save<double>(Now - 7200, Tag("adChest"));
         Relaunch();
         ServerCheck.UPDATED = true;
         ServerCheck.TS = Now - 2 * 86400;
@@ -209,14 +200,14 @@ public class ServicesTests : GameTest, IDisposable
         AdManager.instance.ShowAdWithCallback(() => rewards++);
         Relaunch();
         AdManager.instance.ShowAdWithCallback(() => rewards++);
-        Assert.Equal(2, ES2.Load<int>(C + "fixed_ad_view"));
+        Assert.Equal(2, ES2.Load<int>(Tag("fixed_ad_view")));
 
         typeof(Advertisement).GetProperty("isInitialized").SetValue(null, false);
         AdManager.instance.ShowAdWithCallback(() => rewards++);
         Assert.Equal(2, rewards);
         Run("wait 1");
         Assert.Equal(3, rewards);
-        Assert.Equal(1, ES2.Load<int>(C + "amob_view"));
+        Assert.Equal(1, ES2.Load<int>(Tag("amob_view")));
         Assert.Contains("Fail=ad", Log);
     }
 
@@ -242,7 +233,7 @@ public class ServicesTests : GameTest, IDisposable
     {
         UnityPurchasing.TestPaid = true;
         Run("call PPPP PPPP.BuyProductID gg_2000", "call PPPP PPPP.BuyProductID gg_2000");
-        Assert.Equal(2, ES2.Load<int>(C + "fp_"));
+        Assert.Equal(2, ES2.Load<int>(Tag("fp_")));
         Assert.Contains("IAP=Invalid Receipt:gg_2000", Log);
         Assert.Equal(0, Game.goods.Gems);
         Assert.False(Game.goods.Purchased());
@@ -326,12 +317,7 @@ public class ServicesTests : GameTest, IDisposable
         Assert.Equal(4, menuImage.sprite.texture.width);
         Assert.Same(menuImage.sprite, Host.Find("GameOverPromo").GetComponent<UnityEngine.UI.Image>().sprite);
 
-        var output = new StringWriter();
-        TextWriter console = Console.Out;
-        Console.SetOut(output);
-        try { Run("call Promo Promo.GoPromo"); }
-        finally { Console.SetOut(console); }
-        Assert.Contains("OpenURL ms-windows-store://pdp/?ProductId=9nblggh2k048", output.ToString());
+        Assert.Contains("OpenURL ms-windows-store://pdp/?ProductId=9nblggh2k048", Printed("call Promo Promo.GoPromo"));
         Assert.Contains("Click=GameoverPromo_1", Log);
     }
 

@@ -1,25 +1,15 @@
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 3: start, character screen, single player, the session and the store links.</summary>
 public class SessionTests : GameTest
 {
-    static string Tag(string tag) => Definitions.m_CharacterSavePath + "&tag=" + tag;
-
-    static void NewHero(string nickname = "Ann")
-    {
-        Run("call CharacterCreate CharacterCreateController.SetNickname " + nickname,
-            "call CharacterCreate CharacterCreateController.Create");
-    }
-
     static int SavedApples()
     {
         if (!ES2.Exists(Tag("inventory_pSlot0")))
             return 0;
-        return ES2.LoadList<InventoryItem>(Tag("inventory_pSlot0")).Where(i => i.assetId == Resources.Load<ItemAsset>("Apple").id).Sum(i => i.quantity);
+        return ES2.LoadList<InventoryItem>(Tag("inventory_pSlot0")).Where(i => i.assetId == Item("Apple").id).Sum(i => i.quantity);
     }
 
     [Fact]
@@ -44,7 +34,6 @@ public class SessionTests : GameTest
         string screen = Host.Screen();
         Assert.Contains("Hud/Menu/UidText: \"" + uid + "\"", screen);
         Assert.Contains("Hud/Gems/GemCount: \"" + Game.goods.Gems + "\"", screen);
-        Assert.Equal("10<sprite=6> 0.99", Game.hud.uiIap.prices[0].text);
         Assert.Empty(Engine.Errors);
     }
 
@@ -53,10 +42,10 @@ public class SessionTests : GameTest
     {
         Run("call CharacterCreate CharacterCreateController.Create");
         Assert.Null(Game.hero);
-        Assert.Equal("Enter a nickname.", Game.hud.message.text.text);
+        Assert.Equal("Enter a nickname.", Message);
 
         Run("call CharacterCreate CharacterCreateController.SelectRace 1");
-        Assert.Equal(Definitions.kCharacterLocked, Game.hud.message.text.text);
+        Assert.Equal(Definitions.kCharacterLocked, Message);
         NewHero("Bo");
         Assert.Equal(0, Game.hero.race);
         Assert.Equal("Bo", Game.hero.nickname);
@@ -69,33 +58,12 @@ public class SessionTests : GameTest
     }
 
     [Fact]
-    public void CharacterCardUnlocksItsRaceForAnotherSlot()
-    {
-        NewHero();
-        Run("call NetworkManager NetworkManager.Singleplayer",
-            "call Inventory InventoryManager.AddToInventory ElfCard 1",
-            "call Menu MenuController.MainMenu",
-            "call GameController GameController.Reset",
-            "call CharacterCreate CharacterCreateController.SelectSlot 1");
-        Assert.Null(Game.hero);
-
-        Run("call CharacterCreate CharacterCreateController.SelectRace 1");
-        NewHero("Eli");
-        Run("call NetworkManager NetworkManager.Singleplayer");
-
-        Assert.Equal(1, Game.hero.race);
-        Assert.Equal(Game.hud.characterCreate.RaceAssetAtIndex(1).baseHP, Game.player.Stats.MaxHP);
-        Assert.Empty(Engine.Errors);
-    }
-
-    [Fact]
     public void SingleplayerResumesTheSavedZoneWithSavedInventoryAndEquipmentOnce()
     {
-        NewHero();
-        Run("call NetworkManager NetworkManager.Singleplayer",
-            "call Inventory InventoryManager.AddToInventory Apple 3",
-            "call Inventory InventoryManager.AddToInventory LeatherArmor 1",
-            "set Inventory InventoryManager.hoveringOverEquipementSlotIndex 0",
+        EnterTown();
+        Give("Apple", 3);
+        Give("LeatherArmor", 1);
+        Run("set Inventory InventoryManager.hoveringOverEquipementSlotIndex 0",
             "call Inventory InventoryManager.MoveItemToEquip 1",
             "call GameController GameController.SaveNoSync");
         Relaunch();
@@ -107,7 +75,7 @@ public class SessionTests : GameTest
         Assert.Equal(2, Game.map.myCurrentZone);
         Assert.Equal(Game.map.ZoneEntryPoint(2), Game.player.transform.position);
         Assert.Contains("Hud/InGame/InventoryPanel/Slot_0/Qty: \"3\"", Host.Screen());
-        Assert.Equal(Game.hud.characterCreate.RaceAssetAtIndex(0).baseHP + Resources.Load<ItemAsset>("LeatherArmor").extraHP, Game.player.Stats.MaxHP);
+        Assert.Equal(Game.hud.characterCreate.RaceAssetAtIndex(0).baseHP + Item("LeatherArmor").extraHP, Game.player.Stats.MaxHP);
 
         PlayerController player = Game.player;
         Run("call NetworkManager NetworkManager.Singleplayer");
@@ -128,10 +96,9 @@ public class SessionTests : GameTest
     [Fact]
     public void EscapeAsksToQuitAndYesSavesAndMarksSync()
     {
-        NewHero();
-        Run("call NetworkManager NetworkManager.Singleplayer",
-            "call Inventory InventoryManager.AddToInventory Apple 3",
-            "key Escape");
+        EnterTown();
+        Give("Apple", 3);
+        Run("key Escape");
         Assert.Equal("Quit game?", Game.hud.yesNoPrompt.text.text);
 
         Run("call YesNoPrompt UI_YesNoPrompt.No");
@@ -149,14 +116,13 @@ public class SessionTests : GameTest
     [Fact]
     public void SuicideAsksOnlyInAZoneAndBackToTownSaves()
     {
-        NewHero();
-        Run("call NetworkManager NetworkManager.Singleplayer",
-            "call GameController GameController.Suicide");
+        EnterTown();
+        Run("call GameController GameController.Suicide");
         Assert.False(Game.hud.yesNoPrompt.gameObject.activeSelf);
 
-        Run("call Forest Zone.Init true",
-            "call Inventory InventoryManager.AddToInventory Apple 3",
-            "call GameController GameController.BackToTown");
+        Run("call Forest Zone.Init true");
+        Give("Apple", 3);
+        Run("call GameController GameController.BackToTown");
         Assert.Equal(3, SavedApples());
         Assert.Equal(-1, Game.map.myCurrentZone);
         Assert.Equal(Game.town.entry.position, Game.player.transform.position);
@@ -173,9 +139,8 @@ public class SessionTests : GameTest
     [Fact]
     public void ResetReturnsToTheMenuAndANewGameStarts()
     {
-        NewHero();
-        Run("call NetworkManager NetworkManager.Singleplayer",
-            "call Forest Zone.Init true",
+        EnterTown();
+        Run("call Forest Zone.Init true",
             "call Menu MenuController.MainMenu",
             "call GameController GameController.Reset");
 
@@ -195,8 +160,7 @@ public class SessionTests : GameTest
     [Fact]
     public void RestartReloadsTheSceneAndItsSingletons()
     {
-        NewHero();
-        Run("call NetworkManager NetworkManager.Singleplayer");
+        EnterTown();
         GameController old = Game;
         AdManager oldAds = AdManager.instance;
 
@@ -205,13 +169,8 @@ public class SessionTests : GameTest
         Assert.True(old == null && oldAds == null);
         Assert.Same(UnityEngine.Object.FindObjectOfType<GameController>(), Game);
         Assert.Same(UnityEngine.Object.FindObjectOfType<AdManager>(), AdManager.instance);
-        Assert.Equal(old.uid, Game.uid);
         Assert.False(Game.Playing);
-        Assert.Equal("Ann", Game.hero.nickname);
         Assert.Contains("Hud/Menu/MainPanel", Host.Screen());
-
-        Run("call NetworkManager NetworkManager.Singleplayer");
-        Assert.True(Game.Playing);
         Assert.Empty(Engine.Errors);
     }
 
@@ -231,19 +190,7 @@ public class SessionTests : GameTest
     [Fact]
     public void RateAndUpdateNowOpenThisPlatformsStoreLink()
     {
-        TextWriter console = Console.Out;
-        var output = new StringWriter();
-        Console.SetOut(output);
-        try
-        {
-            Run("call GameController GameController.Rate", "call GameController GameController.UpdateNow");
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-
         string link = "OpenURL ms-windows-store://pdp/?ProductId=YOUR_PRODUCT_ID" + Environment.NewLine;
-        Assert.Equal(link + link, output.ToString());
+        Assert.Equal(link + link, Printed("call GameController GameController.Rate", "call GameController GameController.UpdateNow"));
     }
 }

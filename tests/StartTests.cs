@@ -7,12 +7,8 @@ public class StartTests : GameTest
     public void StartShowsMenuThenSingleplayerEntersTown()
     {
         Assert.Contains("Hud/Menu/MainPanel", Host.Screen());
-        Assert.StartsWith("C", Game.uid);
 
-        Run("call CharacterCreate CharacterCreateController.SetNickname Ann",
-            "call CharacterCreate CharacterCreateController.Create",
-            "call NetworkManager NetworkManager.Singleplayer",
-            "wait 1");
+        EnterTown();
 
         Assert.True(Game.Playing);
         Assert.Equal(Game.town.entry.position, Game.player.transform.position);

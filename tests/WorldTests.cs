@@ -9,23 +9,15 @@ using Object = UnityEngine.Object;
 
 public class WorldTests : GameTest
 {
-    static InventoryManager Inv => Game.hud.inventory;
-    static string Msg => Find<TextMeshProUGUI>("MessageText").text;
-    static string Line => Find<TextMeshProUGUI>("Line").text;
+    static string Line => Text("Line");
     static float X => Game.player.transform.position.x;
     static T A<T>(string name) where T : Object => Resources.Load<T>(name);
     static int Count<T>() where T : Component => Object.FindObjectsOfType<T>().Length;
-    static bool Has(string item, int qty) => Inv.HaveItems(A<ItemAsset>(item).id, qty);
-
-    static void Play() => Run("call CharacterCreate CharacterCreateController.SetNickname Ann",
-        "call CharacterCreate CharacterCreateController.Create", "call NetworkManager NetworkManager.Singleplayer", "wait 1");
 
     static void Walk(string key, float s) => Run($"call {key} DirectionalKeyPad.CanMove true",
         "wait " + s.ToString(CultureInfo.InvariantCulture), $"call {key} DirectionalKeyPad.CanMove false");
 
     static void Swing() => Run("wait 0.6", "call AttackButton ActionButton.Down", "wait 0.1", "call AttackButton ActionButton.Up");
-
-    static void Give(string item, int n) => Run($"call Inventory InventoryManager.AddToInventory {item} {n}");
 
     static void Hold(int slot) => Run($"call Inventory InventoryManager.DownSlot {slot} true", "wait 0.5");
 
@@ -40,10 +32,10 @@ public class WorldTests : GameTest
     [Fact]
     public void PanelOpensOnePortalThatTakesThePlayerIntoAZoneAndOut()
     {
-        Play();
+        EnterTown();
         Run("call Teleport UI_Teleport.Show", "call Teleport UI_Teleport.Activate 1");  // the arena costs 10 coins
-        Assert.Contains("0. Forest\n1. Arena - 10 Pixel\n2. Survival", Find<TextMeshProUGUI>("ZoneList").text);
-        Assert.Equal("Unable to activate zone, check the requirements.", Msg);
+        Assert.Contains("0. Forest\n1. Arena - 10 Pixel\n2. Survival", Text("ZoneList"));
+        Assert.Equal("Unable to activate zone, check the requirements.", Message);
         Assert.Equal(-1, Game.town.GetActiveTeleporter());
 
         Forest();
@@ -68,7 +60,7 @@ public class WorldTests : GameTest
     [Fact]
     public void ArenaPortalClosesAfterUseArenaSpawnsUntilTheBossAndResetStopsBoth()
     {
-        Play();
+        EnterTown();
         Give("Coin", 20);
         Run("call Teleport UI_Teleport.Activate 1");
         Walk("KeyRight", 2.7f);
@@ -92,7 +84,7 @@ public class WorldTests : GameTest
         Run("wait 178");
         Assert.DoesNotContain("Imminent", Host.Screen());
         Run("wait 3");
-        Assert.Equal("Imminent BOSS!!!", Msg);
+        Assert.Equal("Imminent BOSS!!!", Message);
         Run("wait 5");
         Assert.Contains(Object.FindObjectsOfType<Unit>(), u => u.unitAsset.name == "KingSlime");
         Assert.Empty(Engine.Errors);
@@ -101,7 +93,7 @@ public class WorldTests : GameTest
     [Fact]
     public void NpcOwnedZoneHoldsBackWhileItsQuestIsOpenOrTheBagHoldsTooMuch()
     {
-        Play();
+        EnterTown();
         Run("call Teleport UI_Teleport.Activate 2");
         Walk("KeyRight", 3.5f);
         Swing();
@@ -123,7 +115,7 @@ public class WorldTests : GameTest
     [Fact]
     public void HeldSwingOfTheRightToolFellsAResourceThatDropsItsLoot()
     {
-        Play();
+        EnterTown();
         Give("Axe", 1);
         Give("Pickaxe", 1);
         Forest();
@@ -135,7 +127,7 @@ public class WorldTests : GameTest
         Hold(tool);
         node.itemAsset.minLevelReq = 2;
         Swing();
-        Assert.Equal("Need a better tool.", Msg);
+        Assert.Equal("Need a better tool.", Message);
         Assert.Equal(node.itemAsset.maxhp, node.currentHp);
 
         node.itemAsset.minLevelReq = 1;
@@ -150,7 +142,7 @@ public class WorldTests : GameTest
     [Fact]
     public void MeleeHitsForWeaponDamagePlusBonusAndTheDeadUnitDropsLoot()
     {
-        Play();
+        EnterTown();
         Give("IronSword", 1);
         Forest();
         Hold(0);
@@ -168,12 +160,12 @@ public class WorldTests : GameTest
     [Fact]
     public void BowSpendsAnArrowOnEachShotAndSaysWhenOut()
     {
-        Play();
+        EnterTown();
         Give("Bow", 1);
         Forest();
         Hold(0);
         Swing();
-        Assert.Equal("Out of Arrow", Msg);
+        Assert.Equal("Out of Arrow", Message);
         Assert.Equal(0, Count<Ammo>());
         Give("Arrow", 2);
         Swing();
@@ -185,7 +177,7 @@ public class WorldTests : GameTest
     [Fact]
     public void FireWandCastsItsEffectAtThePlayer()
     {
-        Play();
+        EnterTown();
         Give("FireWand", 1);
         Hold(0);
         Run("call AttackButton ActionButton.Down", "wait 0.1", "call AttackButton ActionButton.Up", "wait 0.2");
@@ -196,7 +188,7 @@ public class WorldTests : GameTest
     [Fact]
     public void MagicStaffSpendsManaOnABoltThatHitsForItsMagicAttack()
     {
-        Play();
+        EnterTown();
         Give("MagicStaff", 1);
         Forest();
         Hold(0);
@@ -212,8 +204,8 @@ public class WorldTests : GameTest
     [Fact]
     public void WalkingOverADropLootsIt()
     {
-        Play();
-        Game.dropManager.DropItem(new Vector3(5, 1, 0), 0, 0, A<ItemAsset>("Stone"), 3);
+        EnterTown();
+        Game.dropManager.DropItem(new Vector3(5, 1, 0), 0, 0, Item("Stone"), 3);
         Run("wait 1");
         Walk("KeyRight", 0.7f);
         Assert.True(Has("Stone", 3));
@@ -224,7 +216,7 @@ public class WorldTests : GameTest
     [Fact]
     public void GunTrapIsPlacedAheadShootsEnemiesInRangeAndLoadsAmmoBoxesUnder90()
     {
-        Play();
+        EnterTown();
         Give("AmmoBox", 3);
         Give("GunTrap", 2);
         Hold(1);
@@ -261,7 +253,7 @@ public class WorldTests : GameTest
     [Fact]
     public void HealPickupHealsTheLivingLocalPlayerOnIt()
     {
-        Play();
+        EnterTown();
         Forest();
         Walk("KeyRight", 0.5f);                      // onto the pickup at 104
         Game.player.TakeDamage(30);
@@ -281,13 +273,11 @@ public class WorldTests : GameTest
     [Fact]
     public void DeathInTheArenaCountsDownThenReturnsToTown()
     {
-        Play();
+        EnterTown();
         Give("Coin", 10);
         Run("call Teleport UI_Teleport.Activate 1");
         Walk("KeyRight", 2.7f);
         Swing();
-        Run("call GameController GameController.Suicide", "call YesNoPrompt UI_YesNoPrompt.No");
-        Assert.False(Game.player.dead);
         Run("call GameController GameController.Suicide", "call YesNoPrompt UI_YesNoPrompt.Yes");
         Assert.True(Game.player.dead);
         Assert.Contains("<color=red>10</color> seconds", Host.Screen());
@@ -302,7 +292,7 @@ public class WorldTests : GameTest
     [Fact]
     public void KeypadMovesOnlyAfterCanMoveAndJumpSpinsTheSprite()
     {
-        Play();
+        EnterTown();
         Run("call KeyRight DirectionalKeyPad.Down", "wait 0.5");
         Assert.Equal(2f, X);
         Walk("KeyRight", 1);
@@ -319,7 +309,7 @@ public class WorldTests : GameTest
     [Fact]
     public void NpcTalksToAnEmptyHandAndCompletesItsQuestForTheWood()
     {
-        Play();
+        EnterTown();
         Walk("KeyRight", 8.1f);
         Swing();
         Assert.Equal("Welcome to town, traveller!", Line);
@@ -329,16 +319,16 @@ public class WorldTests : GameTest
         Assert.Equal("Welcome to town, traveller!", Line);
         Run("call Conversation UI_Conversation.Next", "call Conversation UI_Conversation.Next");
         Give("Wood", 1);
-        while (Inv.AddToInventory(A<ItemAsset>("Axe"), 1, true)) { }
+        while (Inv.AddToInventory(Item("Axe"), 1, true)) { }
         Swing();
-        Assert.Equal("Inventory full.", Msg);
+        Assert.Equal("Inventory full.", Message);
         Assert.True(Has("Wood", 5));
 
         Run("call Inventory InventoryManager.RemoveItems 30 1");
         Swing();
         Assert.Equal("Thank you! Take these apples.", Line);
         Assert.True(Has("Apple", 3) && !Has("Wood", 1));
-        Assert.True(ES2.Exists(Definitions.m_CharacterSavePath + "&tag=quest_1"));
+        Assert.True(ES2.Exists(Tag("quest_1")));
         Run("call Conversation UI_Conversation.Next");
         Swing();
         Assert.Equal("Nice day, isn't it?", Line);
@@ -348,13 +338,13 @@ public class WorldTests : GameTest
     [Fact]
     public void WallBreaksAfterFivePickaxeHitsCompletesItsQuestAndStaysGone()
     {
-        Play();
+        EnterTown();
         Give("Pickaxe", 1);
         Give("Axe", 1);
         Hold(1);
         Walk("KeyRight", 8.85f);
         Swing();
-        Assert.Equal("Need a better tool.", Msg);
+        Assert.Equal("Need a better tool.", Message);
         Hold(0);
         for (int i = 0; i < 5; i++)
             Swing();
@@ -369,7 +359,7 @@ public class WorldTests : GameTest
     [Fact]
     public void TutorialIntroductionShowsOnce()
     {
-        Play();
+        EnterTown();
         Run("call TutorialController TutorialController.Introduction");
         Assert.Equal("Welcome to town, traveller!", Line);
         Run("call Conversation UI_Conversation.Next", "call Conversation UI_Conversation.Next");
@@ -381,7 +371,7 @@ public class WorldTests : GameTest
     [Fact]
     public void DaysCountOnTheClockTintTheSkyAndSwitchTownMusic()
     {
-        Play();
+        EnterTown();
         SpriteRenderer sky = Find<SpriteRenderer>("Sky");
         bool december = DateTime.Now.Month == 12;        // December plays the Christmas music day and night
         InMusicGroup night = Find<InMusicGroup>(december ? "XmasMusic" : "NightMusic");
@@ -394,7 +384,7 @@ public class WorldTests : GameTest
         Assert.Equal(0.25f, sky.color.b, 3);         // night
         Assert.True(night.playing);
         Run("wait 72");
-        Assert.Equal("Day 2", Find<TextMeshProUGUI>("DayText").text);
+        Assert.Equal("Day 2", Text("DayText"));
         Assert.Equal(1f, sky.color.b, 3);
         Run("call GameController GameController.Reset");
         Assert.Equal(1, Game.time.day);

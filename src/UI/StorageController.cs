@@ -65,10 +65,7 @@ public class StorageController : MonoBehaviour
 
     public void ClearSlot(int i)
     {
-        items[i].assetId = -1;
-        items[i].asset = null;
-        items[i].quantity = 0;
-        items[i].useQty = 0;
+        items[i].Set(null, 0);
         slots[i].UpdateSlot(null, 0);
     }
 
@@ -101,17 +98,8 @@ public class StorageController : MonoBehaviour
         List<InventoryItem> saved = ES2.Exists(SavePath) ? ES2.LoadList<InventoryItem>(SavePath) : new List<InventoryItem>();
         for (int i = 0; i < items.Count; i++)
         {
-            ItemAsset asset = i < saved.Count && saved[i].assetId != -1 ? GameController.instance.itemList.Item(saved[i].assetId) : null;
-            if (asset == null)
-            {
-                ClearSlot(i);
-                continue;
-            }
-
-            items[i].assetId = asset.id;
-            items[i].asset = asset;
-            items[i].quantity = saved[i].quantity;
-            items[i].useQty = saved[i].quantity;
+            ItemAsset asset = i < saved.Count ? GameController.instance.itemList.Item(saved[i].assetId) : null;
+            items[i].Set(asset, asset != null ? saved[i].quantity : 0);
             UpdateSlot(i, false);
         }
         DeselectAll();

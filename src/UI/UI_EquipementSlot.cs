@@ -48,7 +48,7 @@ public class UI_EquipementSlot : MonoBehaviour
     public void UpdateSlot(Sprite sprite)
     {
         if (sprite == null)
-            ClearItem();
+            item.Set(null, 0);
 
         icon.sprite = sprite;
         icon.enabled = sprite != null;
@@ -59,14 +59,6 @@ public class UI_EquipementSlot : MonoBehaviour
         UpdateSlot(null);
     }
 
-    void ClearItem()
-    {
-        item.assetId = -1;
-        item.asset = null;
-        item.quantity = 0;
-        item.useQty = 0;
-    }
-
     public void Save()
     {
         item.quantity = item.Quantity;
@@ -75,18 +67,13 @@ public class UI_EquipementSlot : MonoBehaviour
 
     public void Load()
     {
-        ClearItem();
+        item.Set(null, 0);
         if (ES2.Exists(SavePath))
         {
             InventoryItem saved = ES2.Load<InventoryItem>(SavePath);
             ItemAsset asset = GameController.instance.itemList.Item(saved.assetId);
-            if (saved.assetId != -1 && asset != null)
-            {
-                item.assetId = saved.assetId;
-                item.asset = asset;
-                item.quantity = saved.quantity;
-                item.useQty = saved.quantity;
-            }
+            if (asset != null)
+                item.Set(asset, saved.quantity);
         }
 
         UpdateSlot(item.Sprite);

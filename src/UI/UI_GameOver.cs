@@ -13,9 +13,4 @@ public class UI_GameOver : MonoBehaviour
         GameController.instance.screenshot.ScreenIt();
         gameObject.SetActive(true);
     }
-
-    public void Hide()
-    {
-        gameObject.SetActive(false);
-    }
 }

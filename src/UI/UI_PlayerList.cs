@@ -12,12 +12,6 @@ public class UI_PlayerList : MonoBehaviour
 
     List<PhotonPlayer> players = new List<PhotonPlayer>();
 
-    public void Show()
-    {
-        GameController.instance.sound.PlayClick();
-        gameObject.SetActive(true);
-    }
-
     public void Hide()
     {
         gameObject.SetActive(false);
@@ -40,14 +34,6 @@ public class UI_PlayerList : MonoBehaviour
     {
         players.Clear();
         Refresh();
-    }
-
-    /// <summary>
-    /// Asks whether to add the listed player as a friend.
-    /// </summary>
-    public void AddFriend(int index)
-    {
-        GameController.instance.hud.friendRequest.Show(players[index].userId, players[index].name);
     }
 
     void Refresh()

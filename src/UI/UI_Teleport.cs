@@ -27,7 +27,7 @@ public class UI_Teleport : MonoBehaviour
         for (int i = 0; i < zones.Count; i++)
         {
             sb.Append(i).Append(". ").Append(lang.Translate(zones[i].zoneTitle));
-            if (zones[i].costAsset != null && zones[i].cost > 0)
+            if (zones[i].cost > 0)
                 sb.Append(" - ").Append(zones[i].cost).Append(' ').Append(zones[i].costAsset.Title);
             sb.AppendLine();
         }
@@ -50,7 +50,7 @@ public class UI_Teleport : MonoBehaviour
         }
 
         ZoneAsset zone = zones[index];
-        if (zone.costAsset != null && zone.cost > 0)
+        if (zone.cost > 0)
         {
             if (!GameController.instance.hud.inventory.HaveItems(zone.costAsset.id, zone.cost))
             {

@@ -9,8 +9,6 @@ namespace rds
     {
         double rdsProbability { get; set; }
         bool rdsUnique { get; set; }
-        bool rdsAlways { get; set; }
-        bool rdsEnabled { get; set; }
 
         void OnRDSPreResultEvaluation(EventArgs e);
         void OnRDSHit(EventArgs e);

@@ -4,8 +4,7 @@ using System.Collections.Generic;
 namespace rds
 {
     /// <summary>
-    /// A loot table: each result is rdsCount draws among the enabled entries, weighted by their
-    /// probability.
+    /// A loot table: each result is rdsCount draws among the entries, weighted by their probability.
     /// </summary>
     public class RDSTable
     {
@@ -21,9 +20,8 @@ namespace rds
         }
 
         /// <summary>
-        /// A new result on every read. Always entries come first and count as draws; entries with
-        /// no probability are never drawn; a unique entry is drawn at most once per result; a null
-        /// value drawn yields nothing.
+        /// A new result on every read. Entries with no probability are never drawn; a unique entry
+        /// is drawn at most once per result; a null value drawn yields nothing.
         /// </summary>
         public IEnumerable<IRDSObject> rdsResult
         {
@@ -31,18 +29,8 @@ namespace rds
             {
                 List<IRDSObject> result = new List<IRDSObject>();
                 List<IRDSObject> drawnUnique = new List<IRDSObject>();
-                int draws = 0;
 
-                for (int i = 0; i < contents.Count && draws < rdsCount; i++)
-                {
-                    if (contents[i].rdsEnabled && contents[i].rdsAlways)
-                    {
-                        Hit(contents[i], result, drawnUnique);
-                        draws++;
-                    }
-                }
-
-                for (; draws < rdsCount; draws++)
+                for (int draws = 0; draws < rdsCount; draws++)
                 {
                     for (int i = 0; i < contents.Count; i++)
                         contents[i].OnRDSPreResultEvaluation(EventArgs.Empty);
@@ -76,7 +64,7 @@ namespace rds
 
         bool Drawable(IRDSObject entry, List<IRDSObject> drawnUnique)
         {
-            return entry.rdsEnabled && entry.rdsProbability > 0 && !(entry.rdsUnique && drawnUnique.Contains(entry));
+            return entry.rdsProbability > 0 && !(entry.rdsUnique && drawnUnique.Contains(entry));
         }
 
         void Hit(IRDSObject entry, List<IRDSObject> result, List<IRDSObject> drawnUnique)

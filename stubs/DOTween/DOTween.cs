@@ -6,13 +6,8 @@ using UnityEngine.UI;
 
 namespace DG.Tweening
 {
-    public delegate void TweenCallback();
-
     public enum RotateMode
     {
-        Fast,
-        FastBeyond360,
-        WorldAxisAdd,
         LocalAxisAdd
     }
 
@@ -24,7 +19,7 @@ namespace DG.Tweening
         private readonly float startTime, duration;
         private readonly Func<Action<float>> begin;
         private Action<float> apply;
-        private TweenCallback onComplete;
+        private Action onComplete;
 
         static Tween()
         {
@@ -42,7 +37,7 @@ namespace DG.Tweening
             running.Add(this);
         }
 
-        public Tween OnComplete(TweenCallback action)
+        public Tween OnComplete(Action action)
         {
             onComplete = action;
             return this;
@@ -82,47 +77,46 @@ namespace DG.Tweening
             }
         }
 
-        internal static int Kill(object target, bool complete)
+        internal static void Kill(object target, bool complete)
         {
-            List<Tween> found = running.FindAll(t => t.target == target);
-            foreach (Tween t in found)
+            foreach (Tween t in running.FindAll(t => t.target == target))
             {
                 if (complete)
                     t.Finish();
                 else
                     running.Remove(t);
             }
-            return found.Count;
         }
     }
 
     public static class ShortcutExtensions
     {
-        public static int DOKill(this Component target, bool complete = false)
+        public static void DOKill(this Component target)
         {
-            return Tween.Kill(target, complete);
+            Tween.Kill(target, false);
         }
 
-        public static int DOComplete(this Component target)
+        public static void DOComplete(this Component target)
         {
-            return Tween.Kill(target, true);
+            Tween.Kill(target, true);
         }
 
         public static Tween DOFade(this SpriteRenderer target, float endValue, float duration)
         {
-            return new Tween(target, duration, () =>
-            {
-                float a = target.color.a;
-                return p => { Color c = target.color; c.a = Mathf.Lerp(a, endValue, p); target.color = c; };
-            });
+            return Fade(target, () => target.color, c => target.color = c, endValue, duration);
         }
 
         public static Tween DOFade(this Graphic target, float endValue, float duration)
         {
+            return Fade(target, () => target.color, c => target.color = c, endValue, duration);
+        }
+
+        private static Tween Fade(Component target, Func<Color> get, Action<Color> set, float endValue, float duration)
+        {
             return new Tween(target, duration, () =>
             {
-                float a = target.color.a;
-                return p => { Color c = target.color; c.a = Mathf.Lerp(a, endValue, p); target.color = c; };
+                float a = get().a;
+                return p => { Color c = get(); c.a = Mathf.Lerp(a, endValue, p); set(c); };
             });
         }
 
@@ -135,7 +129,7 @@ namespace DG.Tweening
             });
         }
 
-        public static Tween DOAnchorPos(this RectTransform target, Vector2 endValue, float duration, bool snapping = false)
+        public static Tween DOAnchorPos(this RectTransform target, Vector2 endValue, float duration)
         {
             return new Tween(target, duration, () =>
             {
@@ -144,18 +138,18 @@ namespace DG.Tweening
             });
         }
 
-        public static Tween DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
+        // LocalAxisAdd, the only mode the game uses: the end value is added to the start angles.
+        public static Tween DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode)
         {
             return new Tween(target, duration, () =>
             {
                 Vector3 from = target.localEulerAngles;
-                Vector3 to = mode == RotateMode.LocalAxisAdd ? from + endValue : endValue;
-                return p => target.localEulerAngles = Vector3.Lerp(from, to, p);
+                return p => target.localEulerAngles = Vector3.Lerp(from, from + endValue, p);
             });
         }
 
         // Hops numJumps times, jumpPower high, on the way to endValue.
-        public static Tween DOLocalJump(this Transform target, Vector3 endValue, float jumpPower, int numJumps, float duration, bool snapping = false)
+        public static Tween DOLocalJump(this Transform target, Vector3 endValue, float jumpPower, int numJumps, float duration)
         {
             return new Tween(target, duration, () =>
             {
@@ -174,7 +168,7 @@ namespace DG.Tweening
             });
         }
 
-        public static Tween DOShakeScale(this Transform target, float duration, float strength = 1f, int vibrato = 10, float randomness = 90f, bool fadeOut = true)
+        public static Tween DOShakeScale(this Transform target, float duration, float strength, int vibrato, float randomness)
         {
             return new Tween(target, duration, () =>
             {

@@ -30,7 +30,7 @@ public static class ES2
                     for (int i = ti.Properties.Count - 1; i >= 0; i--)
                     {
                         FieldInfo f = ti.Properties[i].AttributeProvider as FieldInfo;
-                        if (f == null || f.IsNotSerialized || typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType))
+                        if (f == null || f.IsDefined(typeof(NonSerializedAttribute)) || typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType))
                             ti.Properties.RemoveAt(i);
                     }
                 }
@@ -70,6 +70,7 @@ public static class ES2
         File.WriteAllText(file, entries.ToJsonString());
     }
 
+    // The game names the element type: ES2.Save<int>(array, path).
     public static void Save<T>(T[] param, string path)
     {
         Save<T[]>(param, path);

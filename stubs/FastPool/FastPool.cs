@@ -4,13 +4,11 @@ using UnityEngine;
 
 public class FastPool
 {
-    public readonly int ID;
-    public readonly GameObject prefab;
+    private readonly GameObject prefab;
     private readonly List<GameObject> cache = new List<GameObject>();
 
-    public FastPool(int id, GameObject prefab)
+    public FastPool(GameObject prefab)
     {
-        ID = id;
         this.prefab = prefab;
     }
 
@@ -54,7 +52,7 @@ public static class FastPoolManager
         FastPool pool;
         if (!pools.TryGetValue(id, out pool) && createIfNotExists && prefab != null)
         {
-            pool = new FastPool(id, prefab);
+            pool = new FastPool(prefab);
             pools[id] = pool;
         }
         return pool;

@@ -14,15 +14,9 @@ namespace GoogleMobileAds.Api
         }
     }
 
-    public class Reward : EventArgs
-    {
-        public string Type = "reward";
-        public double Amount = 1;
-    }
-
+    // Loading never fails here; the game's handler names the type.
     public class AdFailedToLoadEventArgs : EventArgs
     {
-        public string Message;
     }
 
     public class RewardBasedVideoAd
@@ -32,8 +26,7 @@ namespace GoogleMobileAds.Api
 
         public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-        public event EventHandler<Reward> OnAdRewarded;
-        public event EventHandler<EventArgs> OnAdClosed;
+        public event EventHandler<EventArgs> OnAdRewarded;
 
         static RewardBasedVideoAd()
         {
@@ -63,9 +56,7 @@ namespace GoogleMobileAds.Api
                 return;
             loaded = false;
             if (OnAdRewarded != null)
-                OnAdRewarded(this, new Reward());
-            if (OnAdClosed != null)
-                OnAdClosed(this, EventArgs.Empty);
+                OnAdRewarded(this, EventArgs.Empty);
         }
     }
 }

@@ -1,5 +1,4 @@
-// Stand-in for Google Play Games (GooglePlayGames): a local player whose sign-in succeeds; scores and achievements always report.
-using System;
+// Stand-in for Google Play Games (GooglePlayGames): a local player whose sign-in succeeds; scores and achievements report once signed in.
 using GooglePlayGames.BasicApi;
 using GooglePlayGames.BasicApi.SavedGame;
 using UnityEngine;
@@ -26,24 +25,10 @@ namespace GooglePlayGames.BasicApi
 
 namespace GooglePlayGames
 {
-    public class PlayGamesPlatform : ISocialPlatform
+    // The engine's local platform, with the saved games and leaderboard UI of Play Games.
+    public class PlayGamesPlatform : Local
     {
-        private class LocalUser : ILocalUser
-        {
-            public string userName { get { return "Player"; } }
-            public string id { get { return "local"; } }
-            public bool authenticated { get; private set; }
-
-            public void Authenticate(Action<bool> callback)
-            {
-                authenticated = true;
-                if (callback != null)
-                    callback(true);
-            }
-        }
-
         private static PlayGamesPlatform instance;
-        private readonly LocalUser user = new LocalUser();
         private readonly ISavedGameClient savedGame = new FileSavedGameClient();
 
         static PlayGamesPlatform()
@@ -69,21 +54,7 @@ namespace GooglePlayGames
             return Instance;
         }
 
-        public ILocalUser localUser { get { return user; } }
-
         public ISavedGameClient SavedGame { get { return savedGame; } }
-
-        public void ReportScore(long score, string board, Action<bool> callback)
-        {
-            if (callback != null)
-                callback(true);
-        }
-
-        public void ReportProgress(string achievementID, double progress, Action<bool> callback)
-        {
-            if (callback != null)
-                callback(true);
-        }
 
         public void ShowLeaderboardUI(string leaderboardId)
         {

@@ -19,64 +19,50 @@ namespace GooglePlayGames.BasicApi.SavedGame
 
     public enum SavedGameRequestStatus
     {
-        Success = 1,
-        AuthenticationError = -3,
-        BadInputError = -4
+        Success,
+        BadInputError
     }
 
     public interface ISavedGameMetadata
     {
-        bool IsOpen { get; }
-        string Filename { get; }
-        string Description { get; }
-        TimeSpan TotalTimePlayed { get; }
     }
 
+    // Played time and description are not kept: nothing reads them back here.
     public struct SavedGameMetadataUpdate
     {
-        public string UpdatedDescription;
-        public TimeSpan? UpdatedPlayedTime;
-
         public struct Builder
         {
-            private SavedGameMetadataUpdate update;
-
             public Builder WithUpdatedDescription(string description)
             {
-                update.UpdatedDescription = description;
                 return this;
             }
 
             public Builder WithUpdatedPlayedTime(TimeSpan newPlayedTime)
             {
-                update.UpdatedPlayedTime = newPlayedTime;
                 return this;
             }
 
             public SavedGameMetadataUpdate Build()
             {
-                return update;
+                return new SavedGameMetadataUpdate();
             }
         }
     }
 
     public interface ISavedGameClient
     {
-        void OpenWithAutomaticConflictResolution(string filename, GooglePlayGames.BasicApi.DataSource source, ConflictResolutionStrategy resolutionStrategy, Action<SavedGameRequestStatus, ISavedGameMetadata> callback);
+        void OpenWithAutomaticConflictResolution(string filename, DataSource source, ConflictResolutionStrategy resolutionStrategy, Action<SavedGameRequestStatus, ISavedGameMetadata> callback);
         void ReadBinaryData(ISavedGameMetadata metadata, Action<SavedGameRequestStatus, byte[]> completedCallback);
         void CommitUpdate(ISavedGameMetadata metadata, SavedGameMetadataUpdate updateForMetadata, byte[] updatedBinaryData, Action<SavedGameRequestStatus, ISavedGameMetadata> callback);
     }
 
-    // Slot <name> is the file cloud/<name>; its played time and description sit in cloud/<name>.meta.
-    // A commit's updated played time and description replace the slot's, as the builder's names say.
+    // Slot <name> is the file cloud/<name>. A committed handle is closed; the caller opens the slot again for the next commit.
     internal class FileSavedGameClient : ISavedGameClient
     {
         private class Metadata : ISavedGameMetadata
         {
-            public bool IsOpen { get; set; }
-            public string Filename { get; set; }
-            public string Description { get; set; }
-            public TimeSpan TotalTimePlayed { get; set; }
+            public string Filename;
+            public bool IsOpen = true;
         }
 
         private static string PathOf(string filename)
@@ -86,58 +72,38 @@ namespace GooglePlayGames.BasicApi.SavedGame
             return Path.Combine(dir, filename);
         }
 
-        private static Metadata Open(string filename)
+        // The handle's slot file, or null when the handle is not an open one.
+        private static string OpenPath(ISavedGameMetadata metadata)
         {
-            Metadata meta = new Metadata { IsOpen = true, Filename = filename, Description = "" };
-            string metaPath = PathOf(filename) + ".meta";
-            if (File.Exists(metaPath))
-            {
-                string[] lines = File.ReadAllLines(metaPath);
-                meta.TotalTimePlayed = TimeSpan.FromSeconds(double.Parse(lines[0], System.Globalization.CultureInfo.InvariantCulture));
-                meta.Description = lines.Length > 1 ? lines[1] : "";
-            }
-            return meta;
+            Metadata meta = metadata as Metadata;
+            return meta != null && meta.IsOpen ? PathOf(meta.Filename) : null;
         }
 
-        public void OpenWithAutomaticConflictResolution(string filename, GooglePlayGames.BasicApi.DataSource source, ConflictResolutionStrategy resolutionStrategy, Action<SavedGameRequestStatus, ISavedGameMetadata> callback)
+        public void OpenWithAutomaticConflictResolution(string filename, DataSource source, ConflictResolutionStrategy resolutionStrategy, Action<SavedGameRequestStatus, ISavedGameMetadata> callback)
         {
-            if (!PlayGamesPlatform.Instance.localUser.authenticated)
-                callback(SavedGameRequestStatus.AuthenticationError, null);
-            else
-                callback(SavedGameRequestStatus.Success, Open(filename));
+            callback(SavedGameRequestStatus.Success, new Metadata { Filename = filename });
         }
 
         public void ReadBinaryData(ISavedGameMetadata metadata, Action<SavedGameRequestStatus, byte[]> completedCallback)
         {
-            if (metadata == null || !metadata.IsOpen)
-            {
+            string path = OpenPath(metadata);
+            if (path == null)
                 completedCallback(SavedGameRequestStatus.BadInputError, null);
-                return;
-            }
-            string path = PathOf(metadata.Filename);
-            completedCallback(SavedGameRequestStatus.Success, File.Exists(path) ? File.ReadAllBytes(path) : new byte[0]);
+            else
+                completedCallback(SavedGameRequestStatus.Success, File.Exists(path) ? File.ReadAllBytes(path) : new byte[0]);
         }
 
-        // A committed handle is closed; the caller opens the slot again for the next commit.
         public void CommitUpdate(ISavedGameMetadata metadata, SavedGameMetadataUpdate updateForMetadata, byte[] updatedBinaryData, Action<SavedGameRequestStatus, ISavedGameMetadata> callback)
         {
-            Metadata meta = metadata as Metadata;
-            if (meta == null || !meta.IsOpen)
+            string path = OpenPath(metadata);
+            if (path == null)
             {
                 callback(SavedGameRequestStatus.BadInputError, null);
                 return;
             }
-            string path = PathOf(meta.Filename);
             File.WriteAllBytes(path, updatedBinaryData ?? new byte[0]);
-            Metadata saved = Open(meta.Filename);
-            saved.IsOpen = false;
-            if (updateForMetadata.UpdatedPlayedTime != null)
-                saved.TotalTimePlayed = updateForMetadata.UpdatedPlayedTime.Value;
-            if (updateForMetadata.UpdatedDescription != null)
-                saved.Description = updateForMetadata.UpdatedDescription;
-            File.WriteAllLines(path + ".meta", new[] { saved.TotalTimePlayed.TotalSeconds.ToString(System.Globalization.CultureInfo.InvariantCulture), saved.Description });
-            meta.IsOpen = false;
-            callback(SavedGameRequestStatus.Success, saved);
+            ((Metadata)metadata).IsOpen = false;
+            callback(SavedGameRequestStatus.Success, new Metadata { Filename = ((Metadata)metadata).Filename, IsOpen = false });
         }
     }
 }

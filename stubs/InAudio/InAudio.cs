@@ -12,7 +12,6 @@ public class InAudioNode : MonoBehaviour
 public class InMusicNode : MonoBehaviour
 {
     public bool playing, muted;
-    public float volume = 1f;
 }
 
 public class InMusicGroup : InMusicNode
@@ -27,7 +26,6 @@ public class InAudioLeanTween
 {
     public enum LeanTweenType
     {
-        linear,
         easeInOutQuad
     }
 }
@@ -61,13 +59,12 @@ public static class InAudio
 
         public static void PlayWithFadeIn(InMusicGroup group, float duration, InAudioLeanTween.LeanTweenType tweenType)
         {
-            group.playing = true;
+            Play(group);
         }
 
         public static void PlayWithFadeIn(InMusicGroup group, float targetVolume, float duration, InAudioLeanTween.LeanTweenType tweenType)
         {
-            group.volume = targetVolume;
-            group.playing = true;
+            Play(group);
         }
 
         public static void Stop(InMusicNode node)
@@ -77,12 +74,12 @@ public static class InAudio
 
         public static void FadeAndStop(InMusicNode node, float duration, InAudioLeanTween.LeanTweenType tweenType)
         {
-            node.playing = false;
+            Stop(node);
         }
 
         public static void FadeAndStop(InMusicNode node, float targetVolume, float duration, InAudioLeanTween.LeanTweenType tweenType)
         {
-            node.playing = false;
+            Stop(node);
         }
 
         public static void Mute(InMusicNode node, bool mute)

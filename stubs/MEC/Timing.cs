@@ -41,14 +41,14 @@ namespace MovementEffects
             return Time.time + waitTime;
         }
 
-        public static int KillCoroutines(string tag)
+        public static void KillCoroutines(string tag)
         {
-            return Kill(r => r.tag == tag);
+            Kill(r => r.tag == tag);
         }
 
-        public static int KillCoroutines(IEnumerator<float> handle)
+        public static void KillCoroutines(IEnumerator<float> handle)
         {
-            return Kill(r => r.handle == handle);
+            Kill(r => r.handle == handle);
         }
 
         // Ends the coroutine once the object is destroyed or inactive.
@@ -58,19 +58,14 @@ namespace MovementEffects
                 yield return coroutine.Current;
         }
 
-        private static int Kill(Predicate<Routine> match)
+        private static void Kill(Predicate<Routine> match)
         {
-            int n = 0;
             foreach (Routine r in routines.FindAll(match))
-            {
                 r.dead = true;
-                n++;
-            }
             routines.RemoveAll(match);
-            return n;
         }
 
-        // A coroutine that throws ends; the exception goes on to the engine, which prints it.
+        // A coroutine that throws ends; the exception goes on to the caller (the engine reports it).
         private static void Step(Routine r)
         {
             r.steppedFrame = Time.frameCount;
@@ -94,7 +89,6 @@ namespace MovementEffects
         // Routines stepped earlier in this frame wait for the next one.
         private static void Update()
         {
-            Exception error = null;
             foreach (Routine r in routines.ToArray())
             {
                 try
@@ -104,11 +98,9 @@ namespace MovementEffects
                 }
                 catch (Exception e)
                 {
-                    error = error ?? e;
+                    Engine.Report(e);
                 }
             }
-            if (error != null)
-                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Throw(error);
         }
     }
 }

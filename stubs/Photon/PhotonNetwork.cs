@@ -9,7 +9,6 @@ using UnityEngine;
 public static class PhotonNetwork
 {
     static bool isOffline, isConnected;
-    static int lastViewId;
     static List<KeyValuePair<string, object[]>> callbacks = new List<KeyValuePair<string, object[]>>();
 
     public static PhotonLogLevel logLevel;
@@ -27,9 +26,7 @@ public static class PhotonNetwork
     static void Reset()
     {
         isOffline = isConnected = false;
-        lastViewId = 0;
         callbacks.Clear();
-        logLevel = PhotonLogLevel.ErrorsOnly;
         AuthValues = null;
         Friends = null;
         player = new PhotonPlayer(true, 1);
@@ -45,7 +42,7 @@ public static class PhotonNetwork
                 return;
             if (value && isConnected)
             {
-                Debug.LogError("Can't start OFFLINE mode while connected!");
+                Debug.Log("Can't start OFFLINE mode while connected!");
                 return;
             }
             isOffline = value;
@@ -73,7 +70,6 @@ public static class PhotonNetwork
             return false;
         isConnected = true;
         player.userId = AuthValues != null ? AuthValues.UserId : null;
-        SendCallback("OnConnectedToPhoton");
         SendCallback("OnConnectedToMaster");
         return true;
     }
@@ -105,7 +101,7 @@ public static class PhotonNetwork
         if (!connected || (inRoom && !isOffline))
             return false;
         roomOptions = roomOptions ?? new RoomOptions();
-        room = new Room { name = roomName ?? Guid.NewGuid().ToString(), maxPlayers = roomOptions.MaxPlayers, open = roomOptions.IsOpen, visible = roomOptions.IsVisible };
+        room = new Room { name = roomName ?? Guid.NewGuid().ToString(), visible = roomOptions.IsVisible };
         if (roomOptions.CustomRoomProperties != null)
             room.customProperties.Merge(roomOptions.CustomRoomProperties);
         SendCallback("OnCreatedRoom");
@@ -115,33 +111,22 @@ public static class PhotonNetwork
 
     public static bool JoinRandomRoom(Hashtable expectedCustomRoomProperties, byte expectedMaxPlayers, MatchmakingMode matchingType, TypedLobby typedLobby, string sqlLobbyFilter, string[] expectedUsers = null)
     {
-        if (isOffline)
-            return CreateRoom(null, null, null);
-        if (!isConnected || inRoom)
-            return false;
-        // No other client ever opens a room here.
-        SendCallback("OnPhotonRandomJoinFailed", (object)new object[] { (short)32760, "No match found" });
-        return true;
+        return Join(null, "OnPhotonRandomJoinFailed", 32760, "No match found");
     }
 
     public static bool JoinRoom(string roomName)
+    {
+        return Join(roomName, "OnPhotonJoinRoomFailed", 32758, "Game does not exist");
+    }
+
+    // Offline, joining makes the local room; online, no other client ever opens a room, so the join fails.
+    static bool Join(string roomName, string failed, short code, string message)
     {
         if (isOffline)
             return CreateRoom(roomName, null, null);
         if (!isConnected || inRoom)
             return false;
-        SendCallback("OnPhotonJoinRoomFailed", (object)new object[] { (short)32758, "Game does not exist" });
-        return true;
-    }
-
-    public static bool LeaveRoom()
-    {
-        if (!inRoom)
-            return false;
-        room = null;
-        SendCallback("OnLeftRoom");
-        if (!isOffline)
-            SendCallback("OnConnectedToMaster");
+        SendCallback(failed, (object)new object[] { code, message });
         return true;
     }
 
@@ -156,17 +141,12 @@ public static class PhotonNetwork
         return true;
     }
 
-    public static void SetPlayerCustomProperties(Hashtable customProperties)
-    {
-        player.SetCustomProperties(customProperties);
-    }
-
     public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, int group, object[] data = null)
     {
         GameObject prefab = Engine.Prefab(prefabName);
         if (!inRoom || prefab == null)
         {
-            Debug.LogError("PhotonNetwork.Instantiate of \"" + prefabName + "\" failed: " + (prefab == null ? "no such prefab" : "not in a room"));
+            Debug.Log("PhotonNetwork.Instantiate of \"" + prefabName + "\" failed: " + (prefab == null ? "no such prefab" : "not in a room"));
             return null;
         }
         // The owner is set on the prefab while it is copied, so Awake already sees it.
@@ -177,16 +157,8 @@ public static class PhotonNetwork
         foreach (PhotonView v in views)
             v.ownerId = 0;
         foreach (PhotonView v in go.GetComponentsInChildren<PhotonView>(true))
-        {
-            v.viewID = player.ID * 1000 + ++lastViewId;
             v.instantiationData = data == null ? null : (object[])data.Clone();
-        }
         return go;
-    }
-
-    public static void Destroy(GameObject targetGo)
-    {
-        UnityEngine.Object.Destroy(targetGo);
     }
 
     // Callbacks are delivered on the next frame (Engine.Ticked), as PUN's service loop does.
@@ -195,52 +167,31 @@ public static class PhotonNetwork
         callbacks.Add(new KeyValuePair<string, object[]>(methodName, args));
     }
 
-    // An exception from a receiver does not stop the others; the first is rethrown to the engine afterwards.
+    // Sent as engine messages: an exception from a receiver is reported and does not stop the others.
     static void DeliverCallbacks()
     {
-        if (callbacks.Count == 0)
-            return;
         var due = callbacks.ToArray();
         callbacks.Clear();
-        Exception first = null;
         foreach (var cb in due)
-        {
             foreach (MonoBehaviour mb in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
-            {
-                MethodInfo m = mb == null ? null : FindMethod(mb.GetType(), cb.Key, cb.Value.Length, false);
-                if (m == null)
-                    continue;
-                try
-                {
-                    m.Invoke(mb, m.GetParameters().Length == 0 ? null : cb.Value);
-                }
-                catch (TargetInvocationException e)
-                {
-                    if (first == null)
-                        first = e.InnerException;
-                    else
-                        Debug.LogException(e.InnerException);
-                }
-            }
-        }
-        if (first != null)
-            ExceptionDispatchInfo.Capture(first).Throw();
+                if (mb != null)
+                    Engine.Send(mb, cb.Key, cb.Value);
     }
 
-    // The most derived method of that name taking the argument count (or none, for callbacks).
-    internal static MethodInfo FindMethod(Type type, string name, int argCount, bool rpc)
+    // The most derived [PunRPC] method of that name taking the argument count (a trailing PhotonMessageInfo aside).
+    internal static MethodInfo FindRpc(Type type, string name, int argCount)
     {
         for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
         {
             foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
             {
-                if (m.Name != name || (rpc && !m.IsDefined(typeof(PunRPC), true)))
+                if (m.Name != name || !m.IsDefined(typeof(PunRPC), true))
                     continue;
                 ParameterInfo[] ps = m.GetParameters();
                 int n = ps.Length;
-                if (rpc && n > 0 && ps[n - 1].ParameterType == typeof(PhotonMessageInfo))
+                if (n > 0 && ps[n - 1].ParameterType == typeof(PhotonMessageInfo))
                     n--;
-                if (n == argCount || (!rpc && n == 0))
+                if (n == argCount)
                     return m;
             }
         }

@@ -32,19 +32,20 @@ public class PunRPC : Attribute
 {
 }
 
-public enum PhotonTargets { All, Others, MasterClient, AllBuffered, OthersBuffered, AllViaServer, AllBufferedViaServer }
+public enum PhotonTargets { All, Others, MasterClient }
 
-public enum PhotonLogLevel { ErrorsOnly, Informational, Full }
+public enum PhotonLogLevel { ErrorsOnly }
 
-public enum MatchmakingMode { FillRoom, SerialMatching, RandomMatching }
+public enum MatchmakingMode { RandomMatching }
 
-public enum DisconnectCause { ExceptionOnConnect, DisconnectByServerTimeout, DisconnectByClientTimeout, InternalReceiveException }
+// Nothing here disconnects by accident; the game's handlers name the type.
+public enum DisconnectCause { }
 
-public enum CustomAuthenticationType { Custom = 0, None = 255 }
+public enum CustomAuthenticationType { Custom }
 
 public class AuthenticationValues
 {
-    public CustomAuthenticationType AuthType = CustomAuthenticationType.None;
+    public CustomAuthenticationType AuthType;
     public string AuthGetParameters = "";
     public string UserId;
 
@@ -70,9 +71,6 @@ public class PhotonPlayer
         ID = id;
     }
 
-    public string NickName { get { return name; } set { name = value; } }
-    public string UserId { get { return userId; } }
-    public bool IsLocal { get { return isLocal; } }
     public bool isMasterClient { get { return PhotonNetwork.masterClient == this; } }
 
     public void SetCustomProperties(Hashtable propertiesToSet)
@@ -83,18 +81,12 @@ public class PhotonPlayer
     }
 }
 
-public class RoomInfo
+public class Room
 {
     public string name;
     public Hashtable customProperties = new Hashtable();
-    public int maxPlayers;
-    public bool open = true;
     public bool visible = true;
-    public int playerCount { get { return PhotonNetwork.room == this ? 1 : 0; } }
-}
 
-public class Room : RoomInfo
-{
     public void SetCustomProperties(Hashtable propertiesToSet)
     {
         customProperties.Merge(propertiesToSet);
@@ -105,7 +97,6 @@ public class RoomOptions
 {
     public byte MaxPlayers;
     public bool IsVisible = true;
-    public bool IsOpen = true;
     public Hashtable CustomRoomProperties;
     public string[] CustomRoomPropertiesForLobby;
     public bool PublishUserId;
@@ -113,22 +104,17 @@ public class RoomOptions
 
 public class TypedLobby
 {
-    public string Name;
 }
 
 public class FriendInfo
 {
     public string Name;
     public bool IsOnline;
-    public string Room;
-    public string UserId { get { return Name; } }
-    public bool IsInRoom { get { return IsOnline && !string.IsNullOrEmpty(Room); } }
+    public bool IsInRoom { get { return IsOnline; } }
 }
 
 public class PhotonMessageInfo
 {
-    public PhotonPlayer sender;
-    public PhotonView photonView;
 }
 
 // Nothing remote is ever serialized here; the type exists for OnPhotonSerializeView's signature.
@@ -137,7 +123,6 @@ public class PhotonStream
     List<object> data = new List<object>();
     int read;
     public bool isWriting;
-    public bool isReading { get { return !isWriting; } }
     public void SendNext(object obj) { data.Add(obj); }
     public object ReceiveNext() { return data[read++]; }
 }

@@ -23,7 +23,6 @@ namespace Photon
 
 public class PhotonView : Photon.MonoBehaviour
 {
-    public int viewID;
     // 0: a scene view, run by the master client.
     public int ownerId;
     public object[] instantiationData;
@@ -38,7 +37,7 @@ public class PhotonView : Photon.MonoBehaviour
     public void RPC(string methodName, PhotonTargets target, params object[] parameters)
     {
         // No other client exists: Others reaches nobody, every other target is this client.
-        if (target != PhotonTargets.Others && target != PhotonTargets.OthersBuffered)
+        if (target != PhotonTargets.Others)
             RPC(methodName, PhotonNetwork.player, parameters);
     }
 
@@ -46,7 +45,7 @@ public class PhotonView : Photon.MonoBehaviour
     {
         if (!PhotonNetwork.inRoom)
         {
-            Debug.LogError("RPC " + methodName + " can't be sent: not in a room");
+            Debug.Log("RPC " + methodName + " can't be sent: not in a room");
             return;
         }
         if (targetPlayer != PhotonNetwork.player)
@@ -55,7 +54,7 @@ public class PhotonView : Photon.MonoBehaviour
         bool found = false;
         foreach (UnityEngine.MonoBehaviour mb in GetComponents<UnityEngine.MonoBehaviour>())
         {
-            MethodInfo m = PhotonNetwork.FindMethod(mb.GetType(), methodName, parameters.Length, true);
+            MethodInfo m = PhotonNetwork.FindRpc(mb.GetType(), methodName, parameters.Length);
             if (m == null)
                 continue;
             found = true;
@@ -64,11 +63,11 @@ public class PhotonView : Photon.MonoBehaviour
             {
                 args = new object[parameters.Length + 1];
                 parameters.CopyTo(args, 0);
-                args[parameters.Length] = new PhotonMessageInfo { sender = PhotonNetwork.player, photonView = this };
+                args[parameters.Length] = new PhotonMessageInfo();
             }
             PhotonNetwork.Invoke(m, mb, args);
         }
         if (!found)
-            Debug.LogError("PhotonView " + viewID + " has no method \"" + methodName + "\" marked with [PunRPC] for " + parameters.Length + " parameters");
+            Debug.Log("PhotonView of " + name + " has no method \"" + methodName + "\" marked with [PunRPC] for " + parameters.Length + " parameters");
     }
 }

@@ -14,7 +14,7 @@ namespace UnityEngine
         static readonly Dictionary<int, Action> scenes = new Dictionary<int, Action>();
         static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        static readonly List<(Object obj, double due)> doomed = new List<(Object, double)>();
+        static readonly List<GameObject> doomed = new List<GameObject>();
         static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
         static readonly Dictionary<Type, List<FieldInfo>> serialized = new Dictionary<Type, List<FieldInfo>>();
         static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
@@ -23,8 +23,8 @@ namespace UnityEngine
 
         /// <summary>Exceptions thrown by game code inside engine calls (also printed), since the last Reset.</summary>
         public static readonly List<Exception> Errors = new List<Exception>();
-        public static event Action Ticked;
-        public static event Action Resetting;
+        internal static event Action Ticked;
+        internal static event Action Resetting;
 
         public static void Frame()
         {
@@ -116,8 +116,8 @@ namespace UnityEngine
             Resetting?.Invoke();
         }
 
-        /// <summary>Sends a message to every MonoBehaviour of every active object (OnApplicationQuit, OnApplicationPause).</summary>
-        public static void Broadcast(string message, params object[] args)
+        // Sends a message to every MonoBehaviour of every active object (OnApplicationQuit).
+        internal static void Broadcast(string message, params object[] args)
         {
             foreach (MonoBehaviour mb in Behaviours(objects.ToArray()))
                 Send(mb, message, args);
@@ -263,29 +263,18 @@ namespace UnityEngine
 
         // ---- Instantiate: copy of a GameObject tree, serialized fields copied, references inside the tree remapped ----
 
-        internal static Object Clone(Object original, Transform parent, bool worldPositionStays, Action<Transform> place)
+        internal static GameObject Clone(GameObject original, Transform parent, Action<Transform> place)
         {
             var map = new Dictionary<Object, Object>();
-            if (original is ScriptableObject)
-            {
-                var so = (ScriptableObject)Activator.CreateInstance(original.GetType(), true);
-                CopyFields(original, so, map);
-                so.name = original.name + "(Clone)";
-                Send(so, "Awake");
-                Send(so, "OnEnable");
-                return so;
-            }
-            GameObject src = original as GameObject ?? ((Component)original).gameObject;
-            GameObject root = CopyTree(src, map);
+            GameObject root = CopyTree(original, map);
             foreach (var pair in map)
                 if (pair.Key is Component)
                     CopyFields(pair.Key, pair.Value, map);
-            root.name = src.name + "(Clone)";
-            if (parent != null)
-                root.transform.SetParentRaw(parent, worldPositionStays);
+            root.name = original.name + "(Clone)";
+            root.transform.SetParentRaw(parent);
             place?.Invoke(root.transform);
             Refresh(root, true);
-            return map[original];
+            return root;
         }
 
         static GameObject CopyTree(GameObject src, Dictionary<Object, Object> map)
@@ -303,7 +292,7 @@ namespace UnityEngine
                 map[src.components[i]] = c;
             }
             foreach (Transform child in src.transform.children)
-                CopyTree(child.gameObject, map).transform.SetParentRaw(copy.transform, false);
+                CopyTree(child.gameObject, map).transform.SetParentRaw(copy.transform);
             return copy;
         }
 
@@ -387,70 +376,47 @@ namespace UnityEngine
 
         // ---- destruction ----
 
-        internal static void Destroy(Object obj, float t)
+        // Destroy takes effect at the end of the frame, as in the engine.
+        internal static void Destroy(GameObject go)
         {
-            if (obj == null)
-                return;
-            if (obj is GameObject || obj is Component)
-                doomed.Add((obj, Time.now + t));
-            else
-                obj.destroyed = true;
+            if (go != null)
+                doomed.Add(go);
         }
 
         static void ProcessDoomed()
         {
-            foreach (var d in doomed.ToArray())
-                if (d.due <= Time.now + 1e-9)
-                {
-                    doomed.Remove(d);
-                    DestroyNow(d.obj);
-                }
+            GameObject[] due = doomed.ToArray();
+            doomed.Clear();
+            foreach (GameObject go in due)
+                DestroyNow(go);
         }
 
-        internal static void DestroyNow(Object obj)
+        static void DestroyNow(GameObject go)
         {
-            if (obj == null || obj is Transform)
+            if (go == null)
                 return;
-            if (obj is Component comp)
-            {
-                if (comp is MonoBehaviour mb)
-                    Bury(new[] { mb });
-                comp.destroyed = true;
-                comp.go.components.Remove(comp);
-                return;
-            }
-            if (!(obj is GameObject go))
-            {
-                obj.destroyed = true;
-                return;
-            }
             var tree = new List<MonoBehaviour>();
             Collect(go, tree, true, true);
-            Bury(tree);
-            var all = new List<Component>();
-            Collect(go, all, true, true);
-            foreach (Component c in all)
-                c.destroyed = c.go.destroyed = true;
-            go.transform.Detach();
-            objects.RemoveAll(g => g.destroyed);
-        }
-
-        static void Bury(IList<MonoBehaviour> behaviours)
-        {
-            foreach (MonoBehaviour mb in behaviours)
+            foreach (MonoBehaviour mb in tree)
                 if (mb.live)
                 {
                     mb.live = false;
                     Send(mb, "OnDisable");
                 }
-            foreach (MonoBehaviour mb in behaviours)
+            foreach (MonoBehaviour mb in tree)
                 if (mb.awoken)
                     Send(mb, "OnDestroy");
+            var all = new List<Component>();
+            Collect(go, all, true, true);
+            foreach (Component c in all)
+                c.destroyed = c.go.destroyed = true;
+            go.transform.SetParentRaw(null);
+            objects.RemoveAll(g => g.destroyed);
         }
 
         // ---- coroutines ----
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string method)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null)
                 return null;
@@ -459,7 +425,7 @@ namespace UnityEngine
                 Console.WriteLine("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine { owner = owner, method = method, root = routine };
+            var co = new Coroutine { owner = owner };
             co.stack.Push(routine);
             coroutines.Add(co);
             Step(co);

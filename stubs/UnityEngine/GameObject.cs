@@ -12,8 +12,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
@@ -38,8 +36,6 @@ namespace UnityEngine
             Engine.Refresh(this, true);
         }
 
-        public bool CompareTag(string t) { return tag == t; }
-
         internal void Attach(Component c)
         {
             c.go = this;
@@ -50,12 +46,6 @@ namespace UnityEngine
 
         public Component AddComponent(Type type)
         {
-            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type need in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-                    if (need != null && GetComponent(need) == null)
-                        AddComponent(need);
-            if (type == typeof(RectTransform))
-                return transform is RectTransform ? transform : ((Transform)components[0]).SwapToRect();
             var c = (Component)Activator.CreateInstance(type, true);
             Engine.SerializedDefaults(c);
             Attach(c);
@@ -64,7 +54,6 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() { return components.Find(c => c is T) is T t ? t : default; }
-        public Component GetComponent(Type type) { return components.Find(type.IsInstanceOfType); }
         public T[] GetComponents<T>() { return components.FindAll(c => c is T).ConvertAll(c => (T)(object)c).ToArray(); }
 
         public T GetComponentInChildren<T>(bool includeInactive = false)

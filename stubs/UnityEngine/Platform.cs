@@ -11,26 +11,22 @@ namespace UnityEngine
     public static class Time
     {
         internal const float frameLength = 1f / 30f;
-        internal static double now, unscaled;
+        internal static double now;
 
         public static float timeScale = 1f;
         public static float time { get { return (float)now; } }
         public static float deltaTime { get { return frameLength * timeScale; } }
-        public static float unscaledTime { get { return (float)unscaled; } }
-        public static float unscaledDeltaTime { get { return frameLength; } }
-        public static float realtimeSinceStartup { get { return (float)unscaled; } }
         public static int frameCount { get; private set; }
 
         internal static void Advance()
         {
             frameCount++;
             now += (double)frameLength * timeScale;
-            unscaled += frameLength;
         }
 
         internal static void Reset()
         {
-            now = unscaled = 0;
+            now = 0;
             frameCount = 0;
             timeScale = 1f;
         }
@@ -38,13 +34,12 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
-        OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13
+        OSXEditor, OSXPlayer, IPhonePlayer, Android, LinuxPlayer
     }
 
     public enum SystemLanguage
     {
-        Chinese = 6, English = 10, French = 14, German = 15, Italian = 21, Japanese = 22, Korean = 23, Portuguese = 28,
-        Russian = 30, Spanish = 34, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42
+        English, French, Portuguese, Spanish, ChineseSimplified, ChineseTraditional
     }
 
     public static class Application
@@ -55,7 +50,6 @@ namespace UnityEngine
 
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static string bundleIdentifier { get { return "com.example.standin"; } }
-        public static string version { get { return "1.0"; } }
 
         public static string persistentDataPath
         {
@@ -109,8 +103,6 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue = "") { return Values().TryGetValue(key, out string v) ? v : defaultValue; }
         public static void SetInt(string key, int value) { Set(key, value.ToString(CultureInfo.InvariantCulture)); }
         public static void SetFloat(string key, float value) { Set(key, value.ToString("R", CultureInfo.InvariantCulture)); }
-        public static void SetString(string key, string value) { Set(key, value); }
-        public static bool HasKey(string key) { return Values().ContainsKey(key); }
 
         public static void DeleteKey(string key)
         {
@@ -118,7 +110,7 @@ namespace UnityEngine
             Save();
         }
 
-        public static void Save() { File.WriteAllText(Path.Combine(Application.persistentDataPath, "playerprefs.json"), JsonSerializer.Serialize(Values())); }
+        static void Save() { File.WriteAllText(Path.Combine(Application.persistentDataPath, "playerprefs.json"), JsonSerializer.Serialize(Values())); }
 
         internal static void Reset() { values = null; }
     }
@@ -148,10 +140,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        UpArrow = 273, DownArrow, RightArrow, LeftArrow
+        Escape
     }
 
     public static class Input
@@ -172,12 +161,7 @@ namespace UnityEngine
     {
         public static Logger logger { get; } = new Logger();
 
-        public static void Log(object message) { Write(message); }
-        public static void LogWarning(object message) { Write(message); }
-        public static void LogError(object message) { Write(message); }
-        public static void LogException(Exception exception) { Write(exception); }
-
-        static void Write(object message)
+        public static void Log(object message)
         {
             if (logger.logEnabled)
                 Console.WriteLine(message);

@@ -25,8 +25,6 @@ namespace UnityEngine
             GameObject prefab = Engine.Prefab(path);
             if (prefab != null && type.IsAssignableFrom(typeof(GameObject)))
                 return prefab;
-            if (prefab != null && typeof(Component).IsAssignableFrom(type))
-                return prefab.GetComponent(type);
             return Find(path, type);
         }
 

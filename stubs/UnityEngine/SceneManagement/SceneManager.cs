@@ -3,8 +3,7 @@ namespace UnityEngine.SceneManagement
 {
     public static class SceneManager
     {
-        /// <summary>Destroys every object not kept by DontDestroyOnLoad, then builds the scene registered with
-        /// Engine.RegisterScene and awakens it; called during a frame, this happens at the frame's end.</summary>
+        // Destroys what DontDestroyOnLoad does not keep, then builds the registered scene (at the frame's end during a frame).
         public static void LoadScene(int sceneBuildIndex) { Engine.LoadScene(sceneBuildIndex); }
     }
 }

@@ -25,12 +25,12 @@ namespace UnityEngine.Advertisements
         public static bool isSupported { get { return true; } }
         public static bool isInitialized { get; private set; }
 
-        public static void Initialize(string gameId, bool testMode = false)
+        public static void Initialize(string gameId)
         {
             isInitialized = true;
         }
 
-        public static bool IsReady(string placementId = null)
+        public static bool IsReady()
         {
             return isInitialized;
         }

@@ -5,27 +5,16 @@ using System.Linq;
 
 namespace UnityEngine.Analytics
 {
-    public enum AnalyticsResult
-    {
-        Ok
-    }
-
     public static class Analytics
     {
-        private static readonly object gate = new object();
-
-        public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
+        public static void CustomEvent(string customEventName, IDictionary<string, object> eventData)
         {
             string line = customEventName;
             if (eventData != null)
             {
                 line += " " + string.Join(" ", eventData.Select(p => p.Key + "=" + p.Value));
             }
-            lock (gate)
-            {
-                File.AppendAllText(Path.Combine(Application.persistentDataPath, "analytics.log"), line + "\n");
-            }
-            return AnalyticsResult.Ok;
+            File.AppendAllText(Path.Combine(Application.persistentDataPath, "analytics.log"), line + "\n");
         }
     }
 }

@@ -6,41 +6,33 @@ namespace UnityEngine.Purchasing
 {
     public enum ProductType
     {
-        Consumable,
-        NonConsumable,
-        Subscription
+        Consumable
     }
 
     public enum PurchaseProcessingResult
     {
-        Complete,
-        Pending
+        Complete
     }
 
     public enum PurchaseFailureReason
     {
-        PaymentDeclined,
-        Unknown
+        PaymentDeclined
     }
 
+    // The store here never fails to initialize; the game's OnInitializeFailed names the type.
     public enum InitializationFailureReason
     {
-        PurchasingUnavailable,
-        NoProductsAvailable,
-        AppNotKnown
     }
 
     public class ProductDefinition
     {
         public string id { get; internal set; }
-        public ProductType type { get; internal set; }
     }
 
     public class ProductMetadata
     {
         public string localizedPriceString { get { return "0.99"; } }
         public string isoCurrencyCode { get { return "USD"; } }
-        public decimal localizedPrice { get { return 0.99m; } }
     }
 
     public class Product
@@ -50,12 +42,11 @@ namespace UnityEngine.Purchasing
         public bool availableToPurchase { get; internal set; }
         public string receipt { get; internal set; }
         public string transactionID { get; internal set; }
-        public bool hasReceipt { get { return !string.IsNullOrEmpty(receipt); } }
     }
 
     public class ProductCollection
     {
-        public Product[] all { get; internal set; }
+        internal Product[] all;
 
         public Product WithID(string id)
         {
@@ -71,7 +62,6 @@ namespace UnityEngine.Purchasing
     public interface IStoreListener
     {
         void OnInitialized(IStoreController controller, IExtensionProvider extensions);
-        void OnInitializeFailed(InitializationFailureReason error);
         PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
         void OnPurchaseFailed(Product i, PurchaseFailureReason p);
     }
@@ -80,21 +70,16 @@ namespace UnityEngine.Purchasing
     {
         ProductCollection products { get; }
         void InitiatePurchase(Product product);
-        void InitiatePurchase(string productId);
     }
 
-    public interface IStoreExtension
-    {
-    }
-
-    public interface IAppleExtensions : IStoreExtension
+    public interface IAppleExtensions
     {
         void RestoreTransactions(Action<bool> callback);
     }
 
     public interface IExtensionProvider
     {
-        T GetExtension<T>() where T : IStoreExtension;
+        T GetExtension<T>();
     }
 
     public class StandardPurchasingModule
@@ -110,7 +95,7 @@ namespace UnityEngine.Purchasing
 
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
-            products.Add(new ProductDefinition { id = id, type = type });
+            products.Add(new ProductDefinition { id = id });
             return this;
         }
     }
@@ -142,8 +127,6 @@ namespace UnityEngine.Purchasing
 
             public ProductCollection products { get; set; }
 
-            public void InitiatePurchase(string productId) { InitiatePurchase(products.WithID(productId)); }
-
             public void InitiatePurchase(Product product)
             {
                 if (!TestPaid)
@@ -156,7 +139,7 @@ namespace UnityEngine.Purchasing
                 listener.ProcessPurchase(new PurchaseEventArgs { purchasedProduct = product });
             }
 
-            public T GetExtension<T>() where T : IStoreExtension { return this is T t ? t : default(T); }
+            public T GetExtension<T>() { return this is T t ? t : default(T); }
 
             public void RestoreTransactions(Action<bool> callback) { callback(false); }
         }

@@ -4,13 +4,7 @@ using UnityEngine.SocialPlatforms;
 
 namespace UnityEngine.SocialPlatforms
 {
-    public interface IUserProfile
-    {
-        string userName { get; }
-        string id { get; }
-    }
-
-    public interface ILocalUser : IUserProfile
+    public interface ILocalUser
     {
         bool authenticated { get; }
         void Authenticate(Action<bool> callback);
@@ -27,8 +21,6 @@ namespace UnityEngine.SocialPlatforms
     public class Local : ISocialPlatform, ILocalUser
     {
         public ILocalUser localUser { get { return this; } }
-        public string userName { get { return "Player"; } }
-        public string id { get { return "local"; } }
         public bool authenticated { get; private set; }
 
         public void Authenticate(Action<bool> callback)

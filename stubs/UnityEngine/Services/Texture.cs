@@ -9,17 +9,10 @@ namespace UnityEngine
 {
     public enum TextureFormat
     {
-        RGB24 = 3,
-        RGBA32 = 4
+        RGB24
     }
 
-    public class Texture : Object
-    {
-        public int width { get; protected set; }
-        public int height { get; protected set; }
-    }
-
-    public class RenderTexture : Texture
+    public class RenderTexture : Object
     {
         public static RenderTexture active;
 
@@ -28,23 +21,20 @@ namespace UnityEngine
             Engine.Resetting += () => active = null;
         }
 
-        public RenderTexture(int width, int height, int depth)
-        {
-            this.width = width;
-            this.height = height;
-        }
+        public RenderTexture(int width, int height, int depth) { }
 
-        public void Release() { }
         public void DiscardContents() { }
     }
 
-    public class Texture2D : Texture
+    public class Texture2D : Object
     {
         private Color[] pixels;
 
+        public int width { get; private set; }
+        public int height { get; private set; }
         public TextureFormat format { get; private set; }
 
-        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
+        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGB24, true) { }
 
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
         {
@@ -69,7 +59,7 @@ namespace UnityEngine
             float fx = u * width - 0.5f, fy = v * height - 0.5f;
             int x = (int)Math.Floor(fx), y = (int)Math.Floor(fy);
             float tx = fx - x, ty = fy - y;
-            return Lerp(Lerp(Pixel(x, y), Pixel(x + 1, y), tx), Lerp(Pixel(x, y + 1), Pixel(x + 1, y + 1), tx), ty);
+            return Color.Lerp(Color.Lerp(Pixel(x, y), Pixel(x + 1, y), tx), Color.Lerp(Pixel(x, y + 1), Pixel(x + 1, y + 1), tx), ty);
         }
 
         // Nothing is rendered here: the frame read is blank, so the area becomes opaque black.
@@ -84,9 +74,9 @@ namespace UnityEngine
             }
         }
 
+        // RGB, 8 bits a channel: the only format the game makes.
         public byte[] EncodeToPNG()
         {
-            int channels = format == TextureFormat.RGB24 ? 3 : 4;
             MemoryStream raw = new MemoryStream();
             for (int y = height - 1; y >= 0; y--)
             {
@@ -97,7 +87,6 @@ namespace UnityEngine
                     raw.WriteByte(ToByte(c.r));
                     raw.WriteByte(ToByte(c.g));
                     raw.WriteByte(ToByte(c.b));
-                    if (channels == 4) raw.WriteByte(ToByte(c.a));
                 }
             }
             MemoryStream packed = new MemoryStream();
@@ -109,7 +98,7 @@ namespace UnityEngine
             BinaryPrimitives.WriteInt32BigEndian(header, width);
             BinaryPrimitives.WriteInt32BigEndian(header.AsSpan(4), height);
             header[8] = 8;
-            header[9] = (byte)(channels == 4 ? 6 : 2);
+            header[9] = 2;
             MemoryStream png = new MemoryStream();
             png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
             WriteChunk(png, "IHDR", header);
@@ -121,11 +110,6 @@ namespace UnityEngine
         private Color Pixel(int x, int y)
         {
             return pixels[Math.Clamp(y, 0, height - 1) * width + Math.Clamp(x, 0, width - 1)];
-        }
-
-        private static Color Lerp(Color a, Color b, float t)
-        {
-            return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
         }
 
         private static byte ToByte(float f) { return (byte)Math.Clamp((int)Math.Round(f * 255f), 0, 255); }

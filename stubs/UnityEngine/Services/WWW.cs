@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's WWW and WWWForm (UnityEngine): a real HTTP request through HttpClient, done in the background, written from the game's calls.
 using System;
 using System.Buffers.Binary;
+using System.Collections;
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Net.Http.Headers;
@@ -44,7 +45,8 @@ namespace UnityEngine
         }
     }
 
-    public class WWW : CustomYieldInstruction, IDisposable
+    // A coroutine that yields it waits until the request is done.
+    public class WWW : IEnumerator
     {
         private static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         private volatile bool done;
@@ -73,11 +75,12 @@ namespace UnityEngine
             });
         }
 
-        public bool isDone { get { return done; } }
         public string error { get { return done ? err : null; } }
-        public byte[] bytes { get { return done ? data : new byte[0]; } }
+        private byte[] bytes { get { return done ? data : new byte[0]; } }
         public string text { get { return Encoding.UTF8.GetString(bytes); } }
-        public override bool keepWaiting { get { return !done; } }
+        public object Current { get { return null; } }
+        public bool MoveNext() { return !done; }
+        public void Reset() { }
 
         // Sizes the texture from the PNG header (IHDR); the pixels are not decoded.
         public void LoadImageIntoTexture(Texture2D texture)
@@ -88,7 +91,5 @@ namespace UnityEngine
                 texture.SetSize(BinaryPrimitives.ReadInt32BigEndian(b.AsSpan(16)), BinaryPrimitives.ReadInt32BigEndian(b.AsSpan(20)));
             }
         }
-
-        public void Dispose() { }
     }
 }
