@@ -138,10 +138,12 @@ public class ServicesTests : GameTest
     public void HonestServerTimeShowsMenuAdForGemsAndAdChestAtOtherEntry()
     {
         ES2.Save<double>(Now - 7200, Tag("adChest"));
-        LaunchWithBackend();
+        LaunchWithBackend(start: false);
         GameObject button = Game.hud.adForGemButton;
         Run(Ads + "CheckForMenuAd");
         Assert.False(button.activeSelf);
+        StartBackend();
+        Run("wait 121");
         Until(() => ServerCheck.UPDATED);
         Run(Ads + "CheckForMenuAd");
         Assert.True(button.activeSelf);

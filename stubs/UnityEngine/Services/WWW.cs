@@ -45,10 +45,12 @@ namespace UnityEngine
         }
     }
 
-    // A coroutine that yields it waits until the request is done.
+    // A coroutine that yields it waits until the request is done; while it waits, each frame lasts
+    // up to a frame's real time (1/30 s), as frames do in the engine.
     public class WWW : IEnumerator
     {
         private static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+        private readonly Task request;
         private volatile bool done;
         private string err;
         private byte[] data = new byte[0];
@@ -57,7 +59,7 @@ namespace UnityEngine
 
         public WWW(string url, WWWForm form)
         {
-            Task.Run(async () =>
+            request = Task.Run(async () =>
             {
                 try
                 {
@@ -79,7 +81,7 @@ namespace UnityEngine
         private byte[] bytes { get { return done ? data : new byte[0]; } }
         public string text { get { return Encoding.UTF8.GetString(bytes); } }
         public object Current { get { return null; } }
-        public bool MoveNext() { return !done; }
+        public bool MoveNext() { request.Wait(33); return !done; }
         public void Reset() { }
 
         // Sizes the texture from the PNG header (IHDR); the pixels are not decoded.
