@@ -112,7 +112,7 @@ public static class Host
         return t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
     }
 
-    /// <summary>What is shown: the active texts, images and sprites by object path, and the player's position.</summary>
+    /// <summary>What is shown: the active texts, images and sprites by object path, the player's position and the last sound played.</summary>
     public static string Screen()
     {
         var sb = new System.Text.StringBuilder();
@@ -127,6 +127,8 @@ public static class Host
         GameController gc = UnityEngine.Object.FindObjectOfType<GameController>();
         if (gc != null && gc.player != null)
             sb.AppendLine("player at " + gc.player.transform.position);
+        if (InAudio.LastPlayed != null)
+            sb.AppendLine("last sound " + InAudio.LastPlayed);
         return sb.ToString();
     }
 }

@@ -245,6 +245,7 @@ public class InventoryManager : MonoBehaviour
 				inventoryBarSlot[i] = s.GetComponent<UI_InventorySlot>();
 				inventoryBarSlot[i].isHotKey = true;
 				inventoryBarSlot[i].slotIndex = i;
+				inventorySlot[i].hotKeyOf = this;
 				s.name = "Slot_" + i;
 			}
 		}

@@ -4,5 +4,6 @@
 public enum Magic
 {
     none = 0,
-    fireball = 10101
+    fireball = 10101,
+    heal = 10102
 }

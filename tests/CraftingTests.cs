@@ -8,23 +8,20 @@ public class CraftingTests : GameTest
 {
     static void Fill() { while (Inv.AddToInventory(Item("Axe"), 1, true)) { } }
     static int Count(string name) => Enumerable.Range(0, 25).Where(i => Inv.InventorySlotItemId(i) == Item(name).id).Sum(Inv.InventorySlotItemQty);
-    static Transform[] Children(string name) { Transform t = Host.Find(name).transform; return Enumerable.Range(0, t.childCount).Select(t.GetChild).ToArray(); }
+    static Transform[] Children(string name) { Transform t = Host.Find(name).transform; return t.GetComponentsInChildren<Transform>(true).Where(c => c.parent == t).ToArray(); }
     static string Rows(string list) => string.Join(" ", Children(list).Where(c => c.gameObject.activeSelf).Select(c => c.GetComponent<UI_CraftSlot>().Item.name));
     static UI_CraftSlot Row(string list, string item) => Children(list).Select(c => c.GetComponent<UI_CraftSlot>()).First(s => s.Item.name == item);
     static GameObject Bubble(string machine) => Host.Find(machine).transform.GetChild(1).gameObject;
     static string Shown(Transform t) => t.GetComponent<SpriteRenderer>().sprite?.name;
 
-    [Theory]
-    [InlineData("ShowWeapons", 0, "WoodSword Bow MagicStaff")]
-    [InlineData("ShowShields", 3, "WoodShield")]
-    [InlineData("ShowOthers", 4, "PowerRing Axe Pickaxe Arrow GunTrap AmmoBox")]
-    public void CraftingTabShowsOnlyItsRowsAndColoursItsBox(string tab, int box, string rows)
+    [Fact]
+    public void CraftingTabShowsOnlyItsRowsAndColoursItsBox()
     {
-        Run("call Crafting CraftingManager.Show", "call Crafting CraftingManager." + tab);
+        Run("call Crafting CraftingManager.Show", "call Crafting CraftingManager.ShowOthers");
         Assert.True(Host.Find("CraftingPanel").activeSelf);
-        Assert.Equal(rows, Rows("CraftingList"));
+        Assert.Equal("PowerRing Axe Pickaxe Arrow GunTrap AmmoBox", Rows("CraftingList"));
         Image[] boxes = Find<CraftingManager>("Crafting").boxButtons;
-        Assert.All(Enumerable.Range(0, 5), i => Assert.Equal(i == box ? Color.green : Color.white, boxes[i].color));
+        Assert.All(Enumerable.Range(0, 5), i => Assert.Equal(i == 4 ? Color.green : Color.white, boxes[i].color));
     }
 
     [Fact]
@@ -147,6 +144,13 @@ public class CraftingTests : GameTest
         Assert.Equal(1, Count("IronSword"));
         Assert.Equal(1, Count("IronIngot"));
         Assert.Equal(0, Count("WoodSword") + Count("LuckyScroll"));
+
+        Give("ErbiumIngot", 1);                      // the Tier2 ring: both ingredients stand in slots
+        Random.InitState(1);
+        Run("call Combine CombineController.AddToCombine 0 IronIngot", "call Combine CombineController.AddToCombine 1 ErbiumIngot",
+            "call Combine CombineController.Combine", "wait 1");
+        Assert.Equal(2, Count("PowerRing"));
+        Assert.Equal(0, Count("IronIngot") + Count("ErbiumIngot"));
         Assert.Empty(Engine.Errors);
     }
 

@@ -223,6 +223,7 @@ public class InventoryTests : GameTest
         Inventory("MoveItemToStorage", 2);
         Inventory("IsTrashingItem", 0);             // not over the bin: kept
         Assert.Equal(4, Qty(0));
+        Assert.Contains("Hotbar/Slot_0/Icon: [Wood]\nHud/InGame/Hotbar/Slot_0/Qty: \"4\"", Host.Screen());
 
         Hover("hoveringOverSlotIndex", -99);
         Inventory("IsTrashingItem", 0);
@@ -233,6 +234,7 @@ public class InventoryTests : GameTest
         Assert.Equal(-1, Id(0));
         Assert.Null(Equipped("Hat"));
         Assert.DoesNotContain("<LeatherHat>", Host.Screen());
+        Assert.DoesNotContain("Hotbar/Slot_0", Host.Screen());
         Assert.Null(Store.Items(3).asset);
         Assert.Equal(-1, Inv.hoveringOverSlotIndex);
         Assert.Empty(Engine.Errors);

@@ -129,6 +129,7 @@ public class NetworkTests : GameTest
         Assert.Equal("Dee", Node(1, "PlayerName"));
 
         Run(NM + "StartingGame", "wait 0.2");
+        Assert.Contains("Hud/PlayerList/PlayerListText: \"Dee\n\"", Host.Screen());
         Photon("OnPhotonPlayerDisconnected", dee);
         Assert.Equal("Dee has left the game.", Message);
         Assert.Equal("Bob\n", Text("PlayersText"));
@@ -274,6 +275,13 @@ public class NetworkTests : GameTest
         Assert.False(Has("Stone"));
         Assert.Equal(3, Game.goods.Gems);
         Assert.Equal(Item("Apple"), Game.hud.storage.Items(0).asset);
+        Assert.Empty(Engine.Errors);
+
+        // An unknown uid opens an empty slot, whose 0 bytes replace the save: the next start is a new account's.
+        Run("call SocialController SocialController.LoadSaveFromUID nosuchuid");
+        Relaunch();
+        EnterTown();
+        Assert.False(Has("Wood"));
         Assert.Empty(Engine.Errors);
     }
 

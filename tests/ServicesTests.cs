@@ -331,7 +331,7 @@ public class ServicesTests : GameTest
     public void FirstStartPicksLanguageFromSystemLanguage(string system, int saved, string label)
     {
         Environment.SetEnvironmentVariable("GAME_LANG", system);
-        PlayerPrefs.DeleteKey("current_lang");
+        File.Delete(Path.Combine(dir, "playerprefs.json"));   // a first start: nothing saved yet
         Relaunch();
         Assert.Equal(saved, PlayerPrefs.GetInt("current_lang", -1));
         Assert.Equal(label, Label("SingleplayerButton"));
@@ -375,12 +375,13 @@ public class ServicesTests : GameTest
     public void PlaySfxPlaysTheNamedSoundAndEachMusicSwitchPlaysItsGroup()
     {
         Run(Sound + "PlaySfx coin", Sound + "PlaySfx none");
-        Assert.Equal("coin", InAudio.LastPlayed);
+        Assert.EndsWith("last sound coin\n", Host.Screen());
         string[] calls = { "PlayNightMusic", "PlayArenaMusic", "PlaySpinShop", "PlayBossMusic", "PlayXMASMusic", "PlayDayMusic" };
         for (int i = 0; i < calls.Length; i++)
         {
             Run(Sound + calls[i]);
             Assert.Equal(new[] { (i + 1) % 6 }, Enumerable.Range(0, 6).Where(g => Game.sound.musicGroups[g].playing));
+            Assert.EndsWith("last sound " + Game.sound.musicGroups[(i + 1) % 6].name + "\n", Host.Screen());
         }
         Run(Sound + "PauseAndResumeCurrentMusic");
         Assert.False(Game.sound.musicGroups[0].playing);

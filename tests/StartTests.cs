@@ -14,6 +14,7 @@ public class StartTests : GameTest
         Assert.Equal(Game.town.entry.position, Game.player.transform.position);
         Assert.Equal(Game.hud.characterCreate.RaceAssetAtIndex(0).baseHP, Game.player.Stats.MaxHP);
         Assert.Contains("Hud/InGame/Status/HP", Host.Screen());
+        Assert.False(Game.hud.playerList.gameObject.activeSelf);   // online only
         Assert.Empty(Engine.Errors);
     }
 }

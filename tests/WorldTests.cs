@@ -251,22 +251,23 @@ public class WorldTests : GameTest
     }
 
     [Fact]
-    public void HealPickupHealsTheLivingLocalPlayerOnIt()
+    public void HealWandCastsAHealOnThePlayerWhileManaLasts()
     {
         EnterTown();
         Forest();
-        Walk("KeyRight", 0.5f);                      // onto the pickup at 104
+        Give("HealWand", 1);
+        Hold(0);
         Game.player.TakeDamage(30);
-        Host.Find("HealPickup").SetActive(true);
+        Swing();
         Run("wait 0.2");
         Assert.Equal(90, Game.player.Stats.currentHP);
         Assert.Contains("DmgText(Clone)/Text: \"+20\"", Host.Screen());
 
-        Game.player.Suicide();
-        Host.Find("HealPickup").SetActive(false);
-        Host.Find("HealPickup").SetActive(true);
+        Game.player.Stats.currentMP = 3;
+        Swing();
         Run("wait 0.2");
-        Assert.Equal(0, Game.player.Stats.currentHP);
+        Assert.Equal(1, Count<PlayerDetector>());
+        Assert.Equal(90, Game.player.Stats.currentHP);
         Assert.Empty(Engine.Errors);
     }
 

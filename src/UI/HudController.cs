@@ -62,6 +62,7 @@ public class HudController : MonoBehaviour
         characterCreate.gameObject.SetActive(false);
         inGame.SetActive(true);
         ShowDisconnectButton(!PhotonNetwork.offlineMode);
+        playerList.gameObject.SetActive(!PhotonNetwork.offlineMode);
     }
 
     public void ShowTrade()

@@ -55,9 +55,11 @@ public static class ES2
         return Path.Combine(Application.persistentDataPath, path);
     }
 
+    // A missing or empty file holds no entries.
     static JsonObject Read(string file)
     {
-        return File.Exists(file) ? JsonNode.Parse(File.ReadAllText(file)).AsObject() : null;
+        string text = File.Exists(file) ? File.ReadAllText(file) : "";
+        return text.Length > 0 ? JsonNode.Parse(text).AsObject() : null;
     }
 
     public static void Save<T>(T param, string path)

@@ -24,7 +24,6 @@ public class ES2Web
     public IEnumerator UploadRaw(byte[] data)
     {
         WWWForm form = new WWWForm();
-        form.AddField("mode", "upload");
         form.AddField("webUsername", settings.webUsername);
         form.AddField("webPassword", settings.webPassword);
         form.AddField("webFilename", settings.webFilename);

@@ -32,7 +32,7 @@ public class InAudioLeanTween
 
 public static class InAudio
 {
-    // The name of the last sound node played, for the host to show.
+    // The name of the last sound node or music group played, for the host's screen to show.
     public static string LastPlayed { get; private set; }
 
     static InAudio()
@@ -55,6 +55,7 @@ public static class InAudio
         public static void Play(InMusicGroup group)
         {
             group.playing = true;
+            LastPlayed = group.name;
         }
 
         public static void PlayWithFadeIn(InMusicGroup group, float duration, InAudioLeanTween.LeanTweenType tweenType)

@@ -41,10 +41,7 @@ public static class PhotonNetwork
             if (value == isOffline)
                 return;
             if (value && isConnected)
-            {
-                Debug.Log("Can't start OFFLINE mode while connected!");
                 return;
-            }
             isOffline = value;
             room = null;
             if (value)
@@ -111,22 +108,23 @@ public static class PhotonNetwork
 
     public static bool JoinRandomRoom(Hashtable expectedCustomRoomProperties, byte expectedMaxPlayers, MatchmakingMode matchingType, TypedLobby typedLobby, string sqlLobbyFilter, string[] expectedUsers = null)
     {
-        return Join(null, "OnPhotonRandomJoinFailed", 32760, "No match found");
+        return Join(null, "OnPhotonRandomJoinFailed");
     }
 
     public static bool JoinRoom(string roomName)
     {
-        return Join(roomName, "OnPhotonJoinRoomFailed", 32758, "Game does not exist");
+        return Join(roomName, "OnPhotonJoinRoomFailed");
     }
 
-    // Offline, joining makes the local room; online, no other client ever opens a room, so the join fails.
-    static bool Join(string roomName, string failed, short code, string message)
+    // Offline, joining makes the local room; online, no other client ever opens a room, so the join fails
+    // (code 0: no room here; the game tells apart only a full room).
+    static bool Join(string roomName, string failed)
     {
         if (isOffline)
             return CreateRoom(roomName, null, null);
         if (!isConnected || inRoom)
             return false;
-        SendCallback(failed, (object)new object[] { code, message });
+        SendCallback(failed, (object)new object[] { (short)0, "no room" });
         return true;
     }
 

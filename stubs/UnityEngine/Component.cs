@@ -19,16 +19,16 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        [SerializeField] bool m_Enabled = true;
+        [SerializeField] bool isEnabled = true;
 
         public bool enabled
         {
-            get { return m_Enabled; }
+            get { return isEnabled; }
             set
             {
-                if (m_Enabled == value)
+                if (isEnabled == value)
                     return;
-                m_Enabled = value;
+                isEnabled = value;
                 if (this is MonoBehaviour)
                     Engine.Refresh(go, false);
             }

@@ -308,7 +308,7 @@ namespace UnityEngine
             foreach (FieldInfo f in SerializedFields(o.GetType()))
             {
                 Type t = f.FieldType;
-                if (f.GetValue(o) != null || typeof(Object).IsAssignableFrom(t) || typeof(Delegate).IsAssignableFrom(t))
+                if (f.GetValue(o) != null || typeof(Object).IsAssignableFrom(t))
                     continue;
                 if (t == typeof(string))
                     f.SetValue(o, "");
@@ -337,7 +337,7 @@ namespace UnityEngine
                 return Copyable(t.GetElementType());
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
                 return Copyable(t.GetGenericArguments()[0]);
-            return t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || typeof(Delegate).IsAssignableFrom(t)
+            return t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t)
                 || t.IsClass && !t.IsAbstract && t.IsDefined(typeof(SerializableAttribute), false) && !t.FullName.StartsWith("System.");
         }
 
@@ -351,11 +351,6 @@ namespace UnityEngine
                     return map.TryGetValue(o, out Object m) ? m : o;
                 case string _:
                     return v;
-                case Delegate d:
-                    Delegate result = null;
-                    foreach (Delegate part in d.GetInvocationList())
-                        result = Delegate.Combine(result, part.Target is Object t && map.TryGetValue(t, out Object nt) ? Delegate.CreateDelegate(part.GetType(), nt, part.Method) : part);
-                    return result;
                 case Array a:
                     Array arr = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
                     for (int i = 0; i < a.Length; i++)
@@ -421,10 +416,7 @@ namespace UnityEngine
             if (routine == null)
                 return null;
             if (!owner.go.activeInHierarchy)
-            {
-                Console.WriteLine("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
                 return null;
-            }
             var co = new Coroutine { owner = owner };
             co.stack.Push(routine);
             coroutines.Add(co);

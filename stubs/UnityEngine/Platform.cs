@@ -104,12 +104,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { Set(key, value.ToString(CultureInfo.InvariantCulture)); }
         public static void SetFloat(string key, float value) { Set(key, value.ToString("R", CultureInfo.InvariantCulture)); }
 
-        public static void DeleteKey(string key)
-        {
-            Values().Remove(key);
-            Save();
-        }
-
         static void Save() { File.WriteAllText(Path.Combine(Application.persistentDataPath, "playerprefs.json"), JsonSerializer.Serialize(Values())); }
 
         internal static void Reset() { values = null; }

@@ -18,17 +18,12 @@ namespace UnityEngine
             set { localPosition = parentT == null ? value : value - parentT.position; }
         }
 
-        public Quaternion rotation
-        {
-            get { return parentT == null ? localRotation : parentT.rotation * localRotation; }
-            set { localRotation = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value; }
-        }
+        public Quaternion rotation { get { return localRotation; } set { localRotation = value; } }
 
         public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 
         public Transform parent { get { return parentT; } }
         public Transform root { get { return parentT == null ? this : parentT.root; } }
-        public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
 
         public int GetSiblingIndex() { return parentT == null ? 0 : parentT.children.IndexOf(this); }

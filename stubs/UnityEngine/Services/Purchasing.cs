@@ -135,7 +135,7 @@ namespace UnityEngine.Purchasing
                     return;
                 }
                 product.transactionID = "standin-" + ++transactions;
-                product.receipt = "{\"Store\":\"StandIn\",\"TransactionID\":\"" + product.transactionID + "\",\"Payload\":\"{}\"}";
+                product.receipt = "{\"Payload\":\"{}\"}";
                 listener.ProcessPurchase(new PurchaseEventArgs { purchasedProduct = product });
             }
 
