@@ -35,7 +35,7 @@ public static class Host
                 case "call": Call(p[1], p[2], p.Skip(3).ToArray()); break;
                 case "set": Set(p[1], p[2], string.Join(" ", p.Skip(3))); break;
                 case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), p[1])); Engine.Frame(); break;
-                case "pause": Broadcast("OnApplicationPause", p[1] == "on"); break;
+                case "pause": Engine.Broadcast("OnApplicationPause", p[1] == "on"); Engine.Frame(); break;
                 case "wait": Engine.Run(float.Parse(p[1], CultureInfo.InvariantCulture)); break;
                 case "screen": Console.Write(Screen()); break;
                 case "quit": Application.Quit(); return false;
@@ -44,7 +44,7 @@ public static class Host
         }
         catch (Exception e)
         {
-            Console.WriteLine(e is TargetInvocationException && e.InnerException != null ? e.InnerException : e);
+            Engine.Report(e is TargetInvocationException && e.InnerException != null ? e.InnerException : e);
         }
         return true;
     }
@@ -95,16 +95,6 @@ public static class Host
         if (t.IsEnum) return Enum.Parse(t, s);
         if (typeof(UnityEngine.Object).IsAssignableFrom(t)) return Resources.Load(s, t);
         return System.Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
-    }
-
-    static void Broadcast(string message, object arg)
-    {
-        foreach (MonoBehaviour b in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
-        {
-            MethodInfo m = b.GetType().GetMethod(message, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
-            m?.Invoke(b, new[] { arg });
-        }
-        Engine.Frame();
     }
 
     static string Path(Transform t)

@@ -91,6 +91,7 @@ public class SessionTests : GameTest
 
         Assert.False(Game.charInited);
         Assert.True(Game.player == null);
+        Assert.Equal("hero null", Assert.Single(Engine.Errors).Message);
     }
 
     [Fact]

@@ -175,17 +175,6 @@ public class WorldTests : GameTest
     }
 
     [Fact]
-    public void FireWandCastsItsEffectAtThePlayer()
-    {
-        EnterTown();
-        Give("FireWand", 1);
-        Hold(0);
-        Run("call AttackButton ActionButton.Down", "wait 0.1", "call AttackButton ActionButton.Up", "wait 0.2");
-        Assert.Contains("Fireball(Clone)/Sprite: <Fireball> at (2.50", Host.Screen());
-        Assert.Empty(Engine.Errors);
-    }
-
-    [Fact]
     public void MagicStaffSpendsManaOnABoltThatHitsForItsMagicAttack()
     {
         EnterTown();

@@ -2,11 +2,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Reflection;
 using System.Text.Json;
 using System.Text.Json.Nodes;
-using System.Text.Json.Serialization;
 using System.Text.Json.Serialization.Metadata;
 using UnityEngine;
 
@@ -18,7 +16,6 @@ public static class ES2
     static readonly JsonSerializerOptions options = new JsonSerializerOptions
     {
         IncludeFields = true,
-        Converters = { new ObscuredConverterFactory() },
         TypeInfoResolver = new DefaultJsonTypeInfoResolver
         {
             Modifiers =
@@ -140,37 +137,5 @@ public static class ES2
     {
         string tag;
         return File.ReadAllBytes(Parse(path, out tag));
-    }
-
-    // Obscured* values (anti-cheat) are written as their plain value, through their implicit conversions.
-    class ObscuredConverterFactory : JsonConverterFactory
-    {
-        public override bool CanConvert(Type t)
-        {
-            return t.Namespace == "CodeStage.AntiCheat.ObscuredTypes" && t.Name.StartsWith("Obscured");
-        }
-
-        public override JsonConverter CreateConverter(Type t, JsonSerializerOptions o)
-        {
-            return (JsonConverter)Activator.CreateInstance(typeof(ObscuredConverter<>).MakeGenericType(t));
-        }
-    }
-
-    class ObscuredConverter<T> : JsonConverter<T>
-    {
-        static readonly MethodInfo toPlain = typeof(T).GetMethods(BindingFlags.Public | BindingFlags.Static)
-            .First(m => m.Name == "op_Implicit" && m.GetParameters()[0].ParameterType == typeof(T));
-        static readonly MethodInfo fromPlain = typeof(T).GetMethods(BindingFlags.Public | BindingFlags.Static)
-            .First(m => m.Name == "op_Implicit" && m.ReturnType == typeof(T) && m.GetParameters()[0].ParameterType == toPlain.ReturnType);
-
-        public override T Read(ref Utf8JsonReader reader, Type t, JsonSerializerOptions o)
-        {
-            return (T)fromPlain.Invoke(null, new[] { JsonSerializer.Deserialize(ref reader, toPlain.ReturnType, o) });
-        }
-
-        public override void Write(Utf8JsonWriter writer, T value, JsonSerializerOptions o)
-        {
-            JsonSerializer.Serialize(writer, toPlain.Invoke(null, new object[] { value }), toPlain.ReturnType, o);
-        }
     }
 }

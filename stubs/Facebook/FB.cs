@@ -3,10 +3,6 @@ using System;
 
 namespace Facebook.Unity
 {
-    public delegate void InitDelegate();
-    public delegate void HideUnityDelegate(bool isUnityShown);
-    public delegate void FacebookDelegate<T>(T result) where T : IShareResult;
-
     public interface IShareResult
     {
         bool Cancelled { get; }
@@ -30,7 +26,7 @@ namespace Facebook.Unity
             UnityEngine.Engine.Resetting += () => IsInitialized = false;
         }
 
-        public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
+        public static void Init(Action onInitComplete, Action<bool> onHideUnity, string authResponse)
         {
             IsInitialized = true;
             if (onInitComplete != null)
@@ -41,9 +37,9 @@ namespace Facebook.Unity
         {
         }
 
-        public static void ShareLink(Uri contentURL = null, string contentTitle = "", string contentDescription = "", Uri photoURL = null, FacebookDelegate<IShareResult> callback = null)
+        public static void ShareLink(Uri link, string title, string description, Uri image, Action<IShareResult> callback)
         {
-            UnityEngine.Debug.Log("Facebook share: " + contentURL + " " + contentTitle);
+            UnityEngine.Debug.Log("Facebook share: " + link + " " + title);
             if (callback != null)
                 callback(new ShareResult { PostId = "post" + DateTime.Now.Ticks });
         }

@@ -26,7 +26,7 @@ namespace GooglePlayGames.BasicApi
 namespace GooglePlayGames
 {
     // The engine's local platform, with the saved games and leaderboard UI of Play Games.
-    public class PlayGamesPlatform : Local
+    public class PlayGamesPlatform : LocalPlatform
     {
         private static PlayGamesPlatform instance;
         private readonly ISavedGameClient savedGame = new FileSavedGameClient();

@@ -20,7 +20,7 @@ namespace GooglePlayGames.BasicApi.SavedGame
     public enum SavedGameRequestStatus
     {
         Success,
-        BadInputError
+        Failed
     }
 
     public interface ISavedGameMetadata
@@ -56,13 +56,12 @@ namespace GooglePlayGames.BasicApi.SavedGame
         void CommitUpdate(ISavedGameMetadata metadata, SavedGameMetadataUpdate updateForMetadata, byte[] updatedBinaryData, Action<SavedGameRequestStatus, ISavedGameMetadata> callback);
     }
 
-    // Slot <name> is the file cloud/<name>. A committed handle is closed; the caller opens the slot again for the next commit.
+    // Slot <name> is the file cloud/<name>.
     internal class FileSavedGameClient : ISavedGameClient
     {
         private class Metadata : ISavedGameMetadata
         {
             public string Filename;
-            public bool IsOpen = true;
         }
 
         private static string PathOf(string filename)
@@ -72,11 +71,11 @@ namespace GooglePlayGames.BasicApi.SavedGame
             return Path.Combine(dir, filename);
         }
 
-        // The handle's slot file, or null when the handle is not an open one.
+        // The handle's slot file, or null without a handle.
         private static string OpenPath(ISavedGameMetadata metadata)
         {
             Metadata meta = metadata as Metadata;
-            return meta != null && meta.IsOpen ? PathOf(meta.Filename) : null;
+            return meta != null ? PathOf(meta.Filename) : null;
         }
 
         public void OpenWithAutomaticConflictResolution(string filename, DataSource source, ConflictResolutionStrategy resolutionStrategy, Action<SavedGameRequestStatus, ISavedGameMetadata> callback)
@@ -88,7 +87,7 @@ namespace GooglePlayGames.BasicApi.SavedGame
         {
             string path = OpenPath(metadata);
             if (path == null)
-                completedCallback(SavedGameRequestStatus.BadInputError, null);
+                completedCallback(SavedGameRequestStatus.Failed, null);
             else
                 completedCallback(SavedGameRequestStatus.Success, File.Exists(path) ? File.ReadAllBytes(path) : new byte[0]);
         }
@@ -98,12 +97,11 @@ namespace GooglePlayGames.BasicApi.SavedGame
             string path = OpenPath(metadata);
             if (path == null)
             {
-                callback(SavedGameRequestStatus.BadInputError, null);
+                callback(SavedGameRequestStatus.Failed, null);
                 return;
             }
             File.WriteAllBytes(path, updatedBinaryData ?? new byte[0]);
-            ((Metadata)metadata).IsOpen = false;
-            callback(SavedGameRequestStatus.Success, new Metadata { Filename = ((Metadata)metadata).Filename, IsOpen = false });
+            callback(SavedGameRequestStatus.Success, metadata);
         }
     }
 }

@@ -171,9 +171,7 @@ public static class PhotonNetwork
         var due = callbacks.ToArray();
         callbacks.Clear();
         foreach (var cb in due)
-            foreach (MonoBehaviour mb in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
-                if (mb != null)
-                    Engine.Send(mb, cb.Key, cb.Value);
+            Engine.Broadcast(cb.Key, cb.Value);
     }
 
     // The most derived [PunRPC] method of that name taking the argument count (a trailing PhotonMessageInfo aside).

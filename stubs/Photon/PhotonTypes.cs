@@ -13,16 +13,10 @@ namespace ExitGames.Client.Photon
             set { base[key] = value; }
         }
 
-        // Photon merges: a null value removes the key.
         internal void Merge(Hashtable props)
         {
             foreach (KeyValuePair<object, object> p in props)
-            {
-                if (p.Value == null)
-                    Remove(p.Key);
-                else
-                    base[p.Key] = p.Value;
-            }
+                base[p.Key] = p.Value;
         }
     }
 }
@@ -109,8 +103,7 @@ public class TypedLobby
 public class FriendInfo
 {
     public string Name;
-    public bool IsOnline;
-    public bool IsInRoom { get { return IsOnline; } }
+    public bool IsOnline, IsInRoom;
 }
 
 public class PhotonMessageInfo

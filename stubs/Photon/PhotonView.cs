@@ -68,6 +68,6 @@ public class PhotonView : Photon.MonoBehaviour
             PhotonNetwork.Invoke(m, mb, args);
         }
         if (!found)
-            Debug.Log("PhotonView of " + name + " has no method \"" + methodName + "\" marked with [PunRPC] for " + parameters.Length + " parameters");
+            Debug.Log("RPC " + methodName + ": no [PunRPC] method on " + name + " takes " + parameters.Length + " arguments");
     }
 }

@@ -39,7 +39,7 @@ namespace SmartLocalization
             {
                 int eq = line.IndexOf('=');
                 if (eq > 0)
-                    texts[line.Substring(0, eq)] = line.Substring(eq + 1).Replace("\\n", "\n");
+                    texts[line.Substring(0, eq)] = line.Substring(eq + 1);
             }
         }
 

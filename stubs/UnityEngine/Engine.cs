@@ -116,8 +116,8 @@ namespace UnityEngine
             Resetting?.Invoke();
         }
 
-        // Sends a message to every MonoBehaviour of every active object (OnApplicationQuit).
-        internal static void Broadcast(string message, params object[] args)
+        // Sends a message to every MonoBehaviour of every active object (OnApplicationQuit, the host's pause, Photon's callbacks).
+        public static void Broadcast(string message, params object[] args)
         {
             foreach (MonoBehaviour mb in Behaviours(objects.ToArray()))
                 Send(mb, message, args);
@@ -201,7 +201,7 @@ namespace UnityEngine
                     Refresh(t.gameObject, true);
         }
 
-        internal static void Report(Exception e)
+        public static void Report(Exception e)
         {
             Errors.Add(e);
             Console.WriteLine(e);

@@ -9,7 +9,7 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool dontDestroy, prefab, active = true;
 
-        public string tag = "Untagged";
+        public string tag;
         public int layer;
 
         public GameObject(string name, params Type[] components)

@@ -51,7 +51,7 @@ namespace UnityEngine
         public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z); }
     }
 
-    /// <summary>A real rotation quaternion; the engine keeps rotations but does not apply them.</summary>
+    /// <summary>A rotation quaternion, about z only as in this 2D game; the engine keeps rotations but does not apply them.</summary>
     [Serializable]
     public struct Quaternion
     {
@@ -61,30 +61,20 @@ namespace UnityEngine
 
         public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
 
-        /// <summary>Z, then X, then Y (degrees), as the engine orders them.</summary>
+        /// <summary>The rotation of e.z degrees about z.</summary>
         public static Quaternion Euler(Vector3 e)
         {
-            Quaternion Axis(float deg, int i)
-            {
-                double h = deg * Math.PI / 360.0;
-                var q = new Quaternion(0f, 0f, 0f, (float)Math.Cos(h));
-                float s = (float)Math.Sin(h);
-                if (i == 0) q.x = s; else if (i == 1) q.y = s; else q.z = s;
-                return q;
-            }
-            return Axis(e.y, 1) * Axis(e.x, 0) * Axis(e.z, 2);
+            double h = e.z * Math.PI / 360.0;
+            return new Quaternion(0f, 0f, (float)Math.Sin(h), (float)Math.Cos(h));
         }
 
+        /// <summary>The angle about z, 0 to 360 degrees.</summary>
         public Vector3 eulerAngles
         {
             get
             {
-                double sx = Math.Clamp(2.0 * (w * x - y * z), -1.0, 1.0);
-                double ex = Math.Asin(sx);
-                double ey = Math.Atan2(2.0 * (w * y + x * z), 1.0 - 2.0 * (x * x + y * y));
-                double ez = Math.Atan2(2.0 * (w * z + x * y), 1.0 - 2.0 * (x * x + z * z));
-                float Deg(double r) { float d = (float)(r * 180.0 / Math.PI) % 360f; return d < 0f ? d + 360f : d; }
-                return new Vector3(Deg(ex), Deg(ey), Deg(ez));
+                float d = (float)(Math.Atan2(z, w) * 360.0 / Math.PI) % 360f;
+                return new Vector3(0f, 0f, d < 0f ? d + 360f : d);
             }
         }
 
@@ -96,15 +86,6 @@ namespace UnityEngine
             var q = new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t);
             float m = (float)Math.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
             return new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
-        }
-
-        public static Quaternion operator *(Quaternion a, Quaternion b)
-        {
-            return new Quaternion(
-                a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
-                a.w * b.y + a.y * b.w + a.z * b.x - a.x * b.z,
-                a.w * b.z + a.z * b.w + a.x * b.y - a.y * b.x,
-                a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
         }
     }
 
@@ -160,6 +141,6 @@ namespace UnityEngine
 
         public static void InitState(int seed) { rng = new System.Random(seed); }
         public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
-        public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }
+        public static float Range(float min, float max) { return min + (float)(rng.Next() / (double)(int.MaxValue - 1)) * (max - min); }
     }
 }

@@ -6,7 +6,6 @@ namespace UnityEngine
 {
     public abstract class Collider2D : Behaviour
     {
-        public bool isTrigger;
         public Vector2 offset;
 
         internal Vector2 center { get { return (Vector2)transform.position + offset; } }

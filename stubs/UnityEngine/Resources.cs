@@ -105,9 +105,7 @@ namespace UnityEngine
                     foreach (string dll in Directory.GetFiles(AppContext.BaseDirectory, "*.dll"))
                         try { Assembly.Load(AssemblyName.GetAssemblyName(dll)); } catch (Exception) { }
                 Assembly[] all = AppDomain.CurrentDomain.GetAssemblies();
-                found = all.Select(a => a.GetType(name)).FirstOrDefault(t => t != null)
-                    ?? all.SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException x) { return x.Types.Where(t => t != null).ToArray(); } })
-                        .FirstOrDefault(t => t.Name == name);
+                found = all.Select(a => a.GetType(name)).FirstOrDefault(t => t != null);
             }
             return types[name] = found ?? throw new TypeLoadException("assets.json: no type " + name);
         }
@@ -139,7 +137,7 @@ namespace UnityEngine
             if (t == typeof(string))
                 return e.ValueKind == JsonValueKind.String ? e.GetString() : e.GetRawText();
             if (t == typeof(bool))
-                return e.ValueKind == JsonValueKind.String ? bool.Parse(e.GetString()) : e.GetBoolean();
+                return e.GetBoolean();
             if (t.IsEnum)
                 return e.ValueKind == JsonValueKind.String ? Enum.Parse(t, e.GetString(), true) : Enum.ToObject(t, e.GetInt64());
             if (t.IsPrimitive)

@@ -4,23 +4,10 @@ using UnityEngine.SocialPlatforms;
 
 namespace UnityEngine.SocialPlatforms
 {
-    public interface ILocalUser
+    // The default platform, which is its own local user: sign-in succeeds.
+    public class LocalPlatform
     {
-        bool authenticated { get; }
-        void Authenticate(Action<bool> callback);
-    }
-
-    public interface ISocialPlatform
-    {
-        ILocalUser localUser { get; }
-        void ReportScore(long score, string board, Action<bool> callback);
-        void ReportProgress(string achievementID, double progress, Action<bool> callback);
-    }
-
-    // The default platform: a local user whose sign-in succeeds.
-    public class Local : ISocialPlatform, ILocalUser
-    {
-        public ILocalUser localUser { get { return this; } }
+        public LocalPlatform localUser { get { return this; } }
         public bool authenticated { get; private set; }
 
         public void Authenticate(Action<bool> callback)
@@ -45,20 +32,20 @@ namespace UnityEngine
 {
     public static class Social
     {
-        private static ISocialPlatform active;
+        private static LocalPlatform active;
 
         static Social()
         {
             Engine.Resetting += () => active = null;
         }
 
-        public static ISocialPlatform Active
+        public static LocalPlatform Active
         {
-            get { return active ?? (active = new Local()); }
+            get { return active ?? (active = new LocalPlatform()); }
             set { active = value; }
         }
 
-        public static ILocalUser localUser { get { return Active.localUser; } }
+        public static LocalPlatform localUser { get { return Active.localUser; } }
 
         public static void ReportScore(long score, string board, Action<bool> callback)
         {

@@ -17,9 +17,9 @@ namespace UnityEngine
         public void AddField(string fieldName, string value) { fields.Add((fieldName, value ?? "", null, null, null)); }
         public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
 
-        public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null)
+        public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType = null)
         {
-            fields.Add((fieldName, null, contents, fileName ?? "file.dat", mimeType ?? "application/octet-stream"));
+            fields.Add((fieldName, null, contents, fileName, mimeType ?? "application/octet-stream"));
         }
 
         // Form fields only: url-encoded; with binary data: multipart, as the engine sends them.
