@@ -79,6 +79,16 @@ public class AdManager : MonoBehaviour
         LoadAdmobAd();
     }
 
+    // The ad object outlives this manager, so its handlers are taken off with it.
+    void OnDestroy()
+    {
+        if (admobAd == null)
+            return;
+        admobAd.OnAdRewarded -= AdmobAd_OnAdRewarded;
+        admobAd.OnAdFailedToLoad -= AdmobAd_OnAdFailedToLoad;
+        admobAd.OnAdLoaded -= AdmobAd_OnAdLoaded;
+    }
+
     public int AdmobCount
     {
         get

@@ -74,11 +74,12 @@ public class AdPromoController : MonoBehaviour
     }
 
     /// <summary>
-    /// The viewed flag hides the offer while the ad is showing.
+    /// The viewed flag hides the offer while the ad is showing, and for 60 seconds after.
     /// </summary>
     public void WatchAdForGems()
     {
         viewed = true;
+        StartCoroutine(ResetViewed());
         GameController.instance.hud.adForGemButton.SetActive(false);
         AdManager.instance.ShowAdWithCallback(RewardGems);
     }

@@ -424,9 +424,9 @@ public class CombineController : MonoBehaviour
 		canCombine = false;
         if (recipe != null)
         {
-            // Random.Range(0, 101) returns 0 to 100, so a rate of 100 or more always succeeds and
+            // Random.Range(0, 100) returns 0 to 99, so a rate of 100 or more always succeeds and
             // a rate of 0 never does.
-            bool success = SuccessRate(true) > Random.Range(0, 101);
+            bool success = SuccessRate(true) > Random.Range(0, 100);
             if (GameController.fingHacker)
                 success = Random.Range(0, 100) < 1;
 
@@ -467,7 +467,7 @@ public class CombineController : MonoBehaviour
 					{
 						RemoveItems (s1.id, 1);
 						RemoveItems (s2.id, 2);
-						if (s3 != null && recipe.item3 == s3)
+						if (s3 != null && (recipe == null || recipe.item3 == s3))
 							RemoveItems (s3.id, 3);
 
 						if (sSlot != null)

@@ -67,9 +67,9 @@ public class DropManager : Photon.MonoBehaviour
 		if (PhotonNetwork.offlineMode)
 			_PlaceItem(pos, item, zone, left, loadHP, loadAmmo);
 		else if (PhotonNetwork.isMasterClient)
-			RPCPlaceItem(pos, item.id, zone, left);
+			RPCPlaceItem(pos, item.id, zone, left, loadHP, loadAmmo);
 		else
-			photonView.RPC("RPCPlaceItem", PhotonTargets.MasterClient, pos, item.id, zone, left);
+			photonView.RPC("RPCPlaceItem", PhotonTargets.MasterClient, pos, item.id, zone, left, loadHP, loadAmmo);
 	}
 
 	void _PlaceItem(Vector3 pos, ItemAsset item, int zone, bool left, int loadHp, int loadAmmo)
@@ -86,10 +86,9 @@ public class DropManager : Photon.MonoBehaviour
 	}
 
 	[PunRPC]
-	void RPCPlaceItem(Vector3 pos, int itemId, int zone, bool left)
+	void RPCPlaceItem(Vector3 pos, int itemId, int zone, bool left, int loadHp, int loadAmmo)
 	{
-		// The instantiation data holds the master's own current zone, not the zone argument.
-		zoneData[0] = GameController.instance.map.myCurrentZone;
+		zoneData[0] = zone;
 		zoneData[1] = left;
 
 		ItemAsset item = GameController.instance.itemList.Item(itemId);
@@ -98,5 +97,9 @@ public class DropManager : Photon.MonoBehaviour
 		trap.transform.position = pos;
 		Trap t = trap.GetComponent<Trap>();
 		t.Init(zone, left);
+		if (loadHp != -1)
+			t.LoadHP(loadHp);
+		if (loadAmmo != -1 && t is GunTrap)
+			((GunTrap)t).LoadSaveAmmo(loadAmmo);
 	}
 }

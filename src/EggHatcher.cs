@@ -38,12 +38,13 @@ public class EggHatcher : Furnace
 		}
         // Missing materials return silently, without the message Furnace shows.
         if (checkMats == false) return;
+        AssignHatchedEgg(recipe.productAsset);
+        if (product == null) return;
 		GameController.instance.sound.PlaySfx (Sfx.furnace);
 		for (int i = 0; i < recipe.receipes.Length; i++) {
 			GameController.instance.hud.inventory.RemoveItems (recipe.receipes [i].itemAsset.id, recipe.receipes [i].quantity);
 		}
 		quantity = recipe.productQty;
-        AssignHatchedEgg(recipe.productAsset);
 		finishTime = (int)Helpers.GetTimeStamp () + recipe.duration;
 		bakeRoutine = Timing.RunCoroutine (_BakeIt ((float)recipe.duration), GetInstanceID ().ToString ());
 		Save ();
@@ -53,7 +54,7 @@ public class EggHatcher : Furnace
 
     /// <summary>
     /// Rolls exactly one result. The last result that has a prefab wins; if none has one, product
-    /// stays null.
+    /// stays null and nothing is taken.
     /// </summary>
     private void AssignHatchedEgg(ItemAsset egg)
     {

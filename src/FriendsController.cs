@@ -95,9 +95,7 @@ public class FriendsController : MonoBehaviour
 		friendss.Remove (friend);
 		Save ();
 
-		// When the last friend is removed, no refresh happens, so the menu list is left unchanged.
-		if (HasFriends ())
-			PhotonNetwork.FindFriends(Friends ());
+		Refresh ();
 	}
 
 	void Save()

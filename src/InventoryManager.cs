@@ -652,8 +652,8 @@ public class InventoryManager : MonoBehaviour
 			return false;
 		}
 
-		// Reads asset.discardable, so the selected slot must hold an item.
-		if(selectedSlotIndex >= 0 && selectedSlotIndex < inventory.Count && inventory[selectedSlotIndex].asset.discardable)
+		// An empty selected slot, such as one just dropped, is refused like an undiscardable item.
+		if(selectedSlotIndex >= 0 && selectedSlotIndex < inventory.Count && inventory[selectedSlotIndex].asset != null && inventory[selectedSlotIndex].asset.discardable)
 		{
 			// Items on the undiscard list, or stacks above their stack size, are refused. Online
 			// this also saves and disconnects, and the method still returns true.
@@ -1129,7 +1129,7 @@ public class InventoryManager : MonoBehaviour
 	
 	public bool MoveItemFromStoreToStore(int fromIndex)
 	{
-		if(hoveringOverStorageSlotIndex != -1 && GameController.instance.hud.storage.Items(fromIndex).asset != null)
+		if(hoveringOverStorageSlotIndex != -1 && fromIndex != hoveringOverStorageSlotIndex && GameController.instance.hud.storage.Items(fromIndex).asset != null)
 		{
 			int itemId = GameController.instance.hud.storage.Items(fromIndex).assetId;
 			int itemQty = GameController.instance.hud.storage.Items(fromIndex).Quantity;
@@ -1250,9 +1250,10 @@ public class InventoryManager : MonoBehaviour
 				GameController.instance.sound.PlaySfx(Sfx.sell);
 
 				// The sale is paid as the currency item, so the payment needs a free slot or a
-				// matching stack with room.
+				// matching stack with room; without it the item is kept.
 				int price = inventory[fromIndex].asset.sellPrice * qty;
-				AddToInventory(GameController.instance.itemList.currency, price);
+				if(!AddToInventory(GameController.instance.itemList.currency, price))
+					return false;
 				
 				ClearSlot(fromIndex);
 				return true;

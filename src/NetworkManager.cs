@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
+using System.Text.RegularExpressions;
 using CodeStage.AntiCheat.ObscuredTypes;
 using Facebook.Unity;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
@@ -16,6 +17,7 @@ public class NetworkManager : Photon.PunBehaviour {
     public ObscuredBool asia;
     bool ipAdded = false;
     bool nicknameAdded = false;
+    bool overrideVersion = false;
     Hashtable properties = new Hashtable();
     Hashtable roomProperties = new Hashtable();
     string[] lobbyProperties;
@@ -60,9 +62,10 @@ public class NetworkManager : Photon.PunBehaviour {
 
     /// <summary>
     /// Builds new auth values with the current uid, which also drops any ip, nickname or other
-    /// values added earlier.
+    /// values added earlier; the next Multiplayer adds them again.
     /// </summary>
     public void RestoreUIDUpdate () {
+        ipAdded = nicknameAdded = overrideVersion = false;
         PhotonNetwork.AuthValues = new AuthenticationValues ();
         PhotonNetwork.AuthValues.AuthType = CustomAuthenticationType.Custom;
         PhotonNetwork.AuthValues.AddAuthParameter ( "c", Helpers.Md5Sum ( "CBCS2_" + Definitions.BuildVersion ) );
@@ -104,8 +107,6 @@ public class NetworkManager : Photon.PunBehaviour {
 			PhotonNetwork.AuthValues.AddAuthParameter ( "ip", ServerCheck.MYIP );
 		}
 
-        bool overrideVersion = false;
-
         // Nickname, flag and server values are added once per set of auth values, so repeated
         // attempts do not add them twice.
         if(!nicknameAdded){
@@ -139,6 +140,8 @@ public class NetworkManager : Photon.PunBehaviour {
         if ( ES2.Exists ( Definitions.m_CharacterSavePath + "&tag=session" ) ) {
             attempt = ES2.Load<int> ( Definitions.m_CharacterSavePath + "&tag=session" );
         } 
+        // An earlier attempt's count is replaced, so each request carries one.
+        PhotonNetwork.AuthValues.AuthGetParameters = Regex.Replace ( PhotonNetwork.AuthValues.AuthGetParameters, "&ses=[^&]*", "" );
         PhotonNetwork.AuthValues.AddAuthParameter ( "ses", attempt.ToString() );
         //if we have a falure to send
         string vers = ( overrideVersion || GameController.instance.Hacker () || GameController.instance.FukNut ? ".50" : Definitions.VERSION );

@@ -40,6 +40,7 @@ public class PlayerResurrect : MonoBehaviour
 		myTransform.DOKill();
 		if (resRoutine != null)
 			Timing.KillCoroutines(resRoutine);
+		ressing = false;
 		col.Clear();
 	}
 	
@@ -92,14 +93,15 @@ public class PlayerResurrect : MonoBehaviour
         if (otherPlayer != null && (int)otherPlayer.PhotonView.owner.customProperties["dead"] == 1)
         {
             StopRessurect();
+            yield break;
         }
         counter.gameObject.SetActive(false);
+        ressing = false;
 
 		// Only the owning client applies the revive, so it happens once across the network.
 		if (player != null && player.dead && player.PhotonView.isMine)
         {
             player.Resurrect();
-		    ressing = false;
         }
 	}
 	

@@ -45,6 +45,8 @@ public class Promo : MonoBehaviour {
 
 			//split the text we got into array called rows by , mark
 			string[] rows = hs_get.text.Split(',');
+			if (rows.Length < 3)
+				yield break;
 
 
 			promoid = rows [0];

@@ -52,7 +52,7 @@ public class SecretWhiteBall : MonoBehaviour {
 		}
 		count ++;
 		GameController.instance.sound.PlaySfx(Sfx.combineSlot);
-		if(count == REQUIRED && GameController.instance.hud.inventory.AddToInventory(prize, 1))
+		if(count >= REQUIRED && GameController.instance.hud.inventory.AddToInventory(prize, 1))
 		{
 			GameController.instance.sound.PlaySfx(Sfx.bossEnd);
 			ES2.Save(true, savePath);

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Globalization;
 
 public class ServerCheck : MonoBehaviour {
 
@@ -44,11 +45,11 @@ public class ServerCheck : MonoBehaviour {
 			
 			TS = int.Parse(rows[0]);
 			
-			SERVERVER = float.Parse(rows[1]);
+			SERVERVER = float.Parse(rows[1], CultureInfo.InvariantCulture);
 
 			NEEDUPDATE = (int.Parse(rows[2]) == 1);
 
-			SERVERBUILDVER = float.Parse(rows[3]);
+			SERVERBUILDVER = float.Parse(rows[3], CultureInfo.InvariantCulture);
 			UPDATED = true;
 			PlayerPrefs.SetInt("dds", int.Parse(rows[4]));
 			if(NEEDUPDATE)

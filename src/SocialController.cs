@@ -206,7 +206,7 @@ public class SocialController : MonoBehaviour {
 			SavedGameMetadataUpdate.Builder builder = new SavedGameMetadataUpdate.Builder();
 			// Each commit adds one second of played time. This keeps the total rising, so the
 			// longest-playtime rule favours the latest commit, e.g. 40 commits give 40 s.
-			builder = builder.WithUpdatedPlayedTime(TimeSpan.FromSeconds(1)).WithUpdatedDescription("Saved game at " + DateTime.Now);
+			builder = builder.WithUpdatedPlayedTime(CloudSavedGameMetaData.TotalTimePlayed + TimeSpan.FromSeconds(1)).WithUpdatedDescription("Saved game at " + DateTime.Now);
 			SavedGameMetadataUpdate updatedMetadata = builder.Build();
 			byte[] data = ES2.LoadRaw(Definitions.m_CharacterSavePath);
 			savedGameClient.CommitUpdate(CloudSavedGameMetaData, updatedMetadata, data, OnSavedGameWritten);
@@ -227,7 +227,9 @@ public class SocialController : MonoBehaviour {
 		} else {
 			MyAnalytics.LogClick("CloudSavedFail", "Cloud");
 		}
-		// The handle is refreshed after each commit, and the next commit uses the new one.
+		// The handle is refreshed after each commit, and the next commit uses the new one; until
+		// it comes back, a save opens the slot itself.
+		CloudSavedGameMetaData = null;
 		LoadSaveMetaData ();
 	}
 	public void LoadFromCloud() {
@@ -235,6 +237,11 @@ public class SocialController : MonoBehaviour {
 		GameController.instance.hud.yesNoPrompt.ShowPrompt (Definitions.kConfirmLoadText, LoadGameData, GameController.instance.lang.Translate (Definitions.kLoad), null, GameController.instance.lang.Translate (Definitions.kCancel));
 	}
 	void LoadGameData() {
+		// Without a handle yet, the slot is opened first and read from its callback.
+		if (CloudSavedGameMetaData == null) {
+			LoadSaveMetaDataAndRestore ();
+			return;
+		}
 		ISavedGameClient savedGameClient = PlayGamesPlatform.Instance.SavedGame;
 		savedGameClient.ReadBinaryData(CloudSavedGameMetaData, OnSavedGameDataRead);
 	}
@@ -262,6 +269,8 @@ public class SocialController : MonoBehaviour {
 			// The session tag in the restored save is set to 0.
 			ES2.Save<int>(0, Definitions.m_CharacterSavePath + "&tag=session");
 			MyAnalytics.LogClick("CloudLoad", "Cloud");
+			GameController.instance.hud.inventory.Load();
+			GameController.instance.hud.inventory.LoadEquipment();
             GameController.instance.hud.storage.Load();
             GameController.instance.goods.RefreshFromSave();
 			// Counts restores per save file, starting at 1 the first time.

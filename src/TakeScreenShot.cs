@@ -92,6 +92,7 @@ public class TakeScreenShot : MonoBehaviour {
 		screenTexture.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
 		screenTexture.Apply();
 		Texture2D resized = ScaleTexture(screenTexture, width, height);
+		Destroy(screenTexture);
 		imageData = resized.EncodeToPNG();
 		RenderTexture.active = null;
 		

@@ -168,9 +168,11 @@ public class CraftingTests : GameTest
         Assert.Equal(1, Count("Ash"));
 
         Give("Stone", 1);
-        Run("call Combine CombineController.AddToCombine 0 Stone", "call Combine CombineController.AddToCombine 1 IronIngot", "call Combine CombineController.Combine", "wait 1");
+        Give("SlimeGel", 1);                         // a third item, in no recipe with these two
+        Run("call Combine CombineController.AddToCombine 0 Stone", "call Combine CombineController.AddToCombine 1 IronIngot",
+            "call Combine CombineController.AddToCombine 2 SlimeGel", "call Combine CombineController.Combine", "wait 1");
         Assert.Equal(2, Count("Ash"));
-        Assert.Equal(0, Count("Stone") + Count("IronIngot"));
+        Assert.Equal(0, Count("Stone") + Count("IronIngot") + Count("SlimeGel"));
         Assert.Empty(Engine.Errors);
     }
 

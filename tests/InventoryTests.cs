@@ -132,6 +132,8 @@ public class InventoryTests : GameTest
         Hover("hoveringOverStorageSlotIndex", 2);
         Run("call Inventory InventoryManager.MoveItemFromStoreToStore 0");
         Assert.Equal(-1, Store.Items(0).assetId);
+        Run("call Inventory InventoryManager.MoveItemFromStoreToStore 2");   // let go on its own slot
+        Assert.Equal(5, Store.Items(2).Quantity);
         Hover("hoveringOverSlotIndex", 1);
         Run("call Inventory InventoryManager.MoveItemToInventory 2");
         Assert.Equal((Item("Wood").id, 90), (Store.Items(2).assetId, Store.Items(2).Quantity));
@@ -195,6 +197,12 @@ public class InventoryTests : GameTest
         Inventory("SellItem", 2);
         Assert.Equal("Can't sell this.", Message);
         Assert.Equal(2, Qty(2));
+
+        Inv.RemoveItems(Game.coinCurrency.id, 27);  // no coins left to stack on, and no free slot
+        while (Inv.AddToInventory(Item("Axe"), 1, true)) { }
+        Run("call Inventory InventoryManager.DownSlot 0 false", "set Inventory InventoryManager.selling true");
+        Inventory("SellItem", 0);
+        Assert.Equal(Item("Axe").id, Id(0));
         Assert.Empty(Engine.Errors);
     }
 

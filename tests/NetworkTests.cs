@@ -29,6 +29,23 @@ public class NetworkTests : GameTest
         Assert.Equal(2, ES2.Load<int>(Tag("session")));
         Assert.False(PhotonNetwork.offlineMode);
         Assert.False(Game.hud.loading.activeSelf);
+
+        // A retry sends the new count alone; new auth values get the added ones again.
+        Run(NM + "Multiplayer", "wait 0.2");
+        Assert.EndsWith("&se=us.50&ses=2", PhotonNetwork.AuthValues.AuthGetParameters);
+        Run(NM + "RestoreUIDUpdate", NM + "Multiplayer", "wait 0.2");
+        Assert.EndsWith("&ip=127.0.0.1&nn=Bob&h=1&se=us.50&ses=3", PhotonNetwork.AuthValues.AuthGetParameters);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void MasterPlacesASavedTrapWithItsZoneHpAndAmmo()
+    {
+        Online("Bob");
+        Run(NM + "StartingGame", "wait 0.2");
+        Game.dropManager.PlaceItem(new Vector3(3, 1, 5), Resources.Load<ItemAsset>("GunTrap"), 2, false, true, 7, 55);
+        GunTrap trap = Object.FindObjectOfType<GunTrap>();
+        Assert.Equal((2, 7, 55), ((int)trap.photonView.instantiationData[0], trap.HP, trap.CurrentAmmo));
         Assert.Empty(Engine.Errors);
     }
 
@@ -179,6 +196,12 @@ public class NetworkTests : GameTest
 
         Run("call FriendsController FriendsController.Clear", "call YesNoPrompt UI_YesNoPrompt.Yes");
         Assert.Equal("", Text("FriendsText"));
+
+        Game.friends.AddFriend("C3_3", "Kai");
+        Run("wait 0.1");
+        Assert.Equal("Kai - Offline\n", Text("FriendsText"));
+        Run("call FriendsController FriendsController.RemoveFriend C3_3", "wait 0.1");
+        Assert.Equal("", Text("FriendsText"));
         Assert.Empty(Engine.Errors);
     }
 
@@ -264,8 +287,11 @@ public class NetworkTests : GameTest
         string cloud = Path.Combine(dir, "cloud", "cloudsave");
         Assert.False(File.Exists(cloud));
 
-        Run("call GameController GameController.FreeWilly", "call GameController GameController.Save");
+        Run("call GameController GameController.FreeWilly", "call GameController GameController.Save", "call GameController GameController.Save");
         Assert.Equal(File.ReadAllBytes(Path.Combine(dir, "c.es")), File.ReadAllBytes(cloud));
+        System.TimeSpan played = default;                 // each commit adds a second
+        GooglePlayGames.PlayGamesPlatform.Instance.SavedGame.OpenWithAutomaticConflictResolution("cloudsave", default, default, (s, m) => played = m.TotalTimePlayed);
+        Assert.Equal(System.TimeSpan.FromSeconds(2), played);
 
         Give("Stone", 3);
         Run("call Inventory InventoryManager.RemoveItems 10 5", "call GoodsController GoodsController.AddGem 2",

@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -284,8 +285,10 @@ public class ServicesTests : GameTest
     [InlineData("1")]
     public void ServerCheckFillsItsValuesFromTheBackend(string needUpdate)
     {
-        LaunchWithBackend(needUpdate);
-        Until(() => ServerCheck.UPDATED);
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");  // a comma for the decimal point
+        try { LaunchWithBackend(needUpdate); Until(() => ServerCheck.UPDATED); }
+        finally { CultureInfo.CurrentCulture = culture; }
         Assert.InRange(ServerCheck.TS, Now - 5, Now + 1);
         Assert.Equal((1.0f, 1.07f, needUpdate == "1"), (ServerCheck.SERVERVER, ServerCheck.SERVERBUILDVER, ServerCheck.NEEDUPDATE));
         Assert.Equal(0, PlayerPrefs.GetInt("dds", 1));

@@ -1,4 +1,4 @@
-// Stand-in for Google Play Games saved games (GooglePlayGames.BasicApi.SavedGame): slots kept as files under persistentDataPath/cloud.
+// Stand-in for Google Play Games saved games (GooglePlayGames.BasicApi.SavedGame): slots kept as files under persistentDataPath/cloud, each with its played time beside it.
 using System;
 using System.IO;
 
@@ -25,13 +25,18 @@ namespace GooglePlayGames.BasicApi.SavedGame
 
     public interface ISavedGameMetadata
     {
+        TimeSpan TotalTimePlayed { get; }
     }
 
-    // Played time and description are not kept: nothing reads them back here.
+    // The description is not kept: nothing reads it back here.
     public struct SavedGameMetadataUpdate
     {
+        public TimeSpan? UpdatedPlayedTime;
+
         public struct Builder
         {
+            private TimeSpan? playedTime;
+
             public Builder WithUpdatedDescription(string description)
             {
                 return this;
@@ -39,12 +44,13 @@ namespace GooglePlayGames.BasicApi.SavedGame
 
             public Builder WithUpdatedPlayedTime(TimeSpan newPlayedTime)
             {
+                playedTime = newPlayedTime;
                 return this;
             }
 
             public SavedGameMetadataUpdate Build()
             {
-                return new SavedGameMetadataUpdate();
+                return new SavedGameMetadataUpdate { UpdatedPlayedTime = playedTime };
             }
         }
     }
@@ -62,6 +68,7 @@ namespace GooglePlayGames.BasicApi.SavedGame
         private class Metadata : ISavedGameMetadata
         {
             public string Filename;
+            public TimeSpan TotalTimePlayed { get; set; }
         }
 
         private static string PathOf(string filename)
@@ -80,7 +87,10 @@ namespace GooglePlayGames.BasicApi.SavedGame
 
         public void OpenWithAutomaticConflictResolution(string filename, DataSource source, ConflictResolutionStrategy resolutionStrategy, Action<SavedGameRequestStatus, ISavedGameMetadata> callback)
         {
-            callback(SavedGameRequestStatus.Success, new Metadata { Filename = filename });
+            // A slot's played time is kept beside it, in cloud/<name>.time, as ticks.
+            string time = PathOf(filename) + ".time";
+            TimeSpan played = File.Exists(time) ? TimeSpan.FromTicks(long.Parse(File.ReadAllText(time))) : TimeSpan.Zero;
+            callback(SavedGameRequestStatus.Success, new Metadata { Filename = filename, TotalTimePlayed = played });
         }
 
         public void ReadBinaryData(ISavedGameMetadata metadata, Action<SavedGameRequestStatus, byte[]> completedCallback)
@@ -101,6 +111,11 @@ namespace GooglePlayGames.BasicApi.SavedGame
                 return;
             }
             File.WriteAllBytes(path, updatedBinaryData ?? new byte[0]);
+            if (updateForMetadata.UpdatedPlayedTime.HasValue)
+            {
+                File.WriteAllText(path + ".time", updateForMetadata.UpdatedPlayedTime.Value.Ticks.ToString());
+                ((Metadata)metadata).TotalTimePlayed = updateForMetadata.UpdatedPlayedTime.Value;
+            }
             callback(SavedGameRequestStatus.Success, metadata);
         }
     }

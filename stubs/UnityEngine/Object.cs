@@ -32,6 +32,7 @@ namespace UnityEngine
         }
 
         public static void Destroy(GameObject obj) { Engine.Destroy(obj); }
+        public static void Destroy(Texture2D obj) { obj.destroyed = true; }
 
         public static void DontDestroyOnLoad(Object target)
         {
