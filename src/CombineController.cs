@@ -37,7 +37,7 @@ public class CombineController : MonoBehaviour
 	ItemAsset s1;
 	ItemAsset s2;
 	ItemAsset s3;
-	ItemAsset sSlot;
+	ItemAsset scroll;
 	ItemAsset previewProduct;
 
 	List<UI_RecipeCombinationRow> combineRecipe = new List<UI_RecipeCombinationRow>();
@@ -145,12 +145,12 @@ public class CombineController : MonoBehaviour
 		case 4:
 			if (asset == null || !asset.Scroll)
 			{
-				sSlot    = null;
+				scroll = null;
 				scrollSlot.UpdateSlot (null);	
 			}
 			else
 			{
-				sSlot = asset;
+				scroll = asset;
 				scrollSlot.UpdateSlot (asset.sprite);	
 			}
 
@@ -253,7 +253,7 @@ public class CombineController : MonoBehaviour
 		s1 = null;
 		s2 = null;
 		s3 = null;
-		sSlot = null;
+		scroll = null;
 
 		slot1.UpdateSlot (null);
 		slot2.UpdateSlot (null);
@@ -317,7 +317,7 @@ public class CombineController : MonoBehaviour
 		int effect = 0;
 		if (usingBook)
 			effect += 50;
-		if (sSlot == combineScroll)
+		if (scroll == combineScroll)
 			effect += 35;
 
 		if (effect > 0)
@@ -328,7 +328,7 @@ public class CombineController : MonoBehaviour
 	{
 		// With calculate set, a base of 40 plus scroll and book gives 40 + 35 + 50 = 125, which is
 		// a certain success.
-		return recipe.success + ((calculate && sSlot == combineScroll) ? 35: 0) + (calculate && usingBook ? 50 : 0);
+		return recipe.success + ((calculate && scroll == combineScroll) ? 35: 0) + (calculate && usingBook ? 50 : 0);
 	}
 
 	int FindRecipeIndex()
@@ -470,11 +470,11 @@ public class CombineController : MonoBehaviour
 						if (s3 != null && (recipe == null || recipe.item3 == s3))
 							RemoveItems (s3.id, 3);
 
-						if (sSlot != null)
+						if (scroll != null)
 						{
 							// After the scroll is used, the recipe preview is refreshed.
 							checkOnly = false;
-							RemoveItems (sSlot.id, 4);
+							RemoveItems (scroll.id, 4);
 						}
 
 						CheckCombine (checkOnly);
@@ -490,10 +490,10 @@ public class CombineController : MonoBehaviour
 					if (s3 != null)
 						RemoveItems (s3.id, 3);
 
-					if (sSlot != null)
+					if (scroll != null)
 					{
 						checkOnly = false;
-						RemoveItems (sSlot.id, 4);
+						RemoveItems (scroll.id, 4);
 					}
 
 					CheckCombine (checkOnly);
@@ -529,7 +529,7 @@ public class CombineController : MonoBehaviour
 			}
 			else if (slot == 4)
 			{
-				sSlot = null;
+				scroll = null;
 				scrollSlot.UpdateSlot (null);
 			}
 		}

@@ -64,8 +64,8 @@ public class EggHatcher : Furnace
         while (enumer.MoveNext())
         {
             RDSItem item = enumer.Current as RDSItem;
-            if (item.ItemAssetId.prefab != null)
-                product = item.ItemAssetId;
+            if (item.ItemAsset.prefab != null)
+                product = item.ItemAsset;
         }
     }
 }

@@ -157,23 +157,23 @@ public class Furnace : Machine
         // under their own tag; log recipes use the product asset's name as the tag.
         if (recipe.productAsset.id == 323225)//fire
         {
-            int firePick = 0;
+            int fireSmelts = 0;
             if (ES2.Exists(Definitions.m_CharacterSavePath + "&tag=firesmelt"))
             {
-                firePick = ES2.Load<int>(Definitions.m_CharacterSavePath + "&tag=firesmelt");
+                fireSmelts = ES2.Load<int>(Definitions.m_CharacterSavePath + "&tag=firesmelt");
             }
-            firePick++;
-            ES2.Save<int>(firePick, Definitions.m_CharacterSavePath + "&tag=firesmelt");
+            fireSmelts++;
+            ES2.Save<int>(fireSmelts, Definitions.m_CharacterSavePath + "&tag=firesmelt");
         }
         else if (recipe.productAsset.id == 267920)//erbiumingot
         {
-            int clangPick = 0;
+            int erbiumSmelts = 0;
             if (ES2.Exists(Definitions.m_CharacterSavePath + "&tag=erbiumsmelt"))
             {
-                clangPick = ES2.Load<int>(Definitions.m_CharacterSavePath + "&tag=erbiumsmelt");
+                erbiumSmelts = ES2.Load<int>(Definitions.m_CharacterSavePath + "&tag=erbiumsmelt");
             }
-            clangPick++;
-            ES2.Save<int>(clangPick, Definitions.m_CharacterSavePath + "&tag=erbiumsmelt");
+            erbiumSmelts++;
+            ES2.Save<int>(erbiumSmelts, Definitions.m_CharacterSavePath + "&tag=erbiumsmelt");
         }
         else if(recipe.log)
         {

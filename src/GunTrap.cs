@@ -145,8 +145,8 @@ public class GunTrap : Trap {
 	[PunRPC]
 	protected void RpcFireBullet(int ammoId, bool left, Vector3 pos)
 	{
-		ItemAsset ammo = GameController.instance.itemList.Item(ammoId);
-		GameObject projObject = FastPoolManager.GetPool(ammo.id, ammo.prefab).FastInstantiate();
+		ItemAsset ammoAsset = GameController.instance.itemList.Item(ammoId);
+		GameObject projObject = FastPoolManager.GetPool(ammoAsset.id, ammoAsset.prefab).FastInstantiate();
 		projObject.GetComponent<Ammo>().Shoot(left ? 0 : 1, pos, 0);
 		// Matches the owner's decrement so the shown counts agree.
 		this.ammo --;

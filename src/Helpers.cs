@@ -28,9 +28,9 @@ public static class Helpers
     /// <summary>
     /// Lowercase hex MD5 of the UTF-8 bytes.
     /// </summary>
-    public static string Md5Sum(string strToEncrypt)
+    public static string Md5Sum(string text)
     {
-        byte[] hash = MD5.HashData(Encoding.UTF8.GetBytes(strToEncrypt));
+        byte[] hash = MD5.HashData(Encoding.UTF8.GetBytes(text));
         StringBuilder sb = new StringBuilder(32);
         for (int i = 0; i < hash.Length; i++)
             sb.Append(hash[i].ToString("x2"));

@@ -591,11 +591,11 @@ public class InventoryManager : MonoBehaviour
 		return have;		
 	}
 	
-	public int SlotIndexWithItemQuantity(int poolId, int qty)
+	public int SlotIndexWithItemQuantity(int itemId, int qty)
 	{
 		for(int i = 0; i < inventory.Count; i++)
 		{
-			if(inventory[i].assetId == poolId)
+			if(inventory[i].assetId == itemId)
 			{
 				int q = inventory[i].Quantity;
 				if(q >= qty)
@@ -1135,10 +1135,8 @@ public class InventoryManager : MonoBehaviour
 			int itemQty = GameController.instance.hud.storage.Items(fromIndex).Quantity;
 			ItemAsset itemAsset = GameController.instance.hud.storage.Items(fromIndex).asset;
 			
-			// Despite its name, this holds the target slot's quantity, which is swapped back to
-			// the source slot.
-			int otherItemId = GameController.instance.hud.storage.Items(hoveringOverStorageSlotIndex).Quantity;
-			if(itemId == GameController.instance.hud.storage.Items(hoveringOverStorageSlotIndex).assetId && itemQty + otherItemId <= itemAsset.stackSize && itemAsset.stackable)
+			int otherQty = GameController.instance.hud.storage.Items(hoveringOverStorageSlotIndex).Quantity;
+			if(itemId == GameController.instance.hud.storage.Items(hoveringOverStorageSlotIndex).assetId && itemQty + otherQty <= itemAsset.stackSize && itemAsset.stackable)
 			{
 				GameController.instance.hud.storage.Items(hoveringOverStorageSlotIndex).useQty += itemQty;
 				GameController.instance.hud.storage.ClearSlot(fromIndex);
@@ -1146,7 +1144,7 @@ public class InventoryManager : MonoBehaviour
 			else
 			{
 				GameController.instance.hud.storage.Items(fromIndex).assetId = GameController.instance.hud.storage.Items(hoveringOverStorageSlotIndex).assetId;
-				GameController.instance.hud.storage.Items(fromIndex).useQty = otherItemId;
+				GameController.instance.hud.storage.Items(fromIndex).useQty = otherQty;
 				GameController.instance.hud.storage.Items(fromIndex).asset = GameController.instance.hud.storage.Items(hoveringOverStorageSlotIndex).asset;
 				
 				GameController.instance.hud.storage.Items(hoveringOverStorageSlotIndex).assetId = itemId;

@@ -21,9 +21,9 @@ public class ItemAssetList : ScriptableObject
 
     public Sprite Sprite(ItemAsset asset)
     {
-        var tItem = Item(asset);
-        if(tItem != null)
-           return tItem.sprite;
+        var item = Item(asset);
+        if(item != null)
+           return item.sprite;
         
         return null;
     }
@@ -32,9 +32,9 @@ public class ItemAssetList : ScriptableObject
     /// </summary>
     public string Title(ItemAsset asset)
     {
-        var tItem = Item(asset);
-        if (tItem != null)
-            return tItem.name;
+        var item = Item(asset);
+        if (item != null)
+            return item.name;
         
         return string.Empty;
     }
@@ -56,19 +56,19 @@ public class ItemAssetList : ScriptableObject
         return null;
     }
 
-    public Sprite Sprite(int poolId)
+    public Sprite Sprite(int id)
     {
-        var tItem = Item(poolId);
-        if (tItem != null)
-            return tItem.sprite;
+        var item = Item(id);
+        if (item != null)
+            return item.sprite;
 
         return null;
     }
-    public string Title(int poolId)
+    public string Title(int id)
     {
-        var tItem = Item(poolId);
-        if (tItem != null)
-            return tItem.name;
+        var item = Item(id);
+        if (item != null)
+            return item.name;
 
         return string.Empty;
     }

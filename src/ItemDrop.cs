@@ -75,6 +75,6 @@ public class ItemDrop : Objects
     {
         table.rdsCount = amount;
         foreach (RDSItem r in table.rdsResult)
-            GameController.instance.dropManager.DropItem(pos, Random.Range(-150, 150), Random.Range(200, 250), r.ItemAssetId, 1, zone, local);
+            GameController.instance.dropManager.DropItem(pos, Random.Range(-150, 150), Random.Range(200, 250), r.ItemAsset, 1, zone, local);
     }
 }

@@ -5,8 +5,8 @@ using UnityEngine;
 /// </summary>
 public class NetworkEnemy : Photon.MonoBehaviour
 {
-	private Vector3 correctPlayerPos;	//We lerp towards this
-	private Quaternion correctPlayerRot;	//We lerp towards this
+	private Vector3 correctEnemyPos;	//We lerp towards this
+	private Quaternion correctEnemyRot;	//We lerp towards this
 
 	private void Update()
 	{
@@ -14,8 +14,8 @@ public class NetworkEnemy : Photon.MonoBehaviour
 		{
 			// A factor of Time.deltaTime * 5 closes roughly 5/60 of the gap per frame at 60 fps,
 			// so motion smooths out between updates.
-			transform.position = Vector3.Lerp(transform.position, this.correctPlayerPos, Time.deltaTime * 5);
-			transform.rotation = Quaternion.Lerp(transform.rotation, this.correctPlayerRot, Time.deltaTime * 5);	
+			transform.position = Vector3.Lerp(transform.position, this.correctEnemyPos, Time.deltaTime * 5);
+			transform.rotation = Quaternion.Lerp(transform.rotation, this.correctEnemyRot, Time.deltaTime * 5);	
 		}
 	}
 	private void OnPhotonSerializeView(PhotonStream stream, PhotonMessageInfo info)
@@ -29,8 +29,8 @@ public class NetworkEnemy : Photon.MonoBehaviour
 		else
 		{
 			// Reads must follow the same order as the writes above: position first, then rotation.
-			correctPlayerPos = (Vector3)stream.ReceiveNext();
-			correctPlayerRot = (Quaternion)stream.ReceiveNext();
+			correctEnemyPos = (Vector3)stream.ReceiveNext();
+			correctEnemyRot = (Quaternion)stream.ReceiveNext();
 		}
 	}
 }

@@ -99,7 +99,7 @@ public class Planting : Furnace {
             GameController.instance.hud.inventory.RemoveItems(receipe.receipes[i].itemAsset.id, receipe.receipes[i].quantity);
         }
         quantity = receipe.productQty;
-        AssignHatchedEgg(receipe.productAsset);
+        AssignHarvest(receipe.productAsset);
         // finishTime is absolute, in Helpers.GetTimeStamp units, so CheckProduction can resume
         // growth after a reload.
         finishTime = (int)Helpers.GetTimeStamp() + receipe.duration;
@@ -127,17 +127,17 @@ public class Planting : Furnace {
     /// The product becomes the last drawn item that has a prefab. If none has one, product is
     /// unchanged.
     /// </summary>
-    private void AssignHatchedEgg(ItemAsset plant)
+    private void AssignHarvest(ItemAsset crop)
     {
         // Limits the loot table to one result per draw.
-        plant.hatchList.lootTable.rdsCount = 1;
-        IEnumerator<rds.IRDSObject> result = plant.hatchList.lootTable.rdsResult.GetEnumerator();
+        crop.hatchList.lootTable.rdsCount = 1;
+        IEnumerator<rds.IRDSObject> result = crop.hatchList.lootTable.rdsResult.GetEnumerator();
         while (result.MoveNext())
         {
             RDSItem item = result.Current as RDSItem;
-            if (item.ItemAssetId.prefab != null)
+            if (item.ItemAsset.prefab != null)
             {
-                product = item.ItemAssetId;
+                product = item.ItemAsset;
             }
         }
     }

@@ -13,20 +13,20 @@ public class PlayerIndicator : MonoBehaviour
 	public PhotonPlayer photonPlayer;
 
     private RectTransform myTransform;
-    private float x, y;
+    private float edgeX, edgeY;
     public float xM, yM;
 
     private Vector2 pos, posNormalize;
     private bool hidden;
 
-    private float interval;
+    private float elapsed;
 
     private void Start()
     {
         myTransform = GetComponent<RectTransform>();
         // Half the canvas minus a 17-unit margin, so a pos of ±1 maps to the edge.
-        x = GameController.instance.hud.canvasRect.sizeDelta.x / 2f - 17f;
-        y = GameController.instance.hud.canvasRect.sizeDelta.y / 2f - 17f;
+        edgeX = GameController.instance.hud.canvasRect.sizeDelta.x / 2f - 17f;
+        edgeY = GameController.instance.hud.canvasRect.sizeDelta.y / 2f - 17f;
         frame.enabled = true;
         image.enabled = true;
 	}
@@ -39,12 +39,12 @@ public class PlayerIndicator : MonoBehaviour
             return;
         }
 
-        interval += Time.deltaTime;
+        elapsed += Time.deltaTime;
         // Recomputes only every 0.5 s to limit tween restarts.
-        if (interval < 0.5f)
+        if (elapsed < 0.5f)
             return;
 
-        interval = 0f;
+        elapsed = 0f;
 
         //Find the direction
         Vector2 dir = target.position - player.Position;
@@ -110,8 +110,8 @@ public class PlayerIndicator : MonoBehaviour
         }
 
         // Turns the -1..1 range into canvas offsets.
-        pos.x *= x;
-        pos.y *= y;
+        pos.x *= edgeX;
+        pos.y *= edgeY;
         myTransform.DOAnchorPos(pos, 0.25f);
 
         // Shakes while the teammate's "dead" property is 1; the cast fails if the property is

@@ -16,7 +16,7 @@ public class PlayerResurrect : MonoBehaviour
 	/// <summary>
 	/// Tracks every collider inside, so leaving ends the revive only once all are gone.
 	/// </summary>
-	private List<Collider2D> col = new List<Collider2D>();
+	private List<Collider2D> inside = new List<Collider2D>();
 
 	private IEnumerator<float> resRoutine;
 	private bool ressing;
@@ -29,7 +29,7 @@ public class PlayerResurrect : MonoBehaviour
 	
 	private void OnEnable()
 	{
-		col.Clear();
+		inside.Clear();
 		myTransform.localPosition = Vector2.zero;
 		// A jump to the same spot gives a single hop of height 2 over 1 second.
 		myTransform.DOLocalJump(myTransform.localPosition, 2, 1, 1);
@@ -41,13 +41,13 @@ public class PlayerResurrect : MonoBehaviour
 		if (resRoutine != null)
 			Timing.KillCoroutines(resRoutine);
 		ressing = false;
-		col.Clear();
+		inside.Clear();
 	}
 	
 	private void OnTriggerEnter2D(Collider2D col)
 	{
-		if (!this.col.Contains(col))
-			this.col.Add(col);
+		if (!inside.Contains(col))
+			inside.Add(col);
 
 		// The ressing flag stops a second entrant from starting a parallel countdown.
 		if (player.dead && !ressing)
@@ -107,9 +107,9 @@ public class PlayerResurrect : MonoBehaviour
 	
 	private void OnTriggerExit2D(Collider2D col)
 	{
-		this.col.Remove(col);
+		inside.Remove(col);
 		// The countdown stops only when no collider is left inside.
-		if (this.col.Count <= 0)
+		if (inside.Count <= 0)
 		{
 			StopRessurect();
 		}

@@ -1,10 +1,10 @@
 /// <summary>
-/// Each constructor sets only one of ItemAssetId or UnitAssetId. The other stays null.
+/// Each constructor sets only one of ItemAsset or UnitAsset. The other stays null.
 /// </summary>
 public class RDSItem : rds.RDSObject
 {
-    public UnitAsset UnitAssetId;
-    public ItemAsset ItemAssetId;
+    public UnitAsset UnitAsset;
+    public ItemAsset ItemAsset;
     public int Index;
     public string Name = string.Empty;
 
@@ -13,16 +13,16 @@ public class RDSItem : rds.RDSObject
         Name = name;
     }
 
-    public RDSItem(int index, ItemAsset itemAssetId)
+    public RDSItem(int index, ItemAsset itemAsset)
     {
         Index = index;
-        ItemAssetId = itemAssetId;
+        ItemAsset = itemAsset;
     }
 
-    public RDSItem(int index, UnitAsset unitAssetId)
+    public RDSItem(int index, UnitAsset unitAsset)
     {
         Index = index;
-        UnitAssetId = unitAssetId;
+        UnitAsset = unitAsset;
     }
 
     /// <summary>

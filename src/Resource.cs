@@ -130,16 +130,16 @@ public class Resource : Objects {
 		if(amount > 0 && itemAsset.drops != null)
 		{
 
-			IEnumerator<IRDSObject> i;
+			IEnumerator<IRDSObject> result;
 			itemAsset.drops.lootTable.rdsCount = amount;
-		   	i = itemAsset.drops.lootTable.rdsResult.GetEnumerator();
-		   	while (i.MoveNext()) 
+		   	result = itemAsset.drops.lootTable.rdsResult.GetEnumerator();
+		   	while (result.MoveNext()) 
 		   	{
-		     RDSItem s = i.Current as RDSItem;
-		     if(s.ItemAssetId.prefab != null)
+		     RDSItem item = result.Current as RDSItem;
+		     if(item.ItemAsset.prefab != null)
 		     {
 				
-				GameController.instance.dropManager.DropItem(myTransform.position, UnityEngine.Random.Range(-150, 150), UnityEngine.Random.Range(200, 250), s.ItemAssetId, 1, myZone.zoneAsset.zoneId);
+				GameController.instance.dropManager.DropItem(myTransform.position, UnityEngine.Random.Range(-150, 150), UnityEngine.Random.Range(200, 250), item.ItemAsset, 1, myZone.zoneAsset.zoneId);
 		     }
 		   	}
 		}

@@ -10,7 +10,7 @@ public class SalePromo : MonoBehaviour {
 	{
 		gameObject.SetActive(false);
 	}
-	public void Init(int coins, string price, string productId)
+	public void Init(int gems, string price, string productId)
 	{
 		endTime = PlayerPrefs.GetFloat("promosale", 0);
 		if(endTime == 0)
@@ -31,7 +31,7 @@ public class SalePromo : MonoBehaviour {
 		{
 			if(GameController.instance.goods.Purchased() && productId != "gg_promo")
 			{
-				ShowHoliday(coins, price, productId);
+				ShowHoliday(gems, price, productId);
 			}
 			return;
 		}
@@ -47,11 +47,11 @@ public class SalePromo : MonoBehaviour {
 
 
 		this.productId = productId;
-		text.text = GameController.instance.lang.Translate(Definitions.kDealIap).Replace("%s", price).Replace("%t", hourLeft.ToString()).Replace("%c", Definitions.GemPrice(coins));		
+		text.text = GameController.instance.lang.Translate(Definitions.kDealIap).Replace("%s", price).Replace("%t", hourLeft.ToString()).Replace("%c", Definitions.GemPrice(gems));		
 		gameObject.SetActive(true);
 	}
 
-	private void ShowHoliday(int coins, string price, string productId)
+	private void ShowHoliday(int gems, string price, string productId)
 	{
 		endTime = PlayerPrefs.GetFloat(productId, 0);
 		if(endTime == 0)
@@ -71,7 +71,7 @@ public class SalePromo : MonoBehaviour {
 		}
 
 		this.productId = productId;
-		text.text = GameController.instance.lang.Translate(Definitions.kDealIap).Replace("%s", price).Replace("%t", hourLeft.ToString()).Replace("%c", Definitions.GemPrice(coins));		
+		text.text = GameController.instance.lang.Translate(Definitions.kDealIap).Replace("%s", price).Replace("%t", hourLeft.ToString()).Replace("%c", Definitions.GemPrice(gems));		
 		gameObject.SetActive(true);
 	}
 	public void Hide()

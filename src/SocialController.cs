@@ -319,7 +319,7 @@ public class SocialController : MonoBehaviour {
 	public void PostFacebook () {
 		MyAnalytics.LogClick ("PostFB","Click");
 		GameController.instance.sound.PlayClick ();
-		// Disabled until UploadCallBack or an upload error turns it back on, so one tap cannot
+		// Disabled until ShareCallback or an upload error turns it back on, so one tap cannot
 		// post twice.
 		if(fbShareButton != null) {
 			fbShareButton.interactable = false;
@@ -335,7 +335,7 @@ public class SocialController : MonoBehaviour {
 	public void PostFacebookWithoutImage() {
 		MyAnalytics.LogClick ("PostFBWOImage","Click");
 		GameController.instance.sound.PlayClick ();
-		FB.ShareLink(new System.Uri(shareLink), "Cartoon Survival", "Super multiplayer survival fun!",new System.Uri("http://www.talvoria.example/app/images/ps2hd.png"), UploadCallBack);
+		FB.ShareLink(new System.Uri(shareLink), "Cartoon Survival", "Super multiplayer survival fun!",new System.Uri("http://www.talvoria.example/app/images/ps2hd.png"), ShareCallback);
 	}
 
 	private IEnumerator UploadAndShareIt()
@@ -353,7 +353,7 @@ public class SocialController : MonoBehaviour {
 		if(upload.error == null) {
 			// The shared image link uses the same file name as the upload, so it only points at
 			// the picture once the upload has returned without error.
-			FB.ShareLink(new System.Uri(shareLink), "Cartoon Survival", "Survive in the cartoon world of Cartoon Survival!",new System.Uri("http://www.talvoria.example/2048/2048images/"+fileName), UploadCallBack);
+			FB.ShareLink(new System.Uri(shareLink), "Cartoon Survival", "Survive in the cartoon world of Cartoon Survival!",new System.Uri("http://www.talvoria.example/2048/2048images/"+fileName), ShareCallback);
 		}
 		else {
 			if(fbShareButton != null) {
@@ -363,7 +363,7 @@ public class SocialController : MonoBehaviour {
 		}
 	}
 		
-	void UploadCallBack(IShareResult result) {
+	void ShareCallback(IShareResult result) {
 		if (result.Cancelled || !String.IsNullOrEmpty(result.Error))
 		{
 			MyAnalytics.LogFail ("FB Fail", "Fail");

@@ -14,8 +14,8 @@ public class SoundController : UnityEngine.MonoBehaviour {
     private void Start() {
         this.cam = UnityEngine.Camera.main.gameObject;
         // Both settings default to on (1) when nothing has been stored.
-        bool flag1 = UnityEngine.PlayerPrefs.GetInt("sound", 1) == 1;
-        bool flag2 = UnityEngine.PlayerPrefs.GetInt("music", 1) == 1;
+        bool soundOn = UnityEngine.PlayerPrefs.GetInt("sound", 1) == 1;
+        bool musicOn = UnityEngine.PlayerPrefs.GetInt("music", 1) == 1;
         // A track picked earlier, for example by PlayTownMusic before Start, is kept; otherwise
         // December gets slot 5.
         if (this.currentMusic == null) {
@@ -25,39 +25,39 @@ public class SoundController : UnityEngine.MonoBehaviour {
                 this.currentMusic = this.musicGroups[0];
         }
         // Mute states are applied before playback starts, so a muted track never becomes audible.
-        this.SoundToggle(flag1);
-        this.MusicToggle(flag2);
+        this.SoundToggle(soundOn);
+        this.MusicToggle(musicOn);
         InAudio.Music.PlayWithFadeIn(this.currentMusic, 0.5f, InAudioLeanTween.LeanTweenType.easeInOutQuad);
     }
 
     public void ToggleSound(bool log = true) {
         GameController.instance.sound.PlayClick();
-        bool flag = UnityEngine.PlayerPrefs.GetInt("sound", 1) == 1;
+        bool soundOn = UnityEngine.PlayerPrefs.GetInt("sound", 1) == 1;
         // Either branch flips the stored setting, so each call toggles it.
-        if (flag)
-            flag = !flag;
+        if (soundOn)
+            soundOn = !soundOn;
         else
-            flag = !flag;
+            soundOn = !soundOn;
         if (log)
-            MyAnalytics.LogClick("Turning sound " + (!flag ? "OFF" : "ON"), "Click");
-        UnityEngine.PlayerPrefs.SetInt("sound", flag ? 1 : 0);
-        this.SoundToggle(flag);
+            MyAnalytics.LogClick("Turning sound " + (!soundOn ? "OFF" : "ON"), "Click");
+        UnityEngine.PlayerPrefs.SetInt("sound", soundOn ? 1 : 0);
+        this.SoundToggle(soundOn);
     }
 
     public void ToggleMusic(bool log = true) {
         GameController.instance.sound.PlayClick();
-        bool flag = UnityEngine.PlayerPrefs.GetInt("music", 1) == 1;
-        if (flag)
-            flag = !flag;
+        bool musicOn = UnityEngine.PlayerPrefs.GetInt("music", 1) == 1;
+        if (musicOn)
+            musicOn = !musicOn;
         else
-            flag = !flag;
+            musicOn = !musicOn;
         if (log)
-            MyAnalytics.LogClick("Turning music " + (!flag ? "OFF" : "ON"), "Click");
-        UnityEngine.PlayerPrefs.SetInt("music", flag ? 1 : 0);
-        this.MusicToggle(flag);
+            MyAnalytics.LogClick("Turning music " + (!musicOn ? "OFF" : "ON"), "Click");
+        UnityEngine.PlayerPrefs.SetInt("music", musicOn ? 1 : 0);
+        this.MusicToggle(musicOn);
     }
 
-    public bool SoundOn {
+    public bool MusicOn {
         get {
             return !InAudio.Music.IsMuted(this.currentMusic);
         }

@@ -63,7 +63,7 @@ public class SurvivalZoneController : Zone
         for (int i = 0; i < day + 2; i++)
         {
             Vector3 p = enemyPoints[Random.Range(0, enemyPoints.Length)].localPosition;
-            AddEnemy(p.x, p.y, Draw(list.lootTable).UnitAssetId);
+            AddEnemy(p.x, p.y, Draw(list.lootTable).UnitAsset);
         }
     }
 
@@ -110,9 +110,9 @@ public class SurvivalZoneController : Zone
         gc.time.SetTime(0, ES2.Exists(DayPath) ? ES2.Load<int>(DayPath) : 1);
         if (!ES2.Exists(TrapPath))
             return;
-        int[] t = ES2.LoadArray<int>(TrapPath);
-        for (int i = 0; i + 5 < t.Length; i += 6)
-            gc.dropManager.PlaceItem(new Vector3(t[i + 1] / 100f, t[i + 2] / 100f, 5), gc.itemList.Item(t[i]), zoneAsset.zoneId, t[i + 3] == 1, true, t[i + 4], t[i + 5]);
+        int[] saved = ES2.LoadArray<int>(TrapPath);
+        for (int i = 0; i + 5 < saved.Length; i += 6)
+            gc.dropManager.PlaceItem(new Vector3(saved[i + 1] / 100f, saved[i + 2] / 100f, 5), gc.itemList.Item(saved[i]), zoneAsset.zoneId, saved[i + 3] == 1, true, saved[i + 4], saved[i + 5]);
     }
 
     public void DeleteSurvivalSave()

@@ -75,15 +75,15 @@ public class TakeScreenShot : MonoBehaviour {
 		
 		yield return new WaitForEndOfFrame();
 		Camera.main.targetTexture = texture;
-		foreach(Camera cameras in Camera.main.GetComponentsInChildren<Camera>())
+		foreach(Camera cam in Camera.main.GetComponentsInChildren<Camera>())
 		{
-			cameras.targetTexture = texture;
+			cam.targetTexture = texture;
 		}
 		yield return new WaitForSeconds(0.2f);
 		Camera.main.targetTexture = null;
-		foreach(Camera cameras in Camera.main.GetComponentsInChildren<Camera>())
+		foreach(Camera cam in Camera.main.GetComponentsInChildren<Camera>())
 		{
-			cameras.targetTexture = null;
+			cam.targetTexture = null;
 		}
 		Texture2D screenTexture = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, true);
 		

@@ -53,7 +53,7 @@ public class WeaponTrigger : MonoBehaviour {
 						// Check if the player has the ammo used with this weapon
 						if (player.UseMp(weapon.mpUse) && ConsumeAmmo()) {
 
-							if ((int)weapon.castMagic > 0) {
+							if (weapon.castMagic > Magic.none) {
 								CastMagic();
 							} else {
 								// If StandAlone, no need to RPC and pause
@@ -96,8 +96,8 @@ public class WeaponTrigger : MonoBehaviour {
 	}
 
 	[PunRPC]void RpcCastMagic (Vector3 pos) {
-		GameObject ad = FastPoolManager.GetPool((int)weapon.castMagic).FastInstantiate(null);
-		ad.transform.position = pos;
+		GameObject effect = FastPoolManager.GetPool((int)weapon.castMagic).FastInstantiate(null);
+		effect.transform.position = pos;
 	}
 
 	[PunRPC]void RpcFireBullet (int ammoId, bool left, Vector3 pos, int extraDmg) {

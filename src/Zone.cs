@@ -94,7 +94,7 @@ public class Zone : Photon.MonoBehaviour
         {
             for (int i = 0; i < resourcePoints.Length; i++)
             {
-                int id = Draw(resources.lootTable).ItemAssetId.id;
+                int id = Draw(resources.lootTable).ItemAsset.id;
                 if (PhotonNetwork.offlineMode)
                     RPCSpawnNode(i, id);
                 else
@@ -184,7 +184,7 @@ public class Zone : Photon.MonoBehaviour
     public void AddEnemy(float x, float y, UnitAsset unit = null)
     {
         if (unit == null)
-            unit = Draw(enemyList.lootTable).UnitAssetId;
+            unit = Draw(enemyList.lootTable).UnitAsset;
         Vector3 p = myTransform.position;
         Vector3 pos = new Vector3(p.x + x, p.y + y, p.z);
         GameObject go = PhotonNetwork.offlineMode

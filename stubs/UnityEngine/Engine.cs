@@ -218,7 +218,7 @@ namespace UnityEngine
         {
             if (methods.TryGetValue((type, name, argc), out MethodInfo found))
                 return found;
-            MethodInfo none = null;
+            MethodInfo parameterless = null;
             for (Type t = type; found == null && t != null && t != typeof(MonoBehaviour) && t != typeof(ScriptableObject); t = t.BaseType)
                 foreach (MethodInfo m in t.GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                     if (m.Name == name && !m.IsGenericMethod)
@@ -226,10 +226,10 @@ namespace UnityEngine
                         int n = m.GetParameters().Length;
                         if (n == argc && found == null)
                             found = m;
-                        else if (n == 0 && none == null)
-                            none = m;
+                        else if (n == 0 && parameterless == null)
+                            parameterless = m;
                     }
-            return methods[(type, name, argc)] = found ?? none;
+            return methods[(type, name, argc)] = found ?? parameterless;
         }
 
         internal static void Send(Object target, string message, params object[] args)
@@ -247,9 +247,9 @@ namespace UnityEngine
             }
         }
 
-        internal static void Collect<T>(GameObject go, List<T> list, bool inactive, bool deep)
+        internal static void Collect<T>(GameObject go, List<T> list, bool includeInactive, bool deep)
         {
-            if (!inactive && !go.activeInHierarchy)
+            if (!includeInactive && !go.activeInHierarchy)
                 return;
             if (go is T self)
                 list.Add(self);
@@ -258,7 +258,7 @@ namespace UnityEngine
                     list.Add(t);
             if (deep)
                 foreach (Transform child in go.transform.children)
-                    Collect(child.gameObject, list, inactive, true);
+                    Collect(child.gameObject, list, includeInactive, true);
         }
 
         // ---- Instantiate: copy of a GameObject tree, serialized fields copied, references inside the tree remapped ----
