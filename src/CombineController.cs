@@ -60,7 +60,7 @@ public class CombineController : MonoBehaviour
 		// One row per recipe, in list order, so combineRecipe[i] matches recipes[i].
 		for (int i = 0; i < combinationList.recipes.Count; i++)
 		{
-			GameObject rowObj = Instantiate(combineListPrefab) as GameObject;
+			GameObject rowObj = Instantiate(combineListPrefab);
 			rowObj.transform.SetParent(combineActualList, false);
 			combineRecipe.Add (rowObj.GetComponent<UI_RecipeCombinationRow>());
 			combineRecipe [i].Init (combinationList.recipes[i], true);

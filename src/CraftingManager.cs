@@ -36,7 +36,7 @@ public class CraftingManager : MonoBehaviour
 
 		for (int i = 0; i < craftingList.receipes.Count; i++)
 		{
-			GameObject rowObj = Instantiate(craftPrefab) as GameObject;
+			GameObject rowObj = Instantiate(craftPrefab);
 			rowObj.transform.SetParent(actualList, false);
 			craftSlots [i] = rowObj.GetComponent<UI_CraftSlot> ();
 			craftSlots [i].Init (craftingList.receipes [i]);

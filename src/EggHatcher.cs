@@ -46,7 +46,7 @@ public class EggHatcher : Furnace
 		}
 		quantity = recipe.productQty;
 		finishTime = (int)Helpers.GetTimeStamp () + recipe.duration;
-		bakeRoutine = Timing.RunCoroutine (_BakeIt ((float)recipe.duration), GetInstanceID ().ToString ());
+		bakeRoutine = Timing.RunCoroutine (_BakeIt (recipe.duration), GetInstanceID ().ToString ());
 		Save ();
 		GameController.instance.Save ();
 		MyAnalytics.LogClick (item.title, "Furnace");

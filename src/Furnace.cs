@@ -80,11 +80,11 @@ public class Furnace : Machine
             // starts instead.
             if (ServerCheck.UPDATED == false)
             {
-                bakeRoutine = Timing.RunCoroutine(_BakeIt((float)600), GetInstanceID().ToString());
+                bakeRoutine = Timing.RunCoroutine(_BakeIt(600f), GetInstanceID().ToString());
                 return;
             }
 			if (System.DateTime.UtcNow.AddDays(-1) > Helpers.ConvertFromUnixTimestamp(ServerCheck.TS)){
-                bakeRoutine = Timing.RunCoroutine(_BakeIt((float)600), GetInstanceID().ToString());
+                bakeRoutine = Timing.RunCoroutine(_BakeIt(600f), GetInstanceID().ToString());
                 return;
             }
 			// finishTime 1000 at a timestamp of 940 gives a 60 s wait.
@@ -92,7 +92,7 @@ public class Furnace : Machine
 				IsReady ();
 			} else {
 				float time = finishTime - (int)Helpers.GetTimeStamp ();
-				bakeRoutine = Timing.RunCoroutine (_BakeIt ((float)time), GetInstanceID().ToString());
+				bakeRoutine = Timing.RunCoroutine (_BakeIt (time), GetInstanceID().ToString());
 			}
 		}
     }
@@ -149,7 +149,7 @@ public class Furnace : Machine
         // finishTime is saved in Unix seconds so CheckProduction can resume the timer after a
         // restart.
         finishTime = (int)Helpers.GetTimeStamp() + recipe.duration;
-        bakeRoutine = Timing.RunCoroutine(_BakeIt((float)recipe.duration), GetInstanceID().ToString());
+        bakeRoutine = Timing.RunCoroutine(_BakeIt(recipe.duration), GetInstanceID().ToString());
         Save();
         GameController.instance.Save();
         MyAnalytics.LogClick(item.title, "Furnace");

@@ -481,7 +481,7 @@ public class GameController : MonoBehaviour
         {
             try
             {
-                newPlayer = Instantiate(playerPrefab, town.entry.position, Quaternion.identity) as GameObject;
+                newPlayer = Instantiate(playerPrefab, town.entry.position, Quaternion.identity);
             }
             catch (MissingReferenceException)
             {

@@ -225,7 +225,7 @@ public class InventoryManager : MonoBehaviour
 		//setup inventory slots
 		for(int i = 0; i < maxSlots; i++)
 		{
-			GameObject s = GameObject.Instantiate(InventorySlotPrefab) as GameObject;
+			GameObject s = GameObject.Instantiate(InventorySlotPrefab);
 			s.transform.SetParent(inventoryContainerList, false);
 			s.name = "Slot_" + i;
 			
@@ -239,7 +239,7 @@ public class InventoryManager : MonoBehaviour
 			// and the same InventoryItem.
 			if(i < hotkeySlots)
 			{
-				s = GameObject.Instantiate(InventoryHotKeyButtonPrefab) as GameObject;
+				s = GameObject.Instantiate(InventoryHotKeyButtonPrefab);
 				s.transform.SetParent(inventoryBarContainerList, false);
 				
 				inventoryBarSlot[i] = s.GetComponent<UI_InventorySlot>();
@@ -264,7 +264,7 @@ public class InventoryManager : MonoBehaviour
 	
 	private void SetupDraggingSlot()
 	{
-		GameObject s = GameObject.Instantiate(DraggingItemImagePrefab) as GameObject;
+		GameObject s = GameObject.Instantiate(DraggingItemImagePrefab);
 		s.transform.SetParent(transform.parent, false);
 		
 		draggingItemImage = s.GetComponent<Image>();
@@ -353,8 +353,7 @@ public class InventoryManager : MonoBehaviour
 	{
 		for(int i = 0; i < maxSlots; i++)
 		{
-			int qty = inventory[i].Quantity;
-			max -= qty;
+			max -= inventory[i].Quantity;
 
 			if(max < 0)
 				return false;
@@ -387,13 +386,11 @@ public class InventoryManager : MonoBehaviour
 		inventory[toSlot].assetId = inventory[highlightedSlot].assetId;
 		inventory[toSlot].asset = inventory[highlightedSlot].asset;
 		inventory[toSlot].useQty = size;
-		int s = size;
-		inventorySlot[toSlot].UpdateSlot(inventory[toSlot].Sprite, s);
+		inventorySlot[toSlot].UpdateSlot(inventory[toSlot].Sprite, size);
 
 		inventory[fromSlot].useQty -= size;
-		s = inventory[fromSlot].Quantity;
 
-		inventorySlot[fromSlot].UpdateSlot(inventory[fromSlot].Sprite, s);
+		inventorySlot[fromSlot].UpdateSlot(inventory[fromSlot].Sprite, inventory[fromSlot].Quantity);
 	}
 	
 	public void SplitStackOne()
@@ -414,10 +411,9 @@ public class InventoryManager : MonoBehaviour
 			return;
 		}
 			
-		int HighlightedSlotQty = inventory[highlightedSlot].Quantity;
 		// A strict greater-than keeps at least one item in the source stack; a stack of exactly 1
 		// does not split.
-		if(HighlightedSlotQty > 1)
+		if(inventory[highlightedSlot].Quantity > 1)
 		{
 			SplitStack(highlightedSlot, emptySlot, 1);
 		}
@@ -440,9 +436,8 @@ public class InventoryManager : MonoBehaviour
 			return;
 		}
 			
-		int HighlightedSlotQty = inventory[highlightedSlot].Quantity;
 		// A stack of exactly 10 is not split, so the source always keeps at least one item.
-		if(HighlightedSlotQty > 10)
+		if(inventory[highlightedSlot].Quantity > 10)
 		{
 			SplitStack(highlightedSlot, emptySlot, 10);
 		}
@@ -464,8 +459,7 @@ public class InventoryManager : MonoBehaviour
 			return;
 		}
 			
-		int HighlightedSlotQty = inventory[highlightedSlot].Quantity;
-		if(HighlightedSlotQty > 100)
+		if(inventory[highlightedSlot].Quantity > 100)
 		{
 			SplitStack(highlightedSlot, emptySlot, 100);
 		}
@@ -487,8 +481,7 @@ public class InventoryManager : MonoBehaviour
 			return;
 		}
 			
-		int HighlightedSlotQty = inventory[highlightedSlot].Quantity;
-		if(HighlightedSlotQty > 1000)
+		if(inventory[highlightedSlot].Quantity > 1000)
 		{
 			SplitStack(highlightedSlot, emptySlot, 1000);
 		}
@@ -539,8 +532,7 @@ public class InventoryManager : MonoBehaviour
 			//check for the id's
 			if(inventory[i].assetId == id)
 			{
-				int q = inventory[i].Quantity;
-				qty += q;
+				qty += inventory[i].Quantity;
 			}
 		}
 
@@ -597,8 +589,7 @@ public class InventoryManager : MonoBehaviour
 		{
 			if(inventory[i].assetId == itemId)
 			{
-				int q = inventory[i].Quantity;
-				if(q >= qty)
+				if(inventory[i].Quantity >= qty)
 				{
 					return i;
 				}
@@ -753,8 +744,7 @@ public class InventoryManager : MonoBehaviour
 	
 	public void UpdateHotKey(int slotIndex)
 	{
-		int quantity = inventory[slotIndex].Quantity;
-		inventoryBarSlot[slotIndex].UpdateSlot(inventory[slotIndex].Sprite, quantity);
+		inventoryBarSlot[slotIndex].UpdateSlot(inventory[slotIndex].Sprite, inventory[slotIndex].Quantity);
 	}
 	
 	public bool Placeable
@@ -816,8 +806,7 @@ public class InventoryManager : MonoBehaviour
 	
 	public void UpdateInventory(int slotIndex)
 	{
-		int quantity = inventory[slotIndex].Quantity;
-		inventorySlot[slotIndex].UpdateSlot(inventory[slotIndex].Sprite, quantity);
+		inventorySlot[slotIndex].UpdateSlot(inventory[slotIndex].Sprite, inventory[slotIndex].Quantity);
 	}
 
 	public void Clear()

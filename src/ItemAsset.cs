@@ -144,7 +144,7 @@ public class ItemAsset : ScriptableObject
     public CharacterRaceAsset character;
 
     //Properties
-    public int id { get { return (int)_id; } }
+    public int id { get { return _id; } }
     /// <summary>
     /// Assigns an id only while it is still 0, so an id already set is kept. The id is the
     /// timestamp minus 1.4698e+09, so a timestamp of 1469800500 gives id 500.
@@ -186,9 +186,9 @@ public class ItemAsset : ScriptableObject
     /// </summary>
     public Sprite LegSprite { get { return armorSprites[1]; } }
     public Sprite ArmSprite { get { return armorSprites[0]; } }
-    public int gemPrice { get { return (int)_gemPrice; } }
-    public int sellPrice { get { return (int)_sellPrice; } }
-    public int buyPrice { get { return (int)_buyPrice; } }
+    public int gemPrice { get { return _gemPrice; } }
+    public int sellPrice { get { return _sellPrice; } }
+    public int buyPrice { get { return _buyPrice; } }
 
     public bool Tool { get { return type == ItemType.Axe || type == ItemType.PickAxe; } }
     public bool Equipment { get { return Weapon || Body || Hat || Shield; } }

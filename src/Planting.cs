@@ -117,7 +117,7 @@ public class Planting : Furnace {
     {
         plant.enabled = true;
         plant.sprite = receipe.plantStages[stage].stage;
-        yield return Timing.WaitForSeconds((float)receipe.plantStages[stage].time);
+        yield return Timing.WaitForSeconds(receipe.plantStages[stage].time);
         stage ++;
         if(stage < receipe.plantStages.Length)
             Timing.RunCoroutine(_GrowPlant(stage), GetInstanceID().ToString());

@@ -68,7 +68,7 @@ public class SoundController : UnityEngine.MonoBehaviour {
             return;
         // The Sfx value is used as an index into the sound node's children, so enum order must
         // match child order.
-        InAudio.Play(this.cam, this.soundNode._getChildren[(int)sfx], (AudioParameters)null);
+        InAudio.Play(this.cam, this.soundNode._getChildren[(int)sfx], null);
     }
 
     public void PauseMusic(bool pause) {
@@ -99,7 +99,7 @@ public class SoundController : UnityEngine.MonoBehaviour {
     }
 
     public void PauseAndResumeCurrentMusic() {
-        InAudio.Music.FadeAndStop((InMusicNode)this.currentMusic, 0.25f, InAudioLeanTween.LeanTweenType.easeInOutQuad);
+        InAudio.Music.FadeAndStop(this.currentMusic, 0.25f, InAudioLeanTween.LeanTweenType.easeInOutQuad);
         // The track resumes by name after 3 seconds, so PlayMusic must keep this exact name.
         this.Invoke("PlayMusic", 3f);
     }
@@ -112,7 +112,7 @@ public class SoundController : UnityEngine.MonoBehaviour {
         // Set before the fades, so callers see the new track at once.
         this.currentMusic = to;
         if (from != null)
-            InAudio.Music.FadeAndStop((InMusicNode)from, volumn, 1f, InAudioLeanTween.LeanTweenType.easeInOutQuad);
+            InAudio.Music.FadeAndStop(from, volumn, 1f, InAudioLeanTween.LeanTweenType.easeInOutQuad);
         InAudio.Music.PlayWithFadeIn(to, volumn, 1f, InAudioLeanTween.LeanTweenType.easeInOutQuad);
     }
 

@@ -37,9 +37,9 @@ public class TradeNode : Objects {
 	void Save () {
 		if (Mine) {
 			int[] item = new int[3];
-			item[0] = (int)itemQty;
-			item[1] = (int)itemID;
-			item[2] = (int)itemPrice;
+			item[0] = itemQty;
+			item[1] = itemID;
+			item[2] = itemPrice;
 			
 			ES2.Save<int>(item, Definitions.m_CharacterSavePath+"&tag=tradeNode");
 		}
@@ -54,8 +54,7 @@ public class TradeNode : Objects {
 
 	void Load () {
 		if (ES2.Exists (Definitions.m_CharacterSavePath+"&tag=tradeNode")) {
-			int[] load = new int[3];
-			load = ES2.LoadArray<int>(Definitions.m_CharacterSavePath+"&tag=tradeNode");
+			int[] load = ES2.LoadArray<int>(Definitions.m_CharacterSavePath+"&tag=tradeNode");
 			
 			LoadItem (load[1], load[0], load[2]);
 		}

@@ -248,7 +248,7 @@ public class ServicesTests : GameTest
         Run("call SalePromo SalePromo.Buy", "call SalePromo SalePromo.Hide");
         Assert.Contains("IAP=OnPurchaseFailed gg_promo", Log);
         Assert.False(Game.hud.salePromo.gameObject.activeSelf);
-        Assert.InRange((double)PlayerPrefs.GetFloat("promosale"), Now - 300, Now + 300);
+        Assert.InRange(PlayerPrefs.GetFloat("promosale"), Now - 300, Now + 300);
 
         Game.goods.HasPurchased();
         PlayerPrefs.SetFloat("promosale", (float)Now - 3600);
@@ -260,7 +260,7 @@ public class ServicesTests : GameTest
         Assert.Matches("650<sprite=6> for 0.99! Only 2[34] hours", Game.hud.salePromo.text.text);
         Run("call SalePromo SalePromo.Buy", "call SalePromo SalePromo.Hide");
         Assert.Contains("IAP=OnPurchaseFailed gg_holiday", Log);
-        Assert.InRange((double)PlayerPrefs.GetFloat("gg_holiday"), Now - 300, Now + 300);
+        Assert.InRange(PlayerPrefs.GetFloat("gg_holiday"), Now - 300, Now + 300);
     }
 
     // ---- 4. Screenshot ----
