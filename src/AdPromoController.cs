@@ -137,7 +137,7 @@ public class AdPromoController : MonoBehaviour
 
         if (lastOpened.AddMinutes(adChestDelay) < DateTime.UtcNow)
         {
-            if (currentChest == null || !currentChest.gameObject.activeInHierarchy)
+            if (currentChest == null || !currentChest.activeInHierarchy)
             {
                 currentChest = FastPoolManager.GetPool(adChest.id, adChest.prefab).FastInstantiate();
 

@@ -13,7 +13,7 @@ public class BackgroundController: MonoBehaviour
 	Color nightColor = new Color(0.25f,0.25f,0.25f);
 	//sunset color
 	Color yellowColor = new Color(1f,0.85f,0.63f);
-	//dawn color
+	//dusk color
 	Color purpleColor = new Color(0.875f,0.65f,0.96f);
 
 	void Awake()

@@ -81,10 +81,10 @@ public class Definitions
     public static string kSelectToSplit = "Select item to split";
     public static string kPetInterval = "pet.interval";
 
+    public static int kDmgTextPoolId = 10001;
     /// <summary>
     /// These are layer indices, not bitmasks; use 1 &lt;&lt; layer where a mask is needed.
     /// </summary>
-    public static int kDmgTextPoolId = 10001;
     public static int kInteractableLayer = 8;
     public static int kWeaponLayer = 9;
     public static int kPlayerLayer = 10;

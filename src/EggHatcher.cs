@@ -37,7 +37,7 @@ public class EggHatcher : Furnace
 			}
 		}
         // Missing materials return silently, without the message Furnace shows.
-        if (checkMats == false) return;
+        if (!checkMats) return;
         AssignHatchedEgg(recipe.productAsset);
         if (product == null) return;
 		GameController.instance.sound.PlaySfx (Sfx.furnace);

@@ -1194,7 +1194,7 @@ public class InventoryManager : MonoBehaviour
 		
 			// An empty target slot, or one holding the same item type, lets the equipped item swap
 			// back into the inventory.
-			if(item == null || item == null || item.type == fromEquipment.asset.type)
+			if(item == null || item.type == fromEquipment.asset.type)
 			{
 				int itemId = inventory[hoveringOverSlotIndex].assetId;
 				int qty = inventory[hoveringOverSlotIndex].Quantity;

@@ -39,7 +39,7 @@ public class Promo : MonoBehaviour {
 		if (hs_get.error != null)
 		{
 		}
-		else if(hs_get.text.Length > 0 && hs_get.text != string.Empty)
+		else if(hs_get.text.Length > 0)
 		{
 			//if the script on the www worked and gave us what we wanted
 

@@ -24,7 +24,7 @@ public class SocialController : MonoBehaviour {
 	[SerializeField] private Button fbShareButton;
 	private string shareLink;
 	/// <summary>
-	/// The three flags below are declared here but not read in this class.
+	/// The three fields below are declared here but not read in this class.
 	/// </summary>
 	private bool load = false;
 	private bool save = false;

@@ -33,13 +33,9 @@ public class SoundController : UnityEngine.MonoBehaviour {
     public void ToggleSound(bool log = true) {
         GameController.instance.sound.PlayClick();
         bool soundOn = UnityEngine.PlayerPrefs.GetInt("sound", 1) == 1;
-        // Either branch flips the stored setting, so each call toggles it.
-        if (soundOn)
-            soundOn = !soundOn;
-        else
-            soundOn = !soundOn;
+        soundOn = !soundOn;
         if (log)
-            MyAnalytics.LogClick("Turning sound " + (!soundOn ? "OFF" : "ON"), "Click");
+            MyAnalytics.LogClick("Turning sound " + (soundOn ? "ON" : "OFF"), "Click");
         UnityEngine.PlayerPrefs.SetInt("sound", soundOn ? 1 : 0);
         this.SoundToggle(soundOn);
     }
@@ -47,12 +43,9 @@ public class SoundController : UnityEngine.MonoBehaviour {
     public void ToggleMusic(bool log = true) {
         GameController.instance.sound.PlayClick();
         bool musicOn = UnityEngine.PlayerPrefs.GetInt("music", 1) == 1;
-        if (musicOn)
-            musicOn = !musicOn;
-        else
-            musicOn = !musicOn;
+        musicOn = !musicOn;
         if (log)
-            MyAnalytics.LogClick("Turning music " + (!musicOn ? "OFF" : "ON"), "Click");
+            MyAnalytics.LogClick("Turning music " + (musicOn ? "ON" : "OFF"), "Click");
         UnityEngine.PlayerPrefs.SetInt("music", musicOn ? 1 : 0);
         this.MusicToggle(musicOn);
     }
@@ -91,7 +84,7 @@ public class SoundController : UnityEngine.MonoBehaviour {
 
     private void SoundToggle(bool on) {
         // Mutes through the folder volume, 0 or 1, rather than stopping clips.
-        InAudio.SetVolumeForAudioFolder(this.soundNode, !on ? 0.0f : 1f);
+        InAudio.SetVolumeForAudioFolder(this.soundNode, on ? 1f : 0f);
     }
 
     private void PlayMusic() {

@@ -17,7 +17,7 @@ namespace rds
         }
     }
 
-    public class RDSCreatableObject : RDSObject, IRDSObject, IRDSObjectCreator
+    public class RDSCreatableObject : RDSObject, IRDSObjectCreator
     {
         public virtual IRDSObject rdsCreateInstance()
         {
